@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CheatVictoryEvent : EventBase
+{
+    public override void FireEvent()
+    {
+        MissionCompleted.Instance.MissionComplete();
+    }
+}

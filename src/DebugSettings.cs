@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Developer flag for skipping the opening cutscene.
+/// </summary>
+public class DebugSettings : MonoBehaviour
+{
+    public bool SkipStartCutscene;
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+/// <summary>
+/// Raises a spike to local y 0 over liftTime, then lowers it back over twice that time.
+/// </summary>
+public class LiftSpikes : MonoBehaviour {
+
+	public Vector3 targetPos;
+	public Vector3 startPos;
+	public float liftTime; // time it takes to get to target
+	private bool started = false;
+	private bool start2 = false;
+	private bool first = false;
+	private float startTime;
+	private float travelTime;
+	private float myX;
+
+
+	void Start () {
+		startPos = transform.localPosition;
+		myX = startPos.x;
+		targetPos = new Vector3 (transform.localPosition.x, 0, transform.localPosition.z); 
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+		// Movement stops once y reaches the target, even if time is left.
+		if (transform.localPosition.y < targetPos.y && started) {
+			// InverseLerp clamps to 0..1, so late frames cannot overshoot the target height.
+			transform.localPosition = new Vector3(myX, startPos.y + Mathf.InverseLerp(startTime, travelTime, Time.time) * (targetPos.y - startPos.y), startPos.z);
+		}
+
+		if (started && Time.time >= travelTime) {
+			started = false;
+			start2 = true;
+			startTime = Time.time;
+			// The sinking phase takes twice as long as the rise.
+			travelTime = Time.time + liftTime * 2;
+		}
+
+		if (transform.localPosition.y > startPos.y && start2) {
+			transform.localPosition = new Vector3(myX, targetPos.y + Mathf.InverseLerp(startTime, travelTime, Time.time) * (startPos.y - targetPos.y), startPos.z);
+		}
+
+		if (start2 && Time.time >= travelTime) {
+			start2 = false;
+		}
+	}
+
+	public void Lift(){
+		startTime = Time.time;
+		travelTime = Time.time + liftTime;
+		started = true;
+		first = true;
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Chooses what a resize step reacts to.
+/// </summary>
+public enum ResizeType
+{
+    Screen,
+    Object,
+    Resolution
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Names the axis a turn is applied around.
+/// </summary>
+public enum TurnAxels
+{
+    X,
+    Y,
+    Z
+}
