@@ -210,6 +210,11 @@ public class AnimationHandler : MonoBehaviour
 		}
     }
 
+    public void PlayAnimation(AnimationTypes type, AnimationStates state, AnimationClipClass.End end)
+    {
+        PlayAnimation(type, state, end, null, false);
+    }
+
     public void PlayAnimation(AnimationTypes type, AnimationStates state, AnimationClipClass.End end, AnimationClipClass.Call call, bool offset =false)
 	{
 		HAnimationClip clip=null;

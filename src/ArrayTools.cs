@@ -22,7 +22,7 @@ public static class ArrayTools
         return _array;
     }
 
-    public static List<T> shuffle <T>(List<T> _array)
+    public static List<T> shuffle <T>(this List<T> _array)
     {
         for (int i = _array.Count; i > 1; i--)
         {

@@ -21,5 +21,6 @@ public enum BuildingTypes
     Burrow,
     Spring,
     Nestling_Mound,
-    Conch
+    Conch,
+    Eggpod
 }

@@ -1,7 +1,5 @@
 using System;
-using UI;
 using System.Collections.Generic;
-using UI.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -53,7 +53,7 @@ public static class ExtensionMethods
 		GUI.Box(pos, GUIContent.none, ostyle);
 	}
 
-	public static Color InvertColor(Color color)
+	public static Color InvertColor(this Color color)
 	{
 		return (new Color(1 - color.r, 1 - color.g, 1 - color.b, color.a));
 	}

@@ -259,11 +259,11 @@ public class HUDManager : MonoBehaviour
 				updateItemIcons = true;
 
 			// The build key toggles the build menu only when a worker group is the one shown.
-			if (UnitSelection.selectedGroups [0].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown(Options.instance.buildKey) && !SkillButtons.Instance.buildMenuOpen)
+			if (UnitSelection.selectedGroups [0].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown((KeyCode)Options.instance.buildKey) && !SkillButtons.Instance.buildMenuOpen)
 			{
 				SkillButtons.Build();
 			} 
-			else if(UnitSelection.selectedGroups [0].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown(Options.instance.buildKey) && SkillButtons.Instance.buildMenuOpen)
+			else if(UnitSelection.selectedGroups [0].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown((KeyCode)Options.instance.buildKey) && SkillButtons.Instance.buildMenuOpen)
 			{
 				SkillButtons.CancelBuild();
 			}
@@ -273,11 +273,11 @@ public class HUDManager : MonoBehaviour
             EnableHudObject("MultiInfo");
             UpdateMultiInfo();
 			
-			if (UnitSelection.selectedGroups [UnitSelection.mainSelectionIndex].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown(Options.instance.buildKey) && !SkillButtons.Instance.buildMenuOpen)
+			if (UnitSelection.selectedGroups [UnitSelection.mainSelectionIndex].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown((KeyCode)Options.instance.buildKey) && !SkillButtons.Instance.buildMenuOpen)
 			{
 				SkillButtons.Build();
 			} 
-			else if(UnitSelection.selectedGroups [UnitSelection.mainSelectionIndex].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown(Options.instance.buildKey) && SkillButtons.Instance.buildMenuOpen)
+			else if(UnitSelection.selectedGroups [UnitSelection.mainSelectionIndex].UnitGroupType == UnitGroupTypes.Worker && Input.GetKeyDown((KeyCode)Options.instance.buildKey) && SkillButtons.Instance.buildMenuOpen)
 			{
 				SkillButtons.CancelBuild();
 			}

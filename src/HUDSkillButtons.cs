@@ -262,13 +262,13 @@ public static class HUDSkillButtons
 
 	public static void DisableAllButtons()
 	{
-		Button[] buttonGridButtons = HUDManager.Instance.ButtonGridButtons;
+		List<Button> buttonGridButtons = HUDManager.Instance.ButtonGridButtons;
 		foreach (Button button in buttonGridButtons)
 		{
 			button.onClick.RemoveAllListeners();
 			button.gameObject.SetActive(value: false);
 		}
-		Image[] buttonGridButtonsIcons = HUDManager.Instance.ButtonGridButtonsIcons;
+		List<Image> buttonGridButtonsIcons = HUDManager.Instance.ButtonGridButtonsIcons;
 		foreach (Image image in buttonGridButtonsIcons)
 		{
 			image.gameObject.SetActive(value: false);

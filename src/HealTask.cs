@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pathfinding;
 /// <summary>
 /// Drives a healer toward a wounded ally through a MoveTask, heals it on animation callbacks, and
 /// walks back to the spot where it last healed once the ally is out of reach.

@@ -376,7 +376,7 @@ public class InterfaceRenderer : MonoBehaviour
             siz.y *= (borderUp - borderDown) / interfaceObject.Sprite.h;
             siz.x += objectSize.x * factorWidth;
             siz.y += objectSize.y * factorHeight;
-            Vector2 halfSize = siz / 2f;
+            Vector3 halfSize = (Vector2)(siz / 2f);
 
             #region MiddleCenter
 

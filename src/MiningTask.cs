@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Pathfinding;
 
 /// <summary>
 /// Walks a worker to the nearest walkable cell around a wall block, then plays a crack effect for

@@ -1,5 +1,3 @@
-using Assets.Scripts.Commands;
-using Assets.Scripts.Commands.Rpc;
 using SaveDataStructures;
 using System.Collections.Generic;
 using UnityEngine;

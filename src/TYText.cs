@@ -38,7 +38,7 @@ public class TYText : MonoBehaviour
         // Resets time scale so the scroll and the 55 second timer run even if gameplay left the
         // game paused.
         Time.timeScale = 1;
-        path = "Assets/Resources/Endgame01.txt";
+        path = Application.dataPath + "/Resources/Endgame01.txt";
         textReader = new StreamReader(path);
         string line;
         int t = 0;

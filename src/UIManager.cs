@@ -244,7 +244,7 @@ public class UIManager : MonoBehaviour {
 				UIElement el = uiElements [i];
 				if (el.active) {
 
-					GUIElement elem = el.guiElements [j];
+					HGUIElement elem = el.guiElements [j];
 
 					// The sprite index must lie within the atlas list, or the indexer throws and
 					// no mesh is built this frame.

@@ -1573,7 +1573,7 @@ public class Unit : HiveObject
             {
                 if(fogOfWardisabled)
                 {
-                    for(int i = 0; i < fogOfWarComponentsToDisable.Length; i++)
+                    for(int i = 0; i < fogOfWarComponentsToDisable.Count; i++)
                     {
                         GameObject g = fogOfWarComponentsToDisable[i];
                         g.SetActive(true);
@@ -1675,7 +1675,7 @@ public class Unit : HiveObject
             }
             if (disableComponents)
             {
-                for (int i = 0; i < fogOfWarComponentsToDisable.Length; i++)
+                for (int i = 0; i < fogOfWarComponentsToDisable.Count; i++)
                 {
                     GameObject g = fogOfWarComponentsToDisable[i];
                     g.SetActive(true);
@@ -1692,7 +1692,7 @@ public class Unit : HiveObject
             }
             else
             {
-                for (int i = 0; i < fogOfWarComponentsToDisable.Length; i++)
+                for (int i = 0; i < fogOfWarComponentsToDisable.Count; i++)
                 {
                     GameObject g = fogOfWarComponentsToDisable[i];
                     g.SetActive(false);
@@ -2003,7 +2003,7 @@ public class Unit : HiveObject
             {
                 if (UnitType == UnitTypes.Tentacle || neutral == true)   //this tells fog of war add-on to ignore unit
                 {
-                    for (int i = 0; i < fogOfWarComponentsToDisable.Length; i++)
+                    for (int i = 0; i < fogOfWarComponentsToDisable.Count; i++)
                     {
                         GameObject g = fogOfWarComponentsToDisable[i];
                         g.SetActive(true);

@@ -1287,7 +1287,7 @@ public class UnitGroup : HiveObject
 	}
 
 	//Move to position
-	public void AddMoveTask(Vector3 clickPosition, bool targetCircleOn, bool checkForTargets = false)
+	public void AddMoveTask(Vector3 clickPosition, bool targetCircleOn = false, bool checkForTargets = false)
 	{
 		// Holding shift lets the human player queue moves; otherwise, and always for AI players,
 		// pending shared path searches are stopped and cleared.

@@ -53,5 +53,10 @@ public enum UnitGroupTypes
     /// <summary>
     /// Amount equals the number of real entries, 45. Keep it last so it works as an array size.
     /// </summary>
-    Amount
+    Amount,
+
+    /// <summary>
+    /// "Any type" for the event conditions. It sits after Amount so Amount still counts the real groups.
+    /// </summary>
+    NoneType
 }

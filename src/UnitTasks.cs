@@ -14,5 +14,9 @@ public enum UnitTasks
     GatherMeat = 0x0080,
     GatherMinerals = 0x0100,
     ObstacleClear = 0x0200,
-    Heal = 0x0400
+    Heal = 0x0400,
+    /// <summary>
+    /// No task at all, the empty set that task unions start from.
+    /// </summary>
+    Null = 0x0000
 }

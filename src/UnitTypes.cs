@@ -53,5 +53,9 @@ public enum UnitTypes
     /// <summary>
     /// Amount is the entry count, 46. Keep it last so loops and arrays sized by it stay correct.
     /// </summary>
-    Amount
+    Amount,
+    /// <summary>
+    /// "Any type" for the event conditions. It sits after Amount so Amount still counts the real types.
+    /// </summary>
+    NoneType
 }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using ProtoBuf;
 using UnityEngine;
-using static SaveDataStructures;
+using SaveDataStructures;
 
 //	This class is for loading and saving the game
 public class WIPSaveGame : MonoBehaviour

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Security.Cryptography;
-using LogicExthousia;
 using ProtoBuf;
 
 namespace SaveDataStructures
@@ -174,6 +173,14 @@ namespace SaveDataStructures
         public static implicit operator PQuaternion(Quaternion v)
         {
             return new PQuaternion(v.x, v.y, v.z, v.w);
+        }
+
+        /// <summary>
+        /// The rotation as Euler angles in degrees, as Transform.eulerAngles gives them.
+        /// </summary>
+        public Vector3 ToEulerAngles()
+        {
+            return new Quaternion(x, y, z, w).eulerAngles;
         }
     }
 

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour: the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        // Active in the hierarchy and enabled.
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in plumbing, not part of Unity: lets the start (host) and the tests reach the stand-in's internal setters,
+// e.g. the length of a placeholder AudioClip, AnimationClip, VideoClip or MovieTexture.
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Host")]
+[assembly: InternalsVisibleTo("Tests")]
