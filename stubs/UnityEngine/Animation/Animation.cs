@@ -49,7 +49,7 @@ namespace UnityEngine
         List<string> clipNames = new List<string>();
         [NonSerialized] Dictionary<string, AnimationState> states;
 
-        /// <summary>The default clip, played by Play() and automatically at start.</summary>
+        /// <summary>The default clip, played by Play() and automatically when the component is enabled.</summary>
         public AnimationClip clip
         {
             get { return clipValue; }
@@ -142,7 +142,7 @@ namespace UnityEngine
             return WrapMode.Once;
         }
 
-        void Start()
+        void OnEnable()
         {
             if (playAutomatically && clipValue != null) Play();
         }

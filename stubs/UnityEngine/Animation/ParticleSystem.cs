@@ -1,13 +1,17 @@
-// Stand-in for UnityEngine.ParticleSystem and ParticleSystemStopBehavior: no particles exist, but a system that
-// plays runs its time on with game time while active; it counts as playing until stopped or paused, or, when it
-// does not loop, until its duration plus the particles' start lifetime has passed. Plays on awake by default, as
-// the engine's do; start colour, size and lifetime keep what the code sets.
+// Stand-in for UnityEngine.ParticleSystem, ParticleSystemRenderer and ParticleSystemStopBehavior: no particles
+// exist, but a system that plays runs its time on with game time while active; it counts as playing until stopped
+// or paused, or, when it does not loop, until its duration plus the particles' start lifetime has passed. Plays on
+// awake by default, as the engine's do; start colour, size and lifetime keep what the code sets.
 using System;
 
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
+    /// <summary>Comes with every ParticleSystem, as in the engine; draws nothing.</summary>
+    public sealed class ParticleSystemRenderer : Renderer { }
+
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Behaviour
     {
         public bool playOnAwake = true;

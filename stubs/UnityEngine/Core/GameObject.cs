@@ -78,7 +78,8 @@ namespace UnityEngine
                 if (!(transformValue is RectTransform)) ReplaceTransform(new RectTransform());
                 return transformValue;
             }
-            foreach (var req in type.GetCustomAttributesData().Where(a => a.AttributeType.Name == "RequireComponent"))
+            for (Type t = type; t != null; t = t.BaseType)
+            foreach (var req in t.GetCustomAttributesData().Where(a => a.AttributeType.Name == "RequireComponent"))
                 foreach (var arg in req.ConstructorArguments)
                     if (arg.Value is Type needed && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);

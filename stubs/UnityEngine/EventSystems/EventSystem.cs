@@ -173,7 +173,7 @@ namespace UnityEngine.EventSystems
                 if (!(c is T handler) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
                 any = true;
                 try { f(handler, data); }
-                catch (Exception e) { Debug.LogError(e.ToString()); }
+                catch (Exception e) { Debug.LogException(e); }
             }
             return any;
         }

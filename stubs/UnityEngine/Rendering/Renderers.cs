@@ -103,14 +103,12 @@ namespace UnityEngine
         internal override Mesh LocalMesh() { return sharedMesh; }
     }
 
-    public class TrailRenderer : Renderer
-    {
-        public float time = 5f;
-    }
+    public class TrailRenderer : Renderer { }
 
     public class LineRenderer : Renderer
     {
-        Vector3[] positions = new Vector3[0];
+        /// <summary>A new line has two points, as in the engine.</summary>
+        Vector3[] positions = { Vector3.zero, Vector3.forward };
 
         public int positionCount
         {
@@ -125,7 +123,6 @@ namespace UnityEngine
             Array.Copy(points, positions, Math.Min(points.Length, positions.Length));
         }
 
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
