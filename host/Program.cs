@@ -8,6 +8,8 @@ namespace Host
 {
     public static class Program
     {
+        static bool sceneLogged;
+
         public static int Main(string[] args)
         {
             string scene = "CanvasMainMenu", input = null, data = null;
@@ -35,6 +37,8 @@ namespace Host
             EngineLoop.Reset();
             if (dataDir != null) Application.persistentDataPath = Path.GetFullPath(dataDir);
             Scenes.RegisterAll();
+            if (!sceneLogged) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (loaded, mode) => Debug.output?.WriteLine("[" + Time.frameCount + "] host: scene " + loaded.name);
+            sceneLogged = true;
             Input.LoadScript(script ?? new string[0]);
             EngineLoop.LoadSceneNow(scene);
             return EngineLoop.Run(frames, () => script != null && Input.ScriptFinished);

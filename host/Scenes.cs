@@ -5,6 +5,8 @@ namespace Host
     {
         public static void RegisterAll()
         {
+            MenuScenes.Register();
+            LevelScene.Register();
         }
     }
 }

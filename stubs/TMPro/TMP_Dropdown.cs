@@ -19,12 +19,12 @@ namespace TMPro
             public OptionData(string text) { this.text = text; }
         }
 
-        public class DropdownEvent : UnityEvent<int> { }
+        [System.Serializable] public class DropdownEvent : UnityEvent<int> { }
 
         List<OptionData> m_Options = new List<OptionData>();
         int m_Value;
         public TMP_Text captionText;
-        [System.NonSerialized] DropdownEvent m_OnValueChanged;
+        DropdownEvent m_OnValueChanged;
         public DropdownEvent onValueChanged { get { return m_OnValueChanged ??= new DropdownEvent(); } }
 
         // Setting the list shows the chosen option again, as the engine does.

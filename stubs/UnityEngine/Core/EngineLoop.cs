@@ -85,6 +85,7 @@ namespace UnityEngine
             RunCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate", true);
+            DoDestroys();
             CallAll("OnGUI", true);
             RunCoroutines(true);
             foreach (AsyncOperation op in loads.ToArray())
@@ -93,10 +94,16 @@ namespace UnityEngine
                 op.progress = Math.Min(0.9f, op.frames * 0.45f);
                 if (op.frames >= 2 && op.allowSceneActivation) { loads.Remove(op); pendingScene = op.sceneName; op.progress = 1; op.isDone = true; }
             }
-            foreach (var d in destroys.ToArray())
-                if (d.Value <= Time.time) { destroys.Remove(d); DestroyNow(d.Key); }
+            DoDestroys();
             DoPendingLoad();
             Time.EndFrame();
+        }
+
+        // Objects destroyed in the frame go after LateUpdate, before OnGUI, as the engine destroys before rendering.
+        static void DoDestroys()
+        {
+            foreach (var d in destroys.ToArray())
+                if (d.Value <= Time.time) { destroys.Remove(d); DestroyNow(d.Key); }
         }
 
         // ---- scene loading -------------------------------------------------------------------------------------
@@ -130,6 +137,7 @@ namespace UnityEngine
             deferDepth--;
             FlushDeferred();
             SceneManager.RaiseSceneLoaded();
+            DoDestroys();
         }
 
         /// <summary>Runs code as the engine deserializes a scene: Awake and OnEnable come after it has set the fields.</summary>

@@ -124,6 +124,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.gameObjectValue = go;
+                if (c is Behaviour b) ((Behaviour)copy).enabledValue = b.enabledValue;
                 go.components.Add(copy);
                 map[c] = copy;
             }
@@ -164,7 +165,17 @@ namespace UnityEngine
                 if (map.TryGetValue(o, out object m)) result = m;
                 return true;
             }
-            if (value.GetType().IsValueType || value is Delegate) return true;
+            if (value is Delegate del)
+            {
+                // A listener wired to an object inside the cloned tree calls the clone's copy of it.
+                Delegate[] parts = del.GetInvocationList();
+                for (int i = 0; i < parts.Length; i++)
+                    if (parts[i].Target != null && map.TryGetValue(parts[i].Target, out object target))
+                        parts[i] = Delegate.CreateDelegate(parts[i].GetType(), target, parts[i].Method);
+                result = Delegate.Combine(parts);
+                return true;
+            }
+            if (value.GetType().IsValueType) return true;
             if (depth > 8) return false;
             if (map.TryGetValue(value, out object done)) { result = done; return true; }
             if (value is Array array)

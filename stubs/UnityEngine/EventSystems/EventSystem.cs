@@ -60,6 +60,8 @@ namespace UnityEngine.EventSystems
 
         // Input script: "click the UI object": pointer enter, down, up and click on it (each bubbling up
         // to the first parent with a handler), as a left click at screenPos.
+        internal static void ResetPointer() { mouse = null; scriptedFrame = -1; }
+
         internal static void ClickObject(GameObject go, Vector2 screenPos)
         {
             if (go == null) return;

@@ -188,6 +188,8 @@ namespace UnityEngine
             // A new script starts from a device at rest.
             held.Clear(); down.Clear(); up.Clear(); releaseNext.Clear(); heldAxes.Clear(); typed.Clear();
             hovered = null; scroll = 0; mouseDelta = new Vector3(0, 0, 0);
+            mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            UnityEngine.EventSystems.EventSystem.ResetPointer();
         }
 
         /// <summary>Called by the loop at the start of every frame: clears last frame's edges, runs the script

@@ -6,10 +6,10 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
 
-        // Listeners are added at run time and are not copied by Instantiate (as for all widget events here).
-        [System.NonSerialized] ButtonClickedEvent m_OnClick;
+        // Listeners wired in the scene are copied by Instantiate, retargeted to the clone (as for all widget events here).
+        ButtonClickedEvent m_OnClick;
         public ButtonClickedEvent onClick { get { return m_OnClick ??= new ButtonClickedEvent(); } }
 
         public void OnPointerClick(PointerEventData eventData)

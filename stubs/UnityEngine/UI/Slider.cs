@@ -8,13 +8,13 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
-        public class SliderEvent : UnityEvent<float> { }
+        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
 
         float m_MinValue;
         float m_MaxValue = 1f;
         bool m_WholeNumbers;
         float m_Value;
-        [System.NonSerialized] SliderEvent m_OnValueChanged;
+        SliderEvent m_OnValueChanged;
         public SliderEvent onValueChanged { get { return m_OnValueChanged ??= new SliderEvent(); } }
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }

@@ -6,10 +6,10 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
+        [System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         bool m_IsOn;
-        [System.NonSerialized] ToggleEvent m_OnValueChanged;
+        ToggleEvent m_OnValueChanged;
         public ToggleEvent onValueChanged { get { return m_OnValueChanged ??= new ToggleEvent(); } }
 
         public bool isOn

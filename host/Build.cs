@@ -1,0 +1,96 @@
+// Small helpers for the scene and prefab builders: what the editor's inspector and hierarchy do for a scene file
+// (set a script's serialized fields, private ones included, and make child objects).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Build
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>Sets a field (public or private, declared on the type or a base type) or a settable property
+        /// of a script, as the inspector does; arrays and lists are converted to the field's element type.
+        /// Returns the target, so calls can be chained.</summary>
+        public static T Set<T>(T target, string field, object value)
+        {
+            if (target == null) throw new ArgumentNullException(nameof(target), "Build.Set(" + field + ")");
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Members | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return target; }
+                PropertyInfo p = t.GetProperty(field, Members | BindingFlags.DeclaredOnly);
+                if (p != null && p.CanWrite) { p.SetValue(target, Convert(value, p.PropertyType)); return target; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Reads a field or property (public or private) of an object.</summary>
+        public static object Get(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Members | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+                PropertyInfo p = t.GetProperty(field, Members | BindingFlags.DeclaredOnly);
+                if (p != null && p.CanRead) return p.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>A root object of the scene with the given components.</summary>
+        public static GameObject Root(string name, params Type[] comps)
+        {
+            return new GameObject(name, comps);
+        }
+
+        /// <summary>A child object of parent (or a root when parent is null) with the given components.</summary>
+        public static GameObject Child(GameObject parent, string name, params Type[] comps)
+        {
+            var go = new GameObject(name, comps);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>A UI child (with a RectTransform) of parent (or a root when parent is null).</summary>
+        public static GameObject UI(GameObject parent, string name, params Type[] comps)
+        {
+            var all = new List<Type> { typeof(RectTransform) };
+            all.AddRange(comps);
+            return Child(parent, name, all.ToArray());
+        }
+
+        /// <summary>Adds a component and returns it (shorthand for builders).</summary>
+        public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+
+        /// <summary>Makes an object inactive (as saved unticked in the scene) and returns it.</summary>
+        public static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+
+        static object Convert(object value, Type to)
+        {
+            if (value == null || to.IsInstanceOfType(value)) return value;
+            if (value is GameObject go && typeof(Component).IsAssignableFrom(to)) return go.GetComponent(to);
+            if (value is Component c && to == typeof(GameObject)) return c.gameObject;
+            if (value is IEnumerable items && !(value is string))
+            {
+                Type element = to.IsArray ? to.GetElementType()
+                    : to.IsGenericType && to.GetGenericTypeDefinition() == typeof(List<>) ? to.GetGenericArguments()[0] : null;
+                if (element != null)
+                {
+                    var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    foreach (object item in items) list.Add(Convert(item, element));
+                    if (!to.IsArray) return list;
+                    Array array = Array.CreateInstance(element, list.Count);
+                    list.CopyTo(array, 0);
+                    return array;
+                }
+            }
+            if (to.IsEnum) return Enum.ToObject(to, value);
+            if (value is IConvertible) return System.Convert.ChangeType(value, to);
+            return value;
+        }
+    }
+}
