@@ -353,7 +353,7 @@ public class Options : MonoBehaviour
             List<string> optionString = new List<string>(linedList[i].Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries));
             // Keys match regardless of case, so saved names like attackMoveKey match the
             // upper-case cases.
-            switch (optionString[0].ToUpper())
+            switch (optionString[0].ToUpperInvariant())
             {
                 case "FULLSCREEN":
                     // Any value other than true in any case reads as false.

@@ -170,8 +170,19 @@ namespace UnityEngine
                 // A listener wired to an object inside the cloned tree calls the clone's copy of it.
                 Delegate[] parts = del.GetInvocationList();
                 for (int i = 0; i < parts.Length; i++)
-                    if (parts[i].Target != null && map.TryGetValue(parts[i].Target, out object target))
-                        parts[i] = Delegate.CreateDelegate(parts[i].GetType(), target, parts[i].Method);
+                {
+                    object target = parts[i].Target;
+                    if (target == null) continue;
+                    if (!map.TryGetValue(target, out object mappedTarget))
+                    {
+                        // A listener with arguments (a lambda) calls through its closure: copy it, pointing into the clone.
+                        if (!target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) continue;
+                        mappedTarget = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(target.GetType());
+                        foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                            f.SetValue(mappedTarget, TryMap(f.GetValue(target), f.FieldType, map, out object fv, depth + 1) ? fv : f.GetValue(target));
+                    }
+                    parts[i] = Delegate.CreateDelegate(parts[i].GetType(), mappedTarget, parts[i].Method);
+                }
                 result = Delegate.Combine(parts);
                 return true;
             }
