@@ -44,7 +44,7 @@ namespace Host
         public const string MineralPilePath = "Prefabs/Resources/pileOfMinerals";
         public const string FishPilePath = "Prefabs/Resources/pileOfFish";
         public const string MeatPilePath = "Prefabs/Resources/pileOfMeat";
-        public const string ItemPath = "Prefabs/Items/RustySword";
+        public const string ItemPath = "Prefabs/ItemDrops/RustySword";
         public const string ProjectilePath = "Prefabs/Projectiles/Spit";
         public const string UnitImagePath = "Prefabs/GUI/UnitImage";
 
@@ -58,11 +58,15 @@ namespace Host
         {
             EngineLoop.RegisterScene(Name, Map01);
 
-            Resources.RegisterPrefab(WorkerPath, () => UnitPrefab("Worker", UnitTypes.Worker, Faction.Insectoid,
+            // A worker is 1.3 units wide: it mines within 0.8 of that from its spot, and a move leaves it about a unit
+            // from the spot.
+            Resources.RegisterPrefab(WorkerPath, () => Sized(UnitPrefab("Worker", UnitTypes.Worker, Faction.Insectoid,
                 UnitTasks.Move | UnitTasks.Attack | UnitTasks.Build | UnitTasks.Fishing | UnitTasks.GatherMeat | UnitTasks.GatherMinerals | UnitTasks.Mine | UnitTasks.ObstacleClear,
-                life: 20, damage: 1, speed: 0.12f, aggressive: false));
-            Resources.RegisterPrefab(SalvagePath, () => UnitPrefab("SalvageUnit", UnitTypes.Salvage_unit, Faction.Insectoid,
-                UnitTasks.Move | UnitTasks.PickUpResources, life: 10, damage: 0, speed: 0.12f, aggressive: false));
+                life: 20, damage: 1, speed: 0.12f, aggressive: false), 1.3f));
+            // A carrier is 1.7 units wide: it takes from a pile within 1.5 of that, and a move leaves it about a unit from
+            // the middle of the pile's 2-unit cell.
+            Resources.RegisterPrefab(SalvagePath, () => Sized(UnitPrefab("SalvageUnit", UnitTypes.Salvage_unit, Faction.Insectoid,
+                UnitTasks.Move | UnitTasks.PickUpResources, life: 10, damage: 0, speed: 0.12f, aggressive: false), 1.7f));
             Resources.RegisterPrefab(LegionnairePath, () => UnitPrefab("Legionnaire", UnitTypes.Legionnaire, Faction.Insectoid,
                 UnitTasks.Move | UnitTasks.Attack, life: 40, damage: 4, speed: 0.12f, aggressive: true));
             Resources.RegisterPrefab(HunterPath, () => UnitPrefab("Hunter", UnitTypes.Hunter, Faction.Insectoid,
@@ -110,6 +114,7 @@ namespace Host
             });
         }
 
+        static GameObject Sized(GameObject unit, float size) { unit.GetComponent<Unit>().UnitSize = size; return unit; }
         static T Load<T>(string path) where T : Component { return Resources.Load<GameObject>(path).GetComponent<T>(); }
         static Transform Prefab(string path) { return Resources.Load<GameObject>(path).transform; }
         static T Art<T>(string path) where T : UnityEngine.Object { return Resources.Load<T>(path); }
@@ -279,8 +284,8 @@ namespace Host
             options.skill1Key = (int)KeyCode.Z;
             options.skill2Key = (int)KeyCode.C;
             options.skill3Key = (int)KeyCode.V;
-            // Saving, and the voices.
-            Build.Child(tech, "WIPSaveGame", typeof(WIPSaveGame));
+            // Saving (the files are written by the PermanentObject's WIPSaveGame: a second one here would take over its
+            // instance and leave it dead once the level is gone), and the voices.
             Build.Child(tech, "SaveMenu", typeof(SaveMenu));
             Build.Child(tech, "UISoundSource", typeof(AudioSource));
             GameObject advisorPlayer = Build.Child(tech, "AdvisorAudioPlayer", typeof(AudioSource));
@@ -418,6 +423,7 @@ namespace Host
             hud.ShieldImage = Img(hud.ItemImageContainer, "Shield");
             hud.Trinket1Image = Img(hud.ItemImageContainer, "Trinket1");
             hud.Trinket2Image = Img(hud.ItemImageContainer, "Trinket2");
+            foreach (Transform itemImage in hud.ItemImageContainer.transform) itemImage.gameObject.AddComponent<ToolTipMessage>();
 
             GameObject building = hud.BuildingInfo;
             hud.BuildingHealthFill = Bar(building, "HealthBar");
@@ -468,7 +474,7 @@ namespace Host
             hud.portraitAtlas = AtlasRenderer(hudObject, "PortraitAtlas", new[] {
                 "portraitMiner", "portraitLegionnaire", "portraitHunter", "portraitLizardman", "portraitHive", "portraitBarracks",
                 "portraitWorkerden", "portraitTurret", "portraitSpring", "portrait_Mineralvein2", "portrait_Fishpool2", "chest04_portrait" });
-            hud.itemAtlas = AtlasRenderer(hudObject, "ItemAtlas", new[] { "RustySword" });
+            hud.itemAtlas = AtlasRenderer(hudObject, "ItemAtlas", new[] { "item_icon_RustySword" });
             hud.WorkerIcon = Icon("Worker");
             hud.HunterIcon = Icon("Hunter");
             hud.LegionnaireIcon = Icon("Legionnaire");
@@ -599,7 +605,8 @@ namespace Host
         // ---- the player's side ------------------------------------------------------------------------------------
 
         /// <summary>A finished building of player 0 placed in the scene: it registers with its player and raises
-        /// the population cap on Start as a loaded building does.</summary>
+        /// the population cap on Start as a loaded building does, and is listed for the selection and the HUD as a
+        /// placed building is.</summary>
         static Building PlayerBuilding(string path, Vector3 at)
         {
             GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
@@ -611,6 +618,7 @@ namespace Host
             building.loadedLife = building.maxLife;
             building.loadedRallyPoint = building.spawningPoint.position + new Vector3(0, 0, -3);
             building.CreatedByPlayer = false;
+            UnitSelection.Buildings.Add(building);
             return building;
         }
 
@@ -753,11 +761,12 @@ namespace Host
             return go;
         }
 
-        /// <summary>A unit: collider on the Unit layer, a legacy animation per action (a clip of one second each),
-        /// an A* agent, a sound source and the Unit script.</summary>
+        /// <summary>A unit: collider on the Unit layer with a body (so trigger areas notice it; Unit removes it on
+        /// death), a legacy animation per action (a clip of one second each), an A* agent, a sound source and the Unit
+        /// script.</summary>
         static GameObject UnitPrefab(string name, UnitTypes type, Faction faction, UnitTasks tasks, float life, float damage, float speed, bool aggressive)
         {
-            GameObject go = new GameObject(name, typeof(CapsuleCollider), typeof(AudioSource), typeof(Animation), typeof(AnimationHandler), typeof(AStarPathfinding), typeof(Unit));
+            GameObject go = new GameObject(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(AnimationHandler), typeof(AStarPathfinding), typeof(Unit));
             go.layer = UnitLayer;
             var capsule = go.GetComponent<CapsuleCollider>();
             capsule.height = 2;
@@ -866,6 +875,8 @@ namespace Host
             building.buildingGrid = grid;
             building.BuildingType = type;
             building.BuildingName = buildingName;
+            // The hive's own (its units leave their side's buildings alone).
+            building.faction = Faction.Insectoid;
             building.Life = building.maxLife = life;
             building.CostInFood = food;
             building.CostInMinerals = minerals;

@@ -143,7 +143,7 @@ namespace Host
         /// background, 1 the title, 2 the options (0 the tab buttons, tabs 1 graphics, 2 sound, 3 controls, then ok
         /// and cancel), 3 the saved games (0 the list's content under its scroll view and viewport, 1 the "are you
         /// sure" box), then the close button. The children are laid out as CanvasOptions looks them up.</summary>
-        static GameObject OptionsAndSavePanel(GameObject canvas, UnityAction close)
+        internal static GameObject OptionsAndSavePanel(GameObject canvas, UnityAction close)
         {
             GameObject panel = Build.UI(canvas, "OptionsAndSaveBackground");
             var co = panel.AddComponent<CanvasOptions>();
@@ -237,9 +237,11 @@ namespace Host
 
         /// <summary>An intro: the video (held Space skips it) hands over to the loading screen, which loads the
         /// level and waits for a key. The loading screen is the old one's objects (LoadingScreen toggles them)
-        /// mirrored onto a canvas by LoadingScreenMimics.</summary>
-        static void IntroScene(string level, string actName)
+        /// mirrored onto a canvas by LoadingScreenMimics. The camera shows it all (and the items carried in the inventory
+        /// look through it).</summary>
+        internal static void IntroScene(string level, string actName)
         {
+            MainCamera();
             Build.Root("IconPictureReferenceBank", typeof(IconPictureReferenceBank))
                 .GetComponent<IconPictureReferenceBank>().Icons = new List<Sprite>();
 

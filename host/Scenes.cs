@@ -7,6 +7,7 @@ namespace Host
         {
             MenuScenes.Register();
             LevelScene.Register();
+            LevelScene.RegisterNextLevel();
         }
     }
 }

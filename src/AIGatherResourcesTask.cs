@@ -199,8 +199,7 @@ public class AIGatherResourcesTask : AITaskBase
                 continue;
             }
             float d;
-            // Vector2 conversion drops z, so the distance uses x and y only.
-            d = Vector2.SqrMagnitude(list[i].transform.position - position);
+            d = Vector3.SqrMagnitude(list[i].transform.position - position);
 
             if (d < distance)
             {

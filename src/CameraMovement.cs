@@ -530,7 +530,7 @@ public class CameraMovement : MonoBehaviour
             ConstructionBars.Instance.UpdateHealthBars();
         }
 
-        // Keeps the last allowed position. Otherwise it tries undoing only x, then only y, then
+        // Keeps the last allowed position. Otherwise it tries undoing only x, then only z, then
         // falls back to the whole last position. lastPos changes only on an allowed position.
         if (cameraBoundaries.IsPositionAllowed(transform.position))
         {
@@ -547,7 +547,7 @@ public class CameraMovement : MonoBehaviour
             return;
         }
         optionalPos = transform.position;
-        optionalPos.y = lastPos.y;
+        optionalPos.z = lastPos.z;
         if (cameraBoundaries.IsPositionAllowed(optionalPos))
         {
             SetPosition(optionalPos, false);

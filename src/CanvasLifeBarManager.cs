@@ -132,12 +132,20 @@ public class CanvasLifeBarManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Bars are only ever added, never destroyed; extra ones are hidden, and once the mission is
-    /// won or lost every bar stays hidden.
+    /// Bars are only ever added, never destroyed, so every index UpdateLifeBar is given has one;
+    /// extra ones are hidden, and once the mission is won or lost every bar stays hidden.
     /// </summary>
     public void UpdateLifeBarCount(int count)
     {
         int currentCount = transform.childCount;
+
+        if (currentCount < count)
+        {
+            for(int i = 0; i < (count - currentCount); i++)
+            {
+                bars.Add( MakeNewLifeBar().GetComponent<CanvasLifeBar>() );
+            }
+        }
 
         // Deactivate healthbars
         if(MissionCompleted.Instance.WonOrLost == true)
@@ -151,14 +159,6 @@ public class CanvasLifeBarManager : MonoBehaviour
                 }
             }
             return;
-        }
-
-        if (currentCount < count)
-        {
-            for(int i = 0; i < (count - currentCount); i++)
-            {
-                bars.Add( MakeNewLifeBar().GetComponent<CanvasLifeBar>() );
-            }
         }
 
         for(int i = 0; i < transform.childCount; i++)

@@ -468,8 +468,8 @@ public class CanvasMinimap : MonoBehaviour
 			{
                 
                 // Transform mouse position to be relative to the minimap size and location
-                mousePos.x -= minimapArea.position.x / 2;
-                mousePos.y -= minimapArea.position.y / 2;
+                mousePos.x -= minimapArea.position.x;
+                mousePos.y -= minimapArea.position.y;
                 // Inverse x scale for correct values in the calculations
                 mousePos.x = minimapArea.width - mousePos.x;
                 mousePos.x -= minimapArea.width / 2;

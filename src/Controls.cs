@@ -177,8 +177,7 @@ public class Controls : MonoBehaviour
 		shiftkey = Input.GetKey((KeyCode)KeyCode.LeftShift) || Input.GetKey((KeyCode)KeyCode.RightShift);
 
 
-		// Only digits 0 to 8 are read; num[9] is never set here.
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < 10; i++)
 		{
 			num[i] = Input.GetKey(i.ToString());
 		}

@@ -1451,12 +1451,12 @@ public class HUDManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Number:
-	/// 0 = wep
-	/// 1 = head
+	/// Number (the slot of UnitGroup.equips):
+	/// 0 = shield
+	/// 1 = armour
 	/// 2 = trin
-	/// 3 = shield
-	/// 4 = armour
+	/// 3 = wep
+	/// 4 = head
 	/// 5 = trin 2
 	/// </summary>
 	/// <returns>The correct item image.</returns>
@@ -1466,15 +1466,15 @@ public class HUDManager : MonoBehaviour
 		switch(Index)
 		{
 		case 0:
-			return WeaponImage;
+			return ShieldImage;
 		case 1:
-			return HeadgearImage;
+			return ArmourImage;
 		case 2:
 			return Trinket1Image;
 		case 3:
-			return ShieldImage;
+			return WeaponImage;
 		case 4:
-			return ArmourImage;
+			return HeadgearImage;
 		case 5:
 			return Trinket2Image;
 		default:

@@ -19,10 +19,11 @@ public class ObjectiveTimer : EventBase {
 
 	void Update()
 	{
-		if (triggered = false) {
+		if (triggered == false) {
 			starttime = Time.time;
 		} else {
-			time = time - Time.time - starttime;
+			time = time - (Time.time - starttime);
+			starttime = Time.time;
 			minutes=(int)(time/60);
 
 			if(time>0)

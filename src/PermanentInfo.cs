@@ -124,12 +124,14 @@ public class PermanentInfo : MonoBehaviour
 
     /// <summary>
     /// Writes the progress for the current difficulty with level as the last unlocked level, and
-    /// the surviving groups of the level with their equipment.
+    /// the surviving groups of the level with their equipment. The inventory's items are kept for
+    /// the next level.
     /// </summary>
     public void SaveToFile(string level, UnitGroup[] units)
     {
         savedLevel = level;
         SaveUpgrades();
+        KeepInventoryItems();
 
         PPermanentSave save = new PPermanentSave();
         save.lastUnlockedLevel = level;

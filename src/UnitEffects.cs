@@ -30,10 +30,9 @@ public class UnitEffects : MonoBehaviour {
             durationRemaining -= (1) * Time.deltaTime;
         } else {
             targetUnit.effects.Remove(this);
-            // Gives back 1 per stack. ReduceArmor took effectValue once, so the two match only
-            // when effectValue is 1 and stacks is 1.
+            // Gives back what ReduceArmor took: effectValue per stack.
             if(effectType == EffectType.armorAcid) {
-                targetUnit.defense += (1 * stacks);
+                targetUnit.defense += (effectValue * stacks);
             }
             if (effectType == EffectType.maim) {
                 targetUnit.maimed = false;

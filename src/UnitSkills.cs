@@ -666,7 +666,7 @@ public class UnitSkills : MonoBehaviour
             enrageCloud.user = thisUnit;
 
             skill3Ready = false;
-            skill3CdTime = Time.time + skill2Cooldown;
+            skill3CdTime = Time.time + skill3Cooldown;
 
             thisUnit.ClearTasks();
 

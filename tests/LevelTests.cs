@@ -52,9 +52,10 @@ namespace Tests
             Assert.False(human.npc);
             Assert.NotNull(ai.AI);
             Assert.Equal(1, ai.index);
-            Assert.Equal(100, ai.minerals);
+            // Its start values (100 each, cap 20) and what its hut and income task have added since.
+            Assert.Equal(110, ai.minerals);
             Assert.Equal(100, ai.food);
-            Assert.Equal(20, ai.populationCap);
+            Assert.Equal(30, ai.populationCap);
             Assert.True(neutral.neutral && neutral.npc);
             Assert.Equal(1f, GameData.Instance.unitMaxAmounts[UnitGroupTypes.Avatar]);
 
@@ -63,8 +64,8 @@ namespace Tests
             Assert.Equal(10, human.populationCap);
             Assert.Equal(3, human.GetUnitGroups(UnitGroupTypes.Worker).Count);
             Assert.Single(human.GetUnitGroups(UnitGroupTypes.LegionnaireSquad));
-            Assert.Equal(6, human.GetUnits().Count);
-            Assert.Equal(2, ai.GetUnits().Count);
+            Assert.Equal(12, human.GetUnits().Count);
+            Assert.Equal(3, ai.GetUnits().Count);
 
             // The HUD shows the player's stock.
             Assert.Equal("0", HUDManager.Instance.MineralsText.text);

@@ -31,8 +31,8 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Enabled, not destroyed, on an active object.</summary>
-        internal bool Live => this != null && enabled && gameObject != null && gameObject.activeInHierarchy;
+        /// <summary>Enabled, not destroyed, on an active object of the scene (a prefab asset is not in the world).</summary>
+        internal bool Live => this != null && enabled && gameObject != null && !gameObject.isAsset && gameObject.activeInHierarchy;
 
         internal abstract bool Intersect(Pose3 pose, Vector3 o, Vector3 d, out float t, out Vector3 normal);
         internal abstract Vector3 Closest(Pose3 pose, Vector3 p);

@@ -1,0 +1,269 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The economy of map01 as the player runs it from the HUD: gathering (J9), building (J10), training (J11),
+    // research (J12) and the HUD's panels (J17); then the rules under them.
+    public class EconomyTests
+    {
+        const string Grid = "_Tech/HUD/HUDManager/ButtonGrid/Slot";
+        readonly List<string> errors = new List<string>();
+
+        void Collect(string text, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
+        }
+
+        /// <summary>Starts the scene with the script, collecting every error and exception logged meanwhile.</summary>
+        void Start(string scene, string[] script)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "economy-tests-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(data);
+            Application.logMessageReceived += Collect;
+            try { Host.Program.Start(scene, data, script, 20000); }
+            finally { Application.logMessageReceived -= Collect; }
+        }
+
+        /// <summary>map01 started directly, its start cutscene skipped.</summary>
+        void StartMap01() { Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }); }
+
+        /// <summary>map01 reached as a new game from the menu (so the progress kept between levels is there), its start
+        /// cutscene skipped.</summary>
+        void StartNewGame()
+        {
+            Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
+            Play("mouse 960 540", "wait 70", "press Space", "wait 10");
+            Assert.Equal("map01", Application.loadedLevelName);
+        }
+
+        void Play(params string[] script)
+        {
+            Application.logMessageReceived += Collect;
+            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
+            finally { Application.logMessageReceived -= Collect; }
+        }
+
+        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
+
+        static string MouseAt(Vector3 world)
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(world);
+            return "mouse " + (int)p.x + " " + (int)p.y;
+        }
+
+        /// <summary>A left click on the object at the world point.</summary>
+        static string[] Click(Vector3 world) { return new[] { MouseAt(world), "wait", "press Mouse0", "wait 3" }; }
+
+        static string[] Order(Vector3 world) { return new[] { MouseAt(world), "wait", "press Mouse1", "wait 3" }; }
+
+        static Unit Worker(float z) { return GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Worker && Mathf.Abs(u.transform.position.z - z) < 1); }
+
+        /// <summary>An object of the old GUI's panel T (the Interface objects the panel shows and hides).</summary>
+        static InterfaceObject Old<T>(string field) where T : Component { return (InterfaceObject)Host.Build.Get(Object.FindObjectOfType<T>(), field); }
+
+        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
+
+        // ---- J9: gather ------------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J9_AWorkerFishesACarrierBringsTheFishHomeAndAnotherMinesTheRockAway()
+        {
+            StartNewGame();
+            PlayerClass player = GameData.players[0];
+            TargetDetails pool = GameObject.Find("FishingSpot").GetComponent<TargetDetails>();
+            GameObject wall = GameObject.Find("MineWalls/WallBlock");
+            int wallNode = AStarMapGenerator.GetNodeByVector(Host.LevelScene.MineWallAt);
+            Assert.False(AStarMapGenerator.Nodes[wallNode].walkable);
+
+            Play(Click(Worker(28).transform.position + Vector3.up).Concat(Order(pool.transform.position)).ToArray());
+            Play("wait 30"); // (two clicks closer together would be a double click, selecting every worker)
+            Play(Click(Worker(20).transform.position + Vector3.up).Concat(Order(Host.LevelScene.MineWallAt + Vector3.up * 2)).Concat(new[] { "wait 1000" }).ToArray());
+
+            // Each fish caught is the player's: the stock, the HUD and the old GUI's counter show it.
+            Assert.True(player.food >= 5, "food " + player.food);
+            Assert.Equal(200 - pool.resourceAmount, (int)player.food);
+            Assert.Equal(player.food.ToString(), HUDManager.Instance.FoodText.text);
+            Assert.Equal(((int)player.food).ToString(), Old<ResourceGUI>("foodAmount").Text);
+            // A carrier from home took fish from the pile to the nearest of the hive and the worker den.
+            Assert.Contains(player.GetBuildings(), b => b.GetComponent<WorkerBuildingStacks>().resourceStackFood.resourcePiece > 0);
+
+            // The rock was cracked and cleared: its ground can be walked.
+            Assert.False(wall.activeSelf);
+            Assert.True(AStarMapGenerator.Nodes[wallNode].walkable);
+            NoErrors();
+        }
+
+        // ---- J10: build ------------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J10_ABarracksIsRefusedOnTheHivePlacedOnFreeGroundPaidBuiltAndRaisesTheCap()
+        {
+            StartMap01();
+            PlayerClass player = GameData.players[0];
+            player.AddMinerals(20);
+            Unit worker = Worker(28);
+            Play(Click(worker.transform.position + Vector3.up));
+            Assert.True(Old<BuildingConstructionGUI>("buildButton").Active);
+            Play("click " + Grid + "15/Button", "wait 2", "click " + Grid + "1/Button", "wait 40");
+            Assert.True(BuildingPlacement.placementModeActive);
+
+            // The hive's cells are taken: the barracks is not put there.
+            Play(Click(new Vector3(24, 0, 24)));
+            Assert.True(BuildingPlacement.placementModeActive);
+            Assert.Equal(20, player.minerals);
+            Assert.Empty(player.GetBuildings(BuildingTypes.Barracks));
+
+            Play(Click(new Vector3(10, 0, 44)));
+            Assert.False(BuildingPlacement.placementModeActive);
+            Assert.Equal(0, player.minerals);
+            Building barracks = Assert.Single(player.GetBuildings(BuildingTypes.Barracks));
+            Assert.False(barracks.FullyConstructed);
+
+            Play("wait 900");
+            Assert.True(barracks.FullyConstructed);
+            Assert.Equal(barracks.maxLife, barracks.Life);
+            Assert.Equal(15, player.populationCap);
+            Assert.False(worker.Frozen);
+            // Finished, it trains: selected, it offers its squads.
+            Play(Click(barracks.transform.position + new Vector3(0, 3, 2)));
+            Assert.Contains(UnitGroupTypes.LegionnaireSquad, UnitConstructionManager.Instance.GetCurrentlyBuildableUnits());
+            Assert.StartsWith("Legionnaire", HUDManager.Instance.ButtonGridButtonsTooltips[0].tooltipMessage);
+            NoErrors();
+        }
+
+        // ---- J11: train units (and issue 3: the player's counts as units are paid for, made and lost) -------------
+
+        [Fact]
+        public void J11_QueuedWorkersArePaidForAppearUpToTheCapAndALostOneIsUncounted()
+        {
+            StartMap01();
+            PlayerClass player = GameData.players[0];
+            player.AddFood(55, UnitTypes.Worker);
+            int groups = player.GetUnitGroups(UnitGroupTypes.Worker).Count, units = player.GetUnits().Count;
+
+            // Eleven clicks on the hive's worker button: ten are paid for and queued, the eleventh finds the cap full.
+            var clicks = new List<string>(Click(new Vector3(24, 2, 24)));
+            for (int i = 0; i < 11; i++) clicks.AddRange(new[] { "click " + Grid + "0/Button", "wait" });
+            Play(clicks.ToArray());
+            Assert.Equal(5, player.food);
+            Assert.Equal(10, player.population);
+            Assert.Equal(10, player.unitQueue[(int)UnitGroupTypes.Worker]);
+            Assert.Equal("10 / 10", HUDManager.Instance.PopulationText.text);
+            Assert.True(Old<UnitConstructionGUI>("workerButton").Active);
+
+            // The first is made at the hive's spawning point and walks to its rally point.
+            Play("wait 190");
+            Assert.Equal(groups + 1, player.GetUnitGroups(UnitGroupTypes.Worker).Count);
+            Assert.Equal(units + 1, player.GetUnits().Count);
+            Assert.Equal(9, player.unitQueue[(int)UnitGroupTypes.Worker]);
+            Assert.Equal(10, player.population);
+            Assert.True(Object.FindObjectOfType<GUIBar>().Value > 0);
+
+            // Selected and deleted, it is gone from the player's units, groups and population.
+            UnitGroup made = player.GetUnitGroups(UnitGroupTypes.Worker).Last();
+            Unit madeWorker = made.Units[0];
+            Play(Click(madeWorker.transform.position + Vector3.up).Concat(new[] { "press Delete", "wait 5" }).ToArray());
+            Assert.Equal(9, player.population);
+            Assert.DoesNotContain(madeWorker, player.GetUnits());
+            Assert.DoesNotContain(made, player.GetUnitGroups());
+            Assert.Equal(units, player.GetUnits().Count);
+            NoErrors();
+        }
+
+        // ---- J12: research ---------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J12_AnAttackUpgradeResearchedAtTheWorkerDenIsPaidAndRaisesTheInsectoidsAttack()
+        {
+            StartNewGame();
+            PlayerClass player = GameData.players[0];
+            player.AddDna(250);
+            Unit worker = player.GetUnits().First(u => u.UnitType == UnitTypes.Worker);
+            Unit leader = player.GetUnitGroups(UnitGroupTypes.LegionnaireSquad)[0].Units[0];
+            float workerDamage = worker.Damage, leaderDamage = leader.Damage;
+            Building den = player.GetBuildings(BuildingTypes.Worker_Den)[0];
+
+            Play(Click(den.transform.position + Vector3.up * 2));
+            Assert.StartsWith("Attack Upgrade Level 1", HUDManager.Instance.ButtonGridButtonsTooltips[0].tooltipMessage);
+            Assert.True(Old<UpgradesGUI>("attackUpButton").Active);
+            Play("click " + Grid + "0/Button", "wait 5");
+            Assert.Equal(0, player.dna);
+            Assert.Equal("Attack Upgrade", HUDManager.Instance.InProgressUnitNameText.text);
+
+            Play("wait 3620");
+            Assert.Empty(den.upgradesList);
+            Assert.Equal(1, UpgradeButtons.Instance.currentAttackLvl);
+            Assert.Equal(1, PermanentInfo.instance.currentAttackLvl);
+            Assert.Equal(workerDamage + 1, worker.Damage);
+            Assert.Equal(leaderDamage + 1, leader.Damage);
+            NoErrors();
+        }
+
+        // ---- J17: HUD --------------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J17_ThePanelsShowTheHivesQueueAButtonsTooltipAndAHurtWorkersLife()
+        {
+            StartMap01();
+            PlayerClass player = GameData.players[0];
+            player.AddFood(10, UnitTypes.Worker);
+            HUDManager hud = HUDManager.Instance;
+
+            Play(Click(new Vector3(24, 2, 24)));
+            Assert.True(hud.BuildingInfo.activeSelf);
+            Assert.Equal("Hive", hud.BuildingName.text);
+            Assert.Equal("200 / 200", hud.BuildingHealthText.text);
+            Assert.Equal("200/200", ((InterfaceObject)Host.Build.Get(MiddleInformationGUI.Instance, "hiveObjectHealthText")).Text);
+
+            // Two workers queued: the panel names the first, shows both icons and its progress; a bar over the hive too.
+            Play("click " + Grid + "0/Button", "wait 2", "click " + Grid + "0/Button", "wait 90");
+            Assert.Equal("Worker", hud.InProgressUnitNameText.text);
+            Assert.Equal(new[] { true, true, false, false }, hud.queueImages.Select(q => q.image.gameObject.activeSelf));
+            Assert.InRange(hud.BuildProgressFill.fillAmount, 0.4f, 0.6f);
+            Transform bar = GameObject.Find("_Tech/HUD/ConstructionBars").transform.GetChild(0);
+            Assert.True(bar.gameObject.activeSelf);
+            Assert.Equal(4, Enumerable.Range(0, 8).Count(i => bar.GetChild(0).GetChild(i).gameObject.activeSelf));
+            // The pointer rests on the button just clicked: the tooltip shows its text.
+            Assert.StartsWith("Worker", TooltipObjectScript.Instance.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
+
+            // A worker sent against the lizardmen: its life drops in the panel and in the bar over it.
+            Unit worker = Worker(28);
+            Unit lizardman = GameData.players[1].GetUnits().First(u => u.UnitType == UnitTypes.Lizardman_Axe);
+            Play(Click(worker.transform.position + Vector3.up).Concat(Order(lizardman.transform.position + Vector3.up)).Concat(new[] { "wait 600" }).ToArray());
+            Assert.True(Old<UnitCommandsGUI>("stopButton").Active);
+            Assert.InRange(worker.Life, 1, 19);
+            Assert.Equal(Mathf.Round(worker.Life) + " / 20", hud.UnitLifeText.text);
+            HealthBarGUI lifeBar = Assert.Single(HealthBars.Instance.healthBars);
+            Assert.Same(worker.Group, lifeBar.group);
+            CanvasLifeBar canvasBar = GameObject.Find("_Tech/HUD/LifeBars").transform.GetChild(0).GetComponent<CanvasLifeBar>();
+            Assert.True(canvasBar.gameObject.activeSelf);
+            Assert.Equal(worker.Life / 20, canvasBar.Bar.FillAmount, 3);
+            NoErrors();
+        }
+
+        // ---- the rules under them ----------------------------------------------------------------------------------
+
+        /// <summary>Once the mission is won every life bar stays hidden, and one shown after that (the selected hive's)
+        /// still gets its bar drawn.</summary>
+        [Fact]
+        public void LifeBarsStayHiddenAfterVictoryWithoutFailing()
+        {
+            StartNewGame();
+            GameData.players[0].AddFood(10, UnitTypes.None);
+            Play("wait 10");
+            Assert.True(MissionCompleted.Instance.WonOrLost);
+
+            Play(Click(new Vector3(24, 2, 24)).Concat(new[] { "wait 5" }).ToArray());
+            Assert.Single(HealthBars.Instance.healthBars);
+            Transform bars = GameObject.Find("_Tech/HUD/LifeBars").transform;
+            Assert.Equal(1, bars.childCount);
+            Assert.False(bars.GetChild(0).gameObject.activeSelf);
+            NoErrors();
+        }
+    }
+}

@@ -1,0 +1,288 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // map01's scripted events, cutscenes, achievements, cheats, sounds and screenshot (J18, J19, J24-J27), started
+    // from the host and played through the input script.
+    public class EventsTests
+    {
+        readonly List<string> errors = new List<string>();
+        string data;
+
+        void Collect(string text, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
+        }
+
+        /// <summary>Starts the scene with the script, collecting every error and exception logged meanwhile.</summary>
+        void Start(string scene, string[] script, int frames = 20000, string options = null)
+        {
+            data = Path.Combine(Path.GetTempPath(), "events-tests-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(data);
+            if (options != null) File.WriteAllText(Path.Combine(data, "options.ini"), options);
+            Application.logMessageReceived += Collect;
+            try { Host.Program.Start(scene, data, script, frames); }
+            finally { Application.logMessageReceived -= Collect; }
+        }
+
+        /// <summary>Goes on playing with more input.</summary>
+        void Play(params string[] script)
+        {
+            Application.logMessageReceived += Collect;
+            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
+            finally { Application.logMessageReceived -= Collect; }
+        }
+
+        static string MouseAt(Vector3 world)
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(world);
+            return "mouse " + (int)p.x + " " + (int)p.y;
+        }
+
+        /// <summary>Types a word as the keyboard does: a key a frame.</summary>
+        static string[] TypeWord(string word)
+        {
+            return word.SelectMany(c => new[] { "press " + char.ToUpperInvariant(c), "wait" }).ToArray();
+        }
+
+        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
+
+        static Cutscene StartCutscene => GameObject.Find("_Cutscenes/StartCutscene").GetComponent<Cutscene>();
+
+        /// <summary>Starts map01 and skips its start cutscene with the skip key.</summary>
+        void StartLevelSkippingIntro()
+        {
+            Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" });
+        }
+
+        /// <summary>Starts a new game from the main menu (host/scripts/newgame.txt) and skips map01's start cutscene.</summary>
+        void StartNewGameSkippingIntro()
+        {
+            Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
+            Assert.Equal("map01", Application.loadedLevelName);
+            Play("wait 70", "press Space", "wait 10");
+        }
+
+        /// <summary>Selects the legionnaire squad with a click and sends it to the spot with a right click.</summary>
+        void SendLegionnairesTo(Vector3 spot, int frames)
+        {
+            Unit legionnaire = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Legionnaire);
+            Play(MouseAt(legionnaire.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
+            Assert.Contains(legionnaire, UnitSelection.selectedUnits);
+            Play(MouseAt(spot), "wait", "press Mouse1", "wait " + frames);
+        }
+
+        // ---- J18: scripted level events ------------------------------------------------------------------------
+
+        [Fact]
+        public void J18_APlateOpensTheGateAndATimedTriggerBringsAWave()
+        {
+            StartLevelSkippingIntro();
+            GameObject gate = GameObject.Find("Gate");
+            var block = gate.GetComponent<AStarObstacle>();
+            Assert.NotEmpty(block.nodes);
+            Assert.All(block.nodes, n => Assert.False(AStarMapGenerator.Nodes[n].walkable));
+
+            SendLegionnairesTo(Host.LevelScene.PlateAt, 400);
+
+            Assert.True(GameObject.Find("PressurePlate").GetComponent<PressurePlateCondition>().IsOk());
+            // The gate opened: its handle shows, its Open clip plays, its dust rose and the nodes it blocked are free.
+            Assert.True(gate.transform.Find("Handle").gameObject.activeSelf);
+            Assert.Equal(AnimationTypes.Open, gate.GetComponent<AnimationHandler>().CurrentlyPlayingType);
+            Assert.False(gate.GetComponent<Door>().DoorPositionBottom);
+            Assert.All(block.nodes, n => Assert.True(AStarMapGenerator.Nodes[n].walkable));
+            Assert.True(GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>().IsPlaying);
+
+            // The wave: twenty seconds after the start cutscene was seen, two raiders of the computer player.
+            Play("wait 1200");
+            List<Unit> raiders = GameData.players[1].GetUnits().Where(u => u.name.StartsWith("lizardman_raider")).ToList();
+            Assert.Equal(2, raiders.Count);
+            Assert.All(raiders, r => Assert.True(Vector3.Distance(r.transform.position, new Vector3(105, 0, 100)) < 4));
+            NoErrors();
+        }
+
+        // ---- J19: cutscenes and dialog -------------------------------------------------------------------------
+
+        [Fact]
+        public void J19_TheIntroIsSkippedAndTheGateCutscenePlaysItsKeyframesInOrder()
+        {
+            // The skip key ends the start cutscene at once: hidden, its line cleared, counted as seen.
+            Start("map01", new[] { "mouse 960 540", "wait 100" });
+            Cutscene intro = StartCutscene;
+            Assert.True(intro.IsPlaying);
+            Assert.Contains("The hive is awake", SpeakerPortraitManager.Instance.speakerText.text);
+            Play("press Space", "wait 5");
+            Assert.False(intro.gameObject.activeSelf);
+            Assert.True(intro.skipped);
+            Assert.Equal("", SpeakerPortraitManager.Instance.speakerText.text);
+            Assert.Equal(1, SaveMenu.instance.seenCutscenesAmount);
+
+            // The gate cutscene, watched frame by frame.
+            var cutscene = GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>();
+            Transform camera = Camera.main.transform, view = cutscene.transform.Find("GateView"), home = cutscene.transform.Find("CameraHome");
+            InterfaceObject hud = GameObject.Find("_Tech/GUI/Background").GetComponent<InterfaceObject>();
+            SendLegionnairesTo(Host.LevelScene.PlateAt, 0);
+            var order = new List<string>();
+            void Mark(string what, bool now) { if (now && !order.Contains(what)) order.Add(what); }
+            for (int frame = 0; frame < 2000 && !(order.Contains("started") && !cutscene.IsPlaying); frame++)
+            {
+                Play("wait");
+                Mark("started", cutscene.IsPlaying);
+                Mark("control off", !UnitSelection.Instance.allowUserInteraction);
+                Mark("hud out", hud.Color.a < 0.01f);
+                Mark("camera at gate", Vector3.Distance(camera.position, view.position) < 0.1f);
+                Mark("line 1", SpeakerPortraitManager.Instance.speakerText.text.Contains("The old gate is open, my queen."));
+                Mark("line 2", SpeakerPortraitManager.Instance.speakerText.text.Contains("Something stirs in the shrine beyond."));
+                Mark("camera home", order.Contains("camera at gate") && Vector3.Distance(camera.position, home.position) < 0.1f);
+                Mark("hud in", order.Contains("hud out") && hud.Color.a > 0.99f);
+                Mark("control on", order.Contains("control off") && UnitSelection.Instance.allowUserInteraction);
+            }
+            Assert.Equal(new[] { "started", "control off", "hud out", "camera at gate", "line 1", "line 2", "camera home", "hud in", "control on" }, order);
+            Assert.False(cutscene.IsPlaying);
+            Assert.Equal(1, cutscene.PlayedCount);
+            Assert.Equal(2, SaveMenu.instance.seenCutscenesAmount);
+            // The listener muted for the sting is heard again.
+            Assert.Equal(Options.instance.volume, AudioListener.volume);
+            NoErrors();
+        }
+
+        // ---- J24: achievements and stats ---------------------------------------------------------------------
+
+        [Fact]
+        public void J24_SkippingTheAdvisorAndTheGateCutsceneRaiseStatsAndUnlockAnAchievementOnSteam()
+        {
+            // A new game from the menu (the Steam stats live on the object kept over scene loads).
+            StartNewGameSkippingIntro();
+            SendLegionnairesTo(Host.LevelScene.PlateAt, 900);
+            Assert.Equal(1, GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>().PlayedCount);
+            Play("wait 5");
+
+            string[] stored = File.ReadAllLines(Path.Combine(data, "steam_stats.txt"));
+            Assert.Contains("achievement\tA_ORB\t1", stored);
+            Assert.Contains("int\tadvisor\t1", stored);
+            Assert.DoesNotContain("achievement\tA_SKIP_ADVISOR\t1", stored);
+            NoErrors();
+        }
+
+        // ---- J25: cheats ---------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J25_TypedCheatsGiveResourcesExperienceClearFogAndWin()
+        {
+            StartNewGameSkippingIntro();
+            PlayerClass player = GameData.players[0];
+            float food = player.food, minerals = player.minerals, dna = player.dna;
+            Play(TypeWord("moneytree"));
+            Assert.Equal((food + 300, minerals + 300, dna + 300), (player.food, player.minerals, player.dna));
+
+            // Experience for the selected squad: the HUD shows it.
+            Unit legionnaire = player.GetUnits().First(u => u.UnitType == UnitTypes.Legionnaire);
+            Play("wait 60");
+            Play(MouseAt(legionnaire.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
+            Assert.Contains(legionnaire.Group, UnitSelection.selectedGroups);
+            Play(TypeWord("empower"));
+            Play("wait 2");
+            Assert.Equal(5000, legionnaire.Group.ExpAmount);
+            Assert.Equal("5000 / " + LevelupManager.Instance.xpRequirement, HUDManager.Instance.UnitExpText.text);
+
+            // A wrong letter between keys is passed over; a pause of a second forgets the letters typed.
+            Play(TypeWord("eyes").Concat(new[] { "wait 70" }).Concat(TypeWord("open")).ToArray());
+            Assert.False(FogOfWarGenerator.Instance.fogOfWarDisabled);
+            Play(TypeWord("eyeszopen"));
+            Assert.True(FogOfWarGenerator.Instance.fogOfWarDisabled && FogOfWarGenerator.Instance.showAllUnits);
+
+            Play(TypeWord("kudos"));
+            Assert.True(MissionCompleted.Instance.WonOrLost);
+            NoErrors();
+        }
+
+        // ---- J26: sound and music ------------------------------------------------------------------------------
+
+        [Fact]
+        public void J26_GatheringTheGateTheShrineAndItsTorchPlayTheirClipsAtTheOptionsVolumes()
+        {
+            Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }, options: "volume=0.8\nmusicvolume=0.5\nunitvolume=0.5\nadvisorvolume=1\n");
+            Assert.Equal(0.8f, AudioListener.volume);
+            Assert.Equal(0.5f, AudioDatabase.Instance.masterVolume);
+
+            // A worker mining the vein: its spot plays one of its mining clips.
+            Unit worker = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Worker);
+            Play(MouseAt(worker.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
+            Play(MouseAt(GameObject.Find("MineralVein").transform.position), "wait", "press Mouse1", "wait 600");
+            GatherSound mining = GameObject.Find("MineralVein").GetComponent<GatherSound>();
+            Assert.True(GameData.players[0].minerals > 0);
+            Assert.StartsWith("Mining", mining.source.clip.name);
+
+            // Through the gate (its cutscene speaks at the advisor volume) to the shrine: the music changes, the shrine
+            // plays the lizardman's clip from the audio database and its torch the blessing, each at its options volume.
+            SendLegionnairesTo(Host.LevelScene.PlateAt, 900);
+            Assert.Equal(0.8f, DialogAudio.instance.GetComponent<AudioSource>().volume, 3);
+            Assert.Equal(0.8f, AudioListener.volume);
+            SendLegionnairesTo(Host.LevelScene.ShrineAreaAt, 400);
+            AudioSource music = Camera.main.GetComponent<AudioSource>();
+            Assert.Equal("Shrine", music.clip.name);
+            Assert.True(music.isPlaying);
+            Assert.Equal(0.5f * 0.8f, music.volume, 3);
+            GameObject shrine = GameObject.Find("Shrine");
+            Assert.NotNull(shrine);
+            AudioSource shrineSound = shrine.GetComponent<AudioSource>();
+            ADTypeList lizardman = AudioDatabase.Instance.baseLists[0].subTypeList[0].typeList[(int)UnitTypes.Lizardman_Axe];
+            Assert.Same(lizardman.audioClipList[0], shrineSound.clip);
+            Assert.Equal(0.8f * 0.5f, shrineSound.volume, 3);
+
+            // The torch there, lit with a click, sounds the blessing at the music volume.
+            var torch = GameObject.Find("ShrineTorch").GetComponent<TorchNew>();
+            Play(MouseAt(Host.LevelScene.ShrineTorchAt + Vector3.up), "wait", "press Mouse0", "wait 3");
+            Assert.True(torch.FireOn);
+            AudioSource blessing = torch.transform.Find("Blessing").GetComponent<AudioSource>();
+            Assert.True(blessing.isPlaying);
+            Assert.Equal(0.5f * 0.8f, blessing.volume, 3);
+            NoErrors();
+        }
+
+        // ---- J27: screenshot ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void J27_AltPWritesAPngUnderScreenshots()
+        {
+            Start("map01", new[] { "mouse 960 540", "wait 5", "down LeftAlt", "wait", "press P", "wait", "up LeftAlt", "wait" });
+            string[] shots = Directory.GetFiles(Path.Combine(data, "Screenshots"), "screen_3840x2160_*.png");
+            Assert.Single(shots);
+            byte[] png = File.ReadAllBytes(shots[0]);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
+            NoErrors();
+        }
+
+        // ---- the rules they rest on -----------------------------------------------------------------------------
+
+        [Fact]
+        public void KFStopAllAudio_StopsEverySourceSoundingWhenItRuns()
+        {
+            Start("map01", new[] { "wait 5" });
+            AudioClip clip = Resources.Load<AudioClip>("Audio/Music/Shrine");
+            AudioSource music = Camera.main.GetComponent<AudioSource>();
+            music.clip = clip;
+            music.loop = true;
+            music.Play();
+            AudioSource gate = GameObject.Find("Gate").GetComponent<AudioSource>();
+            gate.PlayOneShot(clip);
+
+            var go = new GameObject("Silence", typeof(Cutscene), typeof(KFStopAllAudio));
+            var cutscene = go.GetComponent<Cutscene>();
+            cutscene.keyframes = new List<CutsceneKeyframe> { go.GetComponent<KFStopAllAudio>() };
+            cutscene.Play();
+            Play("wait 2");
+            Assert.Equal(1, cutscene.PlayedCount);
+            Assert.False(music.isPlaying);
+            Assert.False(gate.isPlaying);
+            NoErrors();
+        }
+
+        /// <summary>The repository's folder (this file is in its tests/).</summary>
+        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
+    }
+}
