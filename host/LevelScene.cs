@@ -156,6 +156,8 @@ namespace Host
             EconomyContent(tech);
             ProgressContent(tech);
             EventsContent(tech);
+            Events2Content(tech);
+            ExtraContent(tech);
 
             // What the serializer gives every script of the scene.
             foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
@@ -167,6 +169,8 @@ namespace Host
         static partial void EconomyContent(GameObject tech);
         static partial void ProgressContent(GameObject tech);
         static partial void EventsContent(GameObject tech);
+        static partial void Events2Content(GameObject tech);
+        static partial void ExtraContent(GameObject tech);
 
         static GameObject MainCamera()
         {
@@ -300,7 +304,9 @@ namespace Host
             AudioDatabaseObject(tech);
             Build.Child(tech, "MouseRay", typeof(MouseRay));
             Build.Child(tech, "Controls", typeof(Controls));
-            Build.Child(tech, "UIButtonSounds", typeof(UIButtonSounds));
+            var buttonSounds = Build.Child(tech, "UIButtonSounds", typeof(UIButtonSounds)).GetComponent<UIButtonSounds>();
+            Build.Set(buttonSounds, "buildUnitSound", new[] { Art<AudioClip>("Audio/UI/BuildUnit") });
+            Build.Set(buttonSounds, "buildBuildingSound", new[] { Art<AudioClip>("Audio/UI/BuildBuilding") });
             Build.Child(tech, "UpgradeButtons", typeof(UpgradeButtons));
             Build.Child(tech, "LevelupManager", typeof(LevelupManager));
             Build.Child(tech, "EquipsInventory", typeof(EquipsInventory));

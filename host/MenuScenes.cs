@@ -16,6 +16,7 @@ namespace Host
     {
         public const string PermanentObjectPrefab = "Prefabs/PermanentObject";
         public const string SaveButtonPrefab = "Prefabs/UI/SaveGameButton";
+        public const string InterfaceRendererPrefab = "Prefabs/UI/InterfaceRenderer";
         public const string FirstLevel = "map01";
 
         /// <summary>Registers the menu scenes in build order (src/MainMenu.cs loads build index 1 after its
@@ -32,6 +33,7 @@ namespace Host
             Resources.RegisterPrefab(PermanentObjectPrefab, PermanentObject);
             Resources.RegisterPrefab("Prefabs/aoeCircle", AoeCircle);
             Resources.RegisterPrefab(SaveButtonPrefab, SaveButton);
+            Resources.RegisterPrefab(InterfaceRendererPrefab, InterfaceRendererTemplate);
         }
 
         // ---- prefabs ---------------------------------------------------------------------------------------
@@ -52,6 +54,15 @@ namespace Host
             GameObject circle = new GameObject("aoeCircle", typeof(AoeCircle));
             Build.Child(circle, "Projector", typeof(Projector)).GetComponent<Projector>().enabled = false;
             return circle;
+        }
+
+        /// <summary>An Interface's interfaceRendererGameObject, the template of the renderer it makes for each atlas:
+        /// its atlas is the blank one the engine gives a serialized field until the Interface sets its own.</summary>
+        static GameObject InterfaceRendererTemplate()
+        {
+            GameObject go = new GameObject("InterfaceRenderer", typeof(InterfaceRenderer));
+            go.GetComponent<InterfaceRenderer>().atlas = new Atlas { name = "", sprites = new List<AtlasSprite>() };
+            return go;
         }
 
         // ---- CanvasMainMenu: the menu the game starts in --------------------------------------------------------
@@ -245,17 +256,34 @@ namespace Host
             Build.Root("IconPictureReferenceBank", typeof(IconPictureReferenceBank))
                 .GetComponent<IconPictureReferenceBank>().Icons = new List<Sprite>();
 
-            // The old loading screen: background, act name, tip, "press any key" and the progress bar.
+            // The old loading screen, an Interface seen by the UI camera whose texts use the menu font: background,
+            // act name, the tip (LoadingScreenTip picks it from its list and changes it), "press any key" and the bar.
+            GameObject uiCamera = Build.Root("UICamera", typeof(Camera));
+            uiCamera.tag = "UICamera";
+            uiCamera.GetComponent<Camera>().orthographic = true;
             GameObject old = Build.Root("LoadingScreenInterface");
-            InterfaceObject background = Build.Child(old, "LoadingBackground", typeof(InterfaceObject)).GetComponent<InterfaceObject>();
+            Interface gui = old.AddComponent<Interface>();
+            gui.atlas.Add(AtlasReader.GetAtlas(MenuFontAtlas));
+            gui.interfaceRendererGameObject = Resources.Load<GameObject>(InterfaceRendererPrefab);
+            InterfaceObject OldObject(string name, InterfaceType type)
+            {
+                var o = Build.Child(old, name, typeof(InterfaceObject)).GetComponent<InterfaceObject>();
+                o.name = name;
+                o.Type = type;
+                if (type == InterfaceType.Text) o.AtlasName = gui.atlas[0].name;
+                o.mInterface = gui;
+                gui.interfaceObjects.Add(o);
+                return o;
+            }
+            InterfaceObject background = OldObject("LoadingBackground", InterfaceType.One);
             background.SpriteName = "loadingScreen01";
-            InterfaceObject mapName = Build.Child(old, "MapName", typeof(InterfaceObject)).GetComponent<InterfaceObject>();
+            InterfaceObject mapName = OldObject("MapName", InterfaceType.Text);
             mapName.Text = actName;
-            InterfaceObject tips = Build.Child(old, "Tips", typeof(InterfaceObject)).GetComponent<InterfaceObject>();
-            tips.Text = "Tip: You can move the camera with WASD";
-            InterfaceObject anyKey = Build.Child(old, "AnyKey", typeof(InterfaceObject)).GetComponent<InterfaceObject>();
+            InterfaceObject tips = OldObject("Tips", InterfaceType.Text);
+            tips.gameObject.AddComponent<LoadingScreenTip>().teksti = tips;
+            InterfaceObject anyKey = OldObject("AnyKey", InterfaceType.Text);
             anyKey.Text = "Press any key to continue";
-            InterfaceObject bar = Build.Child(old, "ProgressBar", typeof(InterfaceObject)).GetComponent<InterfaceObject>();
+            InterfaceObject bar = OldObject("ProgressBar", InterfaceType.One);
 
             var loading = Build.Root("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
             Build.Set(loading, "levelName", level);
@@ -325,15 +353,30 @@ namespace Host
             text.creditSpeed = 40f;
             text.creditSkin = Resources.Load<GUISkin>("GUI/CreditSkin");
             text.Logo = Resources.Load<Texture>("GUI/Logo");
+            // The game is done: its difficulty's and the story's last achievements.
+            Build.Root("AwardDifficultyAchi", typeof(AwardDifficultyAchi));
         }
 
-        // ---- MainMenu: the old menu, its choices are objects clicked in the world -------------------------------
+        // ---- MainMenu: the old menu, a column of text labels and objects clicked in the world ------------------
 
         static void MainMenu()
         {
-            GameDataObject();
+            GameData gameData = GameDataObject().GetComponent<GameData>();
             GameObject camera = MainCamera();
             camera.transform.position = new Vector3(0, 0, -10);
+            // Orthographic: the text menu reads the mouse as a world point (Controls.mouse) against its labels.
+            camera.GetComponent<Camera>().orthographic = true;
+            Build.Root("Controls", typeof(Controls));
+
+            // The text menu: MainMenu lays its labels out with the font of its own UIManager (GameData's font
+            // manager too), hit-tests them with Controls.mouse and fades its music in and out (from silence).
+            GameObject textMenu = Build.Root("TextMenu", typeof(MainMenu), typeof(AudioSource));
+            UIManager font = FontManager(textMenu.GetComponent<UIManager>());
+            gameData.fontManagerInHierarchy = font;
+            gameData.uiManagerInHierarchy = font;
+            AudioSource music = textMenu.GetComponent<AudioSource>();
+            music.clip = Resources.Load<AudioClip>("Audio/Music/MainMenu");
+            music.volume = 0f;
 
             // "Play": shows the loading object and loads its level through itself (a LoadingScreen).
             GameObject loadingObject = Build.Off(Build.Root("Loading"));
@@ -355,6 +398,19 @@ namespace Host
             go.transform.position = new Vector3(0, y, 0);
             go.GetComponent<BoxCollider>().size = new Vector3(4, 1, 1);
             return go;
+        }
+
+        /// <summary>The menu font: the atlas the old GUI's atlas tool wrote (Resources/Atlas/Data/MenuFont.xml), read
+        /// back with AtlasReader as the inspector held it; the texture is blank art of the atlas's size.</summary>
+        const string MenuFontAtlas = "MenuFont";
+
+        static UIManager FontManager(UIManager font)
+        {
+            Atlas atlas = AtlasReader.GetAtlas(MenuFontAtlas);
+            font.isFontManager = true;
+            font.sprites = atlas.sprites;
+            font.atlasTexture = new Texture2D((int)atlas.width, (int)atlas.height);
+            return font;
         }
 
         static string SceneName() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }

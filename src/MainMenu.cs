@@ -32,9 +32,8 @@ public class MainMenu : MonoBehaviour
     {
         
         // Labels are hit-tested as boxes extending from position.x by width, and downward from
-        // position.y by one font row height. texts[0] is the first label added in StartMainMenu,
-        // which is "Continue", not "New Game".
-        if (Input.GetMouseButtonUp(0)&& texts[0].position.x < Controls.mouse.x && texts[0].position.x + texts[0].width > Controls.mouse.x && texts[0].position.y > Controls.mouse.y && texts[0].position.y - fontManager.rowHeight < Controls.mouse.y)
+        // position.y by one font row height.
+        if (Input.GetMouseButtonUp(0)&& texts[1].position.x < Controls.mouse.x && texts[1].position.x + texts[1].width > Controls.mouse.x && texts[1].position.y > Controls.mouse.y && texts[1].position.y - fontManager.rowHeight < Controls.mouse.y)
         {
             Debug.Log("New Game");
 			clicked = true;
@@ -43,7 +42,7 @@ public class MainMenu : MonoBehaviour
 			// fade-out coroutine and the volume drops faster.
 			StartCoroutine (Change_Level ());
         }
-        if (Input.GetMouseButtonUp(0) && texts[1].position.x < Controls.mouse.x && texts[1].position.x + texts[1].width > Controls.mouse.x && texts[1].position.y > Controls.mouse.y && texts[1].position.y - fontManager.rowHeight < Controls.mouse.y)
+        if (Input.GetMouseButtonUp(0) && texts[0].position.x < Controls.mouse.x && texts[0].position.x + texts[0].width > Controls.mouse.x && texts[0].position.y > Controls.mouse.y && texts[0].position.y - fontManager.rowHeight < Controls.mouse.y)
         {
             Debug.Log("Continue");
 			clicked = true;

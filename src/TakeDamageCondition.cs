@@ -15,12 +15,11 @@ public class TakeDamageCondition : EventConditionBase
 	
 
     /// <summary>
-    /// True while the unit's life equals its starting value, so it stops holding once the life
-    /// changes.
+    /// True while the unit's life differs from its starting value (it has been hurt).
     /// </summary>
     public override bool IsOk()
     {
-        if (unit.Life == StartLife){
+        if (unit.Life != StartLife){
             return true;
         }
         return false;
