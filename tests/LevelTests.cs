@@ -64,7 +64,7 @@ namespace Tests
             Assert.Equal(10, human.populationCap);
             Assert.Equal(3, human.GetUnitGroups(UnitGroupTypes.Worker).Count);
             Assert.Single(human.GetUnitGroups(UnitGroupTypes.LegionnaireSquad));
-            Assert.Equal(12, human.GetUnits().Count);
+            Assert.Equal(13, human.GetUnits().Count);
             Assert.Equal(3, ai.GetUnits().Count);
 
             // The HUD shows the player's stock.
