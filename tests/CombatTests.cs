@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Host;
 using UnityEngine.UI;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -14,41 +14,13 @@ namespace Tests
     {
         readonly List<string> errors = new List<string>();
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text + "\n" + stack);
-        }
+        void Start(int frames, params string[] script) { GameRun.Start(errors, "map01", NewDataDir("combat-tests-"), script, frames, stack: true); }
 
-        void Start(int frames, params string[] script)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "combat-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start("map01", data, script, frames); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script, 100000, stack: true); }
 
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(100000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Frames(int n) { Collect(errors, () => EngineLoop.Run(n), stack: true); }
 
-        void Frames(int n)
-        {
-            Application.logMessageReceived += Collect;
-            try { EngineLoop.Run(n); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
-
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
+        bool RunUntil(System.Func<bool> done, int max) { return GameRun.RunUntil(errors, done, max, stack: true); }
 
         static List<Unit> Units(int player, UnitTypes type) { return GameData.players[player].GetUnits().Where(u => u.UnitType == type).ToList(); }
 
@@ -62,15 +34,6 @@ namespace Tests
             Assert.Contains(unit, UnitSelection.selectedUnits);
             // (The pointer goes back to the middle: at or past the screen's edge it would scroll the camera.)
             Play(MouseAt(target + Vector3.up), "wait", "press Mouse1", "wait 2", "mouse 960 540", "wait");
-        }
-
-        /// <summary>Runs frames until the condition holds (at most max), returning whether it did.</summary>
-        bool RunUntil(System.Func<bool> done, int max)
-        {
-            Application.logMessageReceived += Collect;
-            try { for (int i = 0; i < max && !done(); i++) EngineLoop.Step(); }
-            finally { Application.logMessageReceived -= Collect; }
-            return done();
         }
 
         static string Key(int code) { return ((KeyCode)code).ToString(); }
@@ -108,7 +71,7 @@ namespace Tests
             Assert.True(landed > 0 && flying.Count == 0, landed + " shots landed, " + flying.Count + " still flying");
             // Each shot, on reaching its target, took the hunter's damage (3, no defence) and removed itself.
             Assert.Equal(lifeBefore - 3 * landed, lizards.Sum(l => l.Life));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -140,7 +103,7 @@ namespace Tests
                 Assert.Null(lizard.GetComponent<Collider>());
                 Assert.False(lizard.Selectable);
             }
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -159,7 +122,7 @@ namespace Tests
             // The tower's shot takes its damage (3, no defence) and counts as the turret's.
             Assert.Equal(life - 3, lizard.Life);
             Assert.Equal(3f, GameData.Instance.turretDmg);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J15 level-up -----------------------------------------------------------------------------------------
@@ -193,7 +156,7 @@ namespace Tests
             Assert.Equal("Level 2", HUDManager.Instance.UnitLevelText.text);
             Assert.Equal("0 / 100", HUDManager.Instance.UnitExpText.text);
             Assert.Equal("4", HUDManager.Instance.UnitAttackText.text);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J13 skills and effects -------------------------------------------------------------------------------
@@ -253,7 +216,7 @@ namespace Tests
             Play(MouseAt(legionnaires[0].transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
             Assert.Equal("healing", BuffIconGUI.instance.buffIcons.groups[0].interfaceObjectsByName["Buff"].tooltip);
             Assert.True(RunUntil(() => legionnaires.All(l => l.Life >= l.maxLife), 600), "lives: " + string.Join(", ", legionnaires.Select(l => l.Life)));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -282,7 +245,7 @@ namespace Tests
             Assert.True(RunUntil(() => !acid.skillActive, 600));
             Assert.True(RunUntil(() => !lizard.effects.Any(e => e.effectType == EffectType.armorAcid), 600), "the acid stays");
             Assert.Equal(0f, lizard.defense, 3);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -316,7 +279,7 @@ namespace Tests
             Assert.Equal(life - 4.5f, legionnaire.Life, 3);
             legionnaire.TakeDamage(100, lizard, true);
             Assert.Equal(1f, legionnaire.Life);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -342,7 +305,7 @@ namespace Tests
             float life = lizards[0].Life;
             Frames(130);
             Assert.True(lizards[0].Life <= life - 10, "no poison damage: " + lizards[0].Life);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J21 the computer player ------------------------------------------------------------------------------
@@ -355,7 +318,7 @@ namespace Tests
             Unit worker = Units(1, UnitTypes.Chalatoi_Worker)[0];
             Assert.True(RunUntil(() => worker.CurrentTask is ResourceGatherTask, 10), "the worker was not sent to gather");
             Assert.Equal("LizardmanVein", ((ResourceGatherTask)worker.CurrentTask).resourceSpot.name);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -397,7 +360,7 @@ namespace Tests
             Assert.True(RunUntil(() => Time.fixedTime > 62, 4000));
             Assert.True(lizardmen.HasTasks() && Vector3.Distance(lizardmen.GetCenterOfGroupUnits(), camp) > 1, "the lizardmen stay in camp");
             Assert.True(RunUntil(() => lizardmen == null || Vector3.Distance(lizardmen.GetCenterOfGroupUnits(), rally) < 10, 900), "the lizardmen did not reach the rally point: " + (lizardmen == null ? "" : lizardmen.GetCenterOfGroupUnits() + " " + string.Join(",", lizardmen.Units.Select(u => u.Life + " " + u.CurrentTask + " " + u.InBattle))) + " hunters " + string.Join(",", Units(0, UnitTypes.Hunter).Select(h => h.Position + " " + h.Life + " " + h.CurrentTask)));
-            NoErrors();
+            NoErrors(errors);
         }
     }
 }

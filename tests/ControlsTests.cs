@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -12,36 +12,14 @@ namespace Tests
     {
         readonly List<string> errors = new List<string>();
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
-
         /// <summary>Starts map01, skips the start cutscene and runs the script, collecting errors meanwhile.</summary>
         void Start(params string[] script)
         {
-            string data = Path.Combine(Path.GetTempPath(), "controls-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start("map01", data, new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }.Concat(script).ToArray(), 20000); }
-            finally { Application.logMessageReceived -= Collect; }
+            GameRun.Start(errors, "map01", NewDataDir("controls-tests-"), SkipStartCutscene.Concat(script).ToArray(), 20000);
         }
 
         /// <summary>Goes on playing the started level with more input.</summary>
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         static List<Unit> Own(UnitTypes type) { return GameData.players[0].GetUnits().Where(u => u.UnitType == type).ToList(); }
 
@@ -51,8 +29,6 @@ namespace Tests
             Transform cam = Camera.main.transform;
             return cam.position + cam.forward * (-cam.position.y / cam.forward.y);
         }
-
-        static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0; return Vector3.Distance(a, b); }
 
         /// <summary>Whether the fog texel over a world point is lit (as the generator maps 2 world units to a texel).</summary>
         static float Fog(Vector3 at)
@@ -96,7 +72,7 @@ namespace Tests
             // After a click on the squad, a double click on the worker selects every own worker nearby, and no other.
             Play("mouse 851 698", "wait", "press Mouse0", "wait 30", "mouse 960 312", "wait", "press Mouse0", "wait 3", "press Mouse0", "wait 20");
             Assert.Equal(workers.OrderBy(w => w.GetInstanceID()), UnitSelection.selectedUnits.Cast<Unit>().OrderBy(w => w.GetInstanceID()));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -118,7 +94,7 @@ namespace Tests
             // A click on an enemy selects it alone (it can be looked at, not ordered).
             Play(MouseAt(lizardmen[0].transform.position + Vector3.up), "wait", "press Mouse0", "wait 5");
             Assert.Equal(lizardmen[0].Group.Units.Cast<HiveObject>().OrderBy(u => u.GetInstanceID()), UnitSelection.selectedUnits.OrderBy(u => u.GetInstanceID()));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -145,7 +121,7 @@ namespace Tests
                 Assert.Equal(expected, UnitSelection.selectedUnits.OrderBy(u => u.GetInstanceID()));
             }
             finally { Application.logMessageReceived -= record; }
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J7 move -----------------------------------------------------------------------------------------------
@@ -175,7 +151,7 @@ namespace Tests
             Assert.True(furthestOffLine >= 3, "passed the rock only " + furthestOffLine + " off its middle");
             Assert.All(squad, u => Assert.True(Flat(u.transform.position, new Vector3(54, 0, 34)) < 3, "legionnaire at " + u.transform.position));
             Assert.All(squad, u => Assert.False(u.HasTasks()));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -210,7 +186,7 @@ namespace Tests
             }
             Assert.True(passedFirst);
             Assert.All(squad, u => Assert.True(Flat(u.transform.position, new Vector3(26, 0, 46)) < 3, "legionnaire at " + u.transform.position));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -238,7 +214,7 @@ namespace Tests
             Assert.IsType<WaypointTask>(dimetrodon.CurrentTask);
             Assert.True(visits.Count >= 4, "visited " + string.Join(",", visits));
             for (int i = 1; i < visits.Count; i++) Assert.Equal((visits[i - 1] + 1) % 3, visits[i]);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J16 map view ------------------------------------------------------------------------------------------
@@ -284,7 +260,7 @@ namespace Tests
             // A click on the middle of the minimap brings the middle of the map (60, 0, 60) into view.
             Play("mouse 100 100", "wait", "press Mouse0", "wait 60");
             Assert.True(Flat(LookedAt(), new Vector3(60, 0, 60)) < 1.5f, "the camera looks at " + LookedAt());
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -297,7 +273,7 @@ namespace Tests
             Play("down S", "down D", "wait 30", "up S", "up D", "wait 20");
             Assert.True(Camera.main.transform.position.x > atEdge.x + 5, "the camera stopped at " + Camera.main.transform.position);
             Assert.InRange(Camera.main.transform.position.z, -10f, -9f);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -324,7 +300,7 @@ namespace Tests
             Assert.True(dimetrodon.fogOfWarVisibleForever);
             Assert.Contains(blips.Find("Neutral").Cast<Transform>(), b => b.gameObject.activeSelf);
             Assert.DoesNotContain(blips.Cast<Transform>(), t => t.name == "EventMarker");
-            NoErrors();
+            NoErrors(errors);
         }
     }
 }

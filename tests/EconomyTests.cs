@@ -4,6 +4,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -11,26 +12,16 @@ namespace Tests
     // research (J12) and the HUD's panels (J17); then the rules under them.
     public class EconomyTests
     {
-        const string Grid = "_Tech/HUD/HUDManager/ButtonGrid/Slot";
         readonly List<string> errors = new List<string>();
-
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
 
         /// <summary>Starts the scene with the script, collecting every error and exception logged meanwhile.</summary>
         void Start(string scene, string[] script)
         {
-            string data = Path.Combine(Path.GetTempPath(), "economy-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start(scene, data, script, 20000); }
-            finally { Application.logMessageReceived -= Collect; }
+            GameRun.Start(errors, scene, NewDataDir("economy-tests-"), script, 20000);
         }
 
         /// <summary>map01 started directly, its start cutscene skipped.</summary>
-        void StartMap01() { Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }); }
+        void StartMap01() { Start("map01", SkipStartCutscene); }
 
         /// <summary>map01 reached as a new game from the menu (so the progress kept between levels is there), its start
         /// cutscene skipped.</summary>
@@ -41,23 +32,7 @@ namespace Tests
             Assert.Equal("map01", Application.loadedLevelName);
         }
 
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
-
-        /// <summary>A left click on the object at the world point.</summary>
-        static string[] Click(Vector3 world) { return new[] { MouseAt(world), "wait", "press Mouse0", "wait 3" }; }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         static string[] Order(Vector3 world) { return new[] { MouseAt(world), "wait", "press Mouse1", "wait 3" }; }
 
@@ -65,8 +40,6 @@ namespace Tests
 
         /// <summary>An object of the old GUI's panel T (the Interface objects the panel shows and hides).</summary>
         static InterfaceObject Old<T>(string field) where T : Component { return (InterfaceObject)Host.Build.Get(Object.FindObjectOfType<T>(), field); }
-
-        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
 
         // ---- J9: gather ------------------------------------------------------------------------------------------
 
@@ -95,7 +68,7 @@ namespace Tests
             // The rock was cracked and cleared: its ground can be walked.
             Assert.False(wall.activeSelf);
             Assert.True(AStarMapGenerator.Nodes[wallNode].walkable);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J10: build ------------------------------------------------------------------------------------------
@@ -133,7 +106,7 @@ namespace Tests
             Play(Click(barracks.transform.position + new Vector3(0, 3, 2)));
             Assert.Contains(UnitGroupTypes.LegionnaireSquad, UnitConstructionManager.Instance.GetCurrentlyBuildableUnits());
             Assert.StartsWith("Legionnaire", HUDManager.Instance.ButtonGridButtonsTooltips[0].tooltipMessage);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J11: train units (and issue 3: the player's counts as units are paid for, made and lost) -------------
@@ -172,7 +145,7 @@ namespace Tests
             Assert.DoesNotContain(madeWorker, player.GetUnits());
             Assert.DoesNotContain(made, player.GetUnitGroups());
             Assert.Equal(units, player.GetUnits().Count);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J12: research ---------------------------------------------------------------------------------------
@@ -201,7 +174,7 @@ namespace Tests
             Assert.Equal(1, PermanentInfo.instance.currentAttackLvl);
             Assert.Equal(workerDamage + 1, worker.Damage);
             Assert.Equal(leaderDamage + 1, leader.Damage);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J17: HUD --------------------------------------------------------------------------------------------
@@ -243,7 +216,7 @@ namespace Tests
             CanvasLifeBar canvasBar = GameObject.Find("_Tech/HUD/LifeBars").transform.GetChild(0).GetComponent<CanvasLifeBar>();
             Assert.True(canvasBar.gameObject.activeSelf);
             Assert.Equal(worker.Life / 20, canvasBar.Bar.FillAmount, 3);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- the rules under them ----------------------------------------------------------------------------------
@@ -263,7 +236,7 @@ namespace Tests
             Transform bars = GameObject.Find("_Tech/HUD/LifeBars").transform;
             Assert.Equal(1, bars.childCount);
             Assert.False(bars.GetChild(0).gameObject.activeSelf);
-            NoErrors();
+            NoErrors(errors);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -11,52 +12,21 @@ namespace Tests
     // and triggers, each set up in the running level.
     public class Events2Tests
     {
-        const string Grid = "_Tech/HUD/HUDManager/ButtonGrid/Slot";
         readonly List<string> errors = new List<string>();
         string data;
-
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
 
         /// <summary>Starts the scene with the script, collecting every error and exception logged meanwhile.</summary>
         void Start(string scene, string[] script)
         {
-            data = Path.Combine(Path.GetTempPath(), "events2-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start(scene, data, script, 20000); }
-            finally { Application.logMessageReceived -= Collect; }
+            data = NewDataDir("events2-tests-");
+            GameRun.Start(errors, scene, data, script, 20000);
         }
 
         /// <summary>Goes on playing with more input.</summary>
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         /// <summary>Starts map01 and skips its start cutscene with the skip key.</summary>
-        void StartLevel() { Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }); }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
-
-        /// <summary>Selects the legionnaire squad with a click and sends it to the spot with a right click.</summary>
-        void SendLegionnairesTo(Vector3 spot, int frames)
-        {
-            Unit legionnaire = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Legionnaire);
-            Play(MouseAt(legionnaire.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
-            Assert.Contains(legionnaire, UnitSelection.selectedUnits);
-            Play(MouseAt(spot), "wait", "press Mouse1", "wait " + frames);
-        }
-
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
+        void StartLevel() { Start("map01", SkipStartCutscene); }
 
         // ---- J18: scripted level events ------------------------------------------------------------------------
 
@@ -92,7 +62,7 @@ namespace Tests
             // The next pull rolls it back.
             Play(MouseAt(Host.LevelScene.LeverAt + Vector3.up), "wait", "press Mouse0", "wait 200");
             Assert.True(Vector3.Distance(wheel.transform.position, Host.LevelScene.WheelFrom) <= 1.01f);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -109,7 +79,7 @@ namespace Tests
             float damage = beast.Damage, attackSpeed = beast.AttackSpeed, perception = beast.PerceptionDistance;
 
             // The squad marches into the thorns: each is pricked, the first wakes the beast.
-            SendLegionnairesTo(Host.LevelScene.ThornsAt, 0);
+            SendLegionnairesTo(errors, Host.LevelScene.ThornsAt, 0);
             var pricked = new HashSet<Unit>();
             for (int frame = 0; frame < 600 && beast.neutral; frame++)
             {
@@ -155,7 +125,7 @@ namespace Tests
             Assert.All(nest.GetComponentsInChildren<ParticleSystem>(), p => Assert.True(p.isPlaying));
             Play("wait 60");
             Assert.Equal(2, Object.FindObjectsOfType<Unit>().Count(u => u.name.StartsWith("Broodling")));
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J24: achievements ------------------------------------------------------------------------------------
@@ -177,12 +147,10 @@ namespace Tests
             Assert.Contains("achievement\tA_COMP_NORMAL\t1", stored);
             Assert.Contains("achievement\tA_SUN\t1", stored);
             Assert.DoesNotContain("achievement\tA_COMP_HARD\t1", stored);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- the rules of the level events --------------------------------------------------------------------------
-
-        static string[] Click(Vector3 world) { return new[] { MouseAt(world), "wait", "press Mouse0", "wait 3" }; }
 
         static T Condition<T>(GameObject on, System.Action<T> set = null) where T : EventConditionBase
         {
@@ -235,7 +203,7 @@ namespace Tests
             Play("wait 5");
             Assert.True(lost.IsOk());
             Assert.True(razed.IsOk());
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -323,7 +291,7 @@ namespace Tests
             Assert.True(sawAttack && sawHurt && sawOneDead);
             Assert.True(allDead.IsOk());
             Assert.All(lizardmen, l => Assert.True(l.Life <= 0));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -418,7 +386,7 @@ namespace Tests
             Assert.Equal(Color.red * 2f, glowing.GetColor("_EmissionColor"));
             Assert.True(glowing.IsKeywordEnabled("_Emission"));
             Assert.Equal(14, water.transform.position.y, 3);
-            NoErrors();
+            NoErrors(errors);
         }
 
         static EventTrigger FlagArea(Vector3 at, EventPossibilities events, EventPossibilities conditions, bool compare, bool presence)
@@ -457,10 +425,7 @@ namespace Tests
             Assert.Equal(EventPossibilities.Move | EventPossibilities.Attack, EventTrigger.EventsTriggered);
             Play("wait 300");
             Assert.Equal(EventPossibilities.Attack, EventTrigger.EventsTriggered);
-            NoErrors();
+            NoErrors(errors);
         }
-
-        /// <summary>The repository's folder (this file is in its tests/).</summary>
-        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
     }
 }

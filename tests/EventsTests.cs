@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -13,35 +14,16 @@ namespace Tests
         readonly List<string> errors = new List<string>();
         string data;
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
-
         /// <summary>Starts the scene with the script, collecting every error and exception logged meanwhile.</summary>
         void Start(string scene, string[] script, int frames = 20000, string options = null)
         {
-            data = Path.Combine(Path.GetTempPath(), "events-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
+            data = NewDataDir("events-tests-");
             if (options != null) File.WriteAllText(Path.Combine(data, "options.ini"), options);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start(scene, data, script, frames); }
-            finally { Application.logMessageReceived -= Collect; }
+            GameRun.Start(errors, scene, data, script, frames);
         }
 
         /// <summary>Goes on playing with more input.</summary>
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         /// <summary>Types a word as the keyboard does: a key a frame.</summary>
         static string[] TypeWord(string word)
@@ -49,14 +31,12 @@ namespace Tests
             return word.SelectMany(c => new[] { "press " + char.ToUpperInvariant(c), "wait" }).ToArray();
         }
 
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
-
         static Cutscene StartCutscene => GameObject.Find("_Cutscenes/StartCutscene").GetComponent<Cutscene>();
 
         /// <summary>Starts map01 and skips its start cutscene with the skip key.</summary>
         void StartLevelSkippingIntro()
         {
-            Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" });
+            Start("map01", SkipStartCutscene);
         }
 
         /// <summary>Starts a new game from the main menu (host/scripts/newgame.txt) and skips map01's start cutscene.</summary>
@@ -65,15 +45,6 @@ namespace Tests
             Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
             Assert.Equal("map01", Application.loadedLevelName);
             Play("wait 70", "press Space", "wait 10");
-        }
-
-        /// <summary>Selects the legionnaire squad with a click and sends it to the spot with a right click.</summary>
-        void SendLegionnairesTo(Vector3 spot, int frames)
-        {
-            Unit legionnaire = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Legionnaire);
-            Play(MouseAt(legionnaire.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
-            Assert.Contains(legionnaire, UnitSelection.selectedUnits);
-            Play(MouseAt(spot), "wait", "press Mouse1", "wait " + frames);
         }
 
         // ---- J18: scripted level events ------------------------------------------------------------------------
@@ -87,7 +58,7 @@ namespace Tests
             Assert.NotEmpty(block.nodes);
             Assert.All(block.nodes, n => Assert.False(AStarMapGenerator.Nodes[n].walkable));
 
-            SendLegionnairesTo(Host.LevelScene.PlateAt, 400);
+            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 400);
 
             Assert.True(GameObject.Find("PressurePlate").GetComponent<PressurePlateCondition>().IsOk());
             // The gate opened: its handle shows, its Open clip plays, its dust rose and the nodes it blocked are free.
@@ -102,7 +73,7 @@ namespace Tests
             List<Unit> raiders = GameData.players[1].GetUnits().Where(u => u.name.StartsWith("lizardman_raider")).ToList();
             Assert.Equal(2, raiders.Count);
             Assert.All(raiders, r => Assert.True(Vector3.Distance(r.transform.position, new Vector3(105, 0, 100)) < 4));
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J19: cutscenes and dialog -------------------------------------------------------------------------
@@ -125,7 +96,7 @@ namespace Tests
             var cutscene = GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>();
             Transform camera = Camera.main.transform, view = cutscene.transform.Find("GateView"), home = cutscene.transform.Find("CameraHome");
             InterfaceObject hud = GameObject.Find("_Tech/GUI/Background").GetComponent<InterfaceObject>();
-            SendLegionnairesTo(Host.LevelScene.PlateAt, 0);
+            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 0);
             var order = new List<string>();
             void Mark(string what, bool now) { if (now && !order.Contains(what)) order.Add(what); }
             for (int frame = 0; frame < 2000 && !(order.Contains("started") && !cutscene.IsPlaying); frame++)
@@ -147,7 +118,7 @@ namespace Tests
             Assert.Equal(2, SaveMenu.instance.seenCutscenesAmount);
             // The listener muted for the sting is heard again.
             Assert.Equal(Options.instance.volume, AudioListener.volume);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J24: achievements and stats ---------------------------------------------------------------------
@@ -157,7 +128,7 @@ namespace Tests
         {
             // A new game from the menu (the Steam stats live on the object kept over scene loads).
             StartNewGameSkippingIntro();
-            SendLegionnairesTo(Host.LevelScene.PlateAt, 900);
+            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 900);
             Assert.Equal(1, GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>().PlayedCount);
             Play("wait 5");
 
@@ -165,7 +136,7 @@ namespace Tests
             Assert.Contains("achievement\tA_ORB\t1", stored);
             Assert.Contains("int\tadvisor\t1", stored);
             Assert.DoesNotContain("achievement\tA_SKIP_ADVISOR\t1", stored);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J25: cheats ---------------------------------------------------------------------------------------
@@ -197,7 +168,7 @@ namespace Tests
 
             Play(TypeWord("kudos"));
             Assert.True(MissionCompleted.Instance.WonOrLost);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J26: sound and music ------------------------------------------------------------------------------
@@ -219,10 +190,10 @@ namespace Tests
 
             // Through the gate (its cutscene speaks at the advisor volume) to the shrine: the music changes, the shrine
             // plays the lizardman's clip from the audio database and its torch the blessing, each at its options volume.
-            SendLegionnairesTo(Host.LevelScene.PlateAt, 900);
+            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 900);
             Assert.Equal(0.8f, DialogAudio.instance.GetComponent<AudioSource>().volume, 3);
             Assert.Equal(0.8f, AudioListener.volume);
-            SendLegionnairesTo(Host.LevelScene.ShrineAreaAt, 400);
+            SendLegionnairesTo(errors, Host.LevelScene.ShrineAreaAt, 400);
             AudioSource music = Camera.main.GetComponent<AudioSource>();
             Assert.Equal("Shrine", music.clip.name);
             Assert.True(music.isPlaying);
@@ -241,7 +212,7 @@ namespace Tests
             AudioSource blessing = torch.transform.Find("Blessing").GetComponent<AudioSource>();
             Assert.True(blessing.isPlaying);
             Assert.Equal(0.5f * 0.8f, blessing.volume, 3);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J27: screenshot ------------------------------------------------------------------------------------
@@ -254,7 +225,7 @@ namespace Tests
             Assert.Single(shots);
             byte[] png = File.ReadAllBytes(shots[0]);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- the rules they rest on -----------------------------------------------------------------------------
@@ -279,10 +250,7 @@ namespace Tests
             Assert.Equal(1, cutscene.PlayedCount);
             Assert.False(music.isPlaying);
             Assert.False(gate.isPlaying);
-            NoErrors();
+            NoErrors(errors);
         }
-
-        /// <summary>The repository's folder (this file is in its tests/).</summary>
-        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
     }
 }

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Host;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -13,48 +13,13 @@ namespace Tests
     {
         readonly List<string> errors = new List<string>();
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text + "\n" + stack);
-        }
+        void Start(int frames, params string[] script) { GameRun.Start(errors, "map01", NewDataDir("extra-tests-"), script, frames, stack: true); }
 
-        void Start(int frames, params string[] script)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "extra-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start("map01", data, script, frames); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script, 100000, stack: true); }
 
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(100000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Frames(int n) { Collect(errors, () => EngineLoop.Run(n), stack: true); }
 
-        void Frames(int n)
-        {
-            Application.logMessageReceived += Collect;
-            try { EngineLoop.Run(n); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        /// <summary>Runs frames until the condition holds (at most max), returning whether it did.</summary>
-        bool RunUntil(System.Func<bool> done, int max)
-        {
-            Application.logMessageReceived += Collect;
-            try { for (int i = 0; i < max && !done(); i++) EngineLoop.Step(); }
-            finally { Application.logMessageReceived -= Collect; }
-            return done();
-        }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
+        bool RunUntil(System.Func<bool> done, int max) { return GameRun.RunUntil(errors, done, max, stack: true); }
 
         /// <summary>The pointer on the HUD's minimap over a spot of the map (160 pixels from (20, 20) for 120 x 120
         /// units; world z runs right to left, x upwards).</summary>
@@ -63,11 +28,7 @@ namespace Tests
             return "mouse " + (20 + 160 * (1 - world.z / 120f)) + " " + (20 + 160 * world.x / 120f);
         }
 
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
-
         static List<Unit> Units(int player, UnitTypes type) { return GameData.players[player].GetUnits().Where(u => u != null && u.UnitType == type).ToList(); }
-
-        static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0; return Vector3.Distance(a, b); }
 
         /// <summary>Starts map01 and plays past the start cutscene.</summary>
         void StartAfterCutscene() { Start(470, "mouse 960 540", "wait 470"); Assert.False(GameData.CutSceneIsPlaying()); }
@@ -128,7 +89,7 @@ namespace Tests
             Assert.True(RunUntil(() => !trail.enabled, 100));
             Assert.InRange(Time.time - (sweep + 1), 0, 0.05f);
             Assert.Equal(cleave.p1.transform.position, trail.transform.position);
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J13 the god's special ---------------------------------------------------------------------------------
@@ -169,7 +130,7 @@ namespace Tests
             Frames(61);
             Assert.All(legionnaires, l => { Assert.True(l.inHealing); Assert.True(l.Life >= lives[l] + 5, "life " + lives[l] + " to " + l.Life); });
             Assert.True(RunUntil(() => legionnaires.All(l => l.Life >= l.maxLife), 500), "lives: " + string.Join(", ", legionnaires.Select(l => l.Life)));
-            NoErrors();
+            NoErrors(errors);
         }
 
         // ---- J15 the behemoth -------------------------------------------------------------------------------------
@@ -218,7 +179,7 @@ namespace Tests
             Assert.All(back.SpawnPoints, p => Assert.True(p.transform.GetChild(0).gameObject.activeSelf));
             // They counted for no population, coming or going.
             Assert.Equal(population, GameData.players[0].population);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -261,7 +222,7 @@ namespace Tests
             Assert.Equal(5f, player.food);
             Assert.Equal(1, back.CountFreeSpots());
             Assert.True(GameObject.Find("_Tech/AdvisorAudioPlayer").GetComponent<AudioSource>().isPlaying);
-            NoErrors();
+            NoErrors(errors);
         }
 
         static List<AoeSkill> Slams(Unit crab) { return Object.FindObjectsOfType<AoeSkill>().Where(a => a.user == crab && !a.started).ToList(); }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -11,34 +11,14 @@ namespace Tests
     {
         readonly List<string> errors = new List<string>();
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
-
         /// <summary>Starts map01 with the script, collecting every error and exception logged meanwhile.</summary>
         void Start(string[] script, int frames)
         {
-            string data = Path.Combine(Path.GetTempPath(), "level-tests-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start("map01", data, script, frames); }
-            finally { Application.logMessageReceived -= Collect; }
+            GameRun.Start(errors, "map01", NewDataDir("level-tests-"), script, frames);
         }
 
         /// <summary>Goes on playing the started level with more input.</summary>
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         [Fact]
         public void Map01_LoadsAndGameDataSetsUpThePlayers()

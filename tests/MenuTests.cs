@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using TMPro;
@@ -7,31 +6,23 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
     // The menu jobs started from the host as the program runs them: a scene, an input script, the frame loop.
     public class MenuTests
     {
-        static string NewDataDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         /// <summary>Starts the game at a scene with a script and records the scenes it loads.</summary>
         static List<string> Start(string scene, params string[] script)
         {
             var loaded = new List<string>();
             UnityAction<Scene, LoadSceneMode> record = (s, m) => loaded.Add(s.name);
             SceneManager.sceneLoaded += record;
-            try { Host.Program.Start(scene, NewDataDir(), script, 2000); }
+            try { Host.Program.Start(scene, NewDataDir("menutests-"), script, 2000); }
             finally { SceneManager.sceneLoaded -= record; }
             return loaded;
         }
-
-        static GameObject Menu(string path) { return GameObject.Find("Canvas").transform.Find(path).gameObject; }
 
         [Fact]
         public void J1_MainMenuButtonsOpenTheirPages()

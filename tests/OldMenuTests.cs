@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -23,12 +23,7 @@ namespace Tests
             TextWriter console = Debug.output;
             var log = new StringWriter();
             Debug.output = log;
-            try
-            {
-                string dir = Path.Combine(Path.GetTempPath(), "oldmenutests-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(dir);
-                Host.Program.Start(scene, dir, script, 2000);
-            }
+            try { Host.Program.Start(scene, NewDataDir("oldmenutests-"), script, 2000); }
             finally
             {
                 SceneManager.sceneLoaded -= record;

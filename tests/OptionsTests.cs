@@ -1,31 +1,22 @@
-using System;
 using System.Globalization;
 using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
     // J3: the options page of the canvas menu, options.ini, and a restart that reads it back.
     public class OptionsTests
     {
-        static string NewDataDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "optionstests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        static GameObject Menu(string path) { return GameObject.Find("Canvas").transform.Find(path).gameObject; }
-
         const string Options = "Canvas/OptionsAndSaveBackground/Options/";
 
         [Fact]
         public void J3_ChangedSettingAndKeyBindingAreSavedAndReadBackAfterARestart()
         {
-            string data = NewDataDir();
+            string data = NewDataDir("optionstests-");
             // Turn VSync off and bind "up Key" (the 14th binding button) to the up arrow, then Ok.
             Host.Program.Start("CanvasMainMenu", data, new[] { "wait 5", "click Canvas/MainButtons/OptionsButton", "wait 5",
                 "click " + Options + "Graphics/Toggles/VSync", "wait 2",
@@ -64,7 +55,7 @@ namespace Tests
         public void J3_OptionNamesAreReadInAnyCulture()
         {
             // Option names are matched in upper case: in a Turkish culture "i" upper-cases to a dotted I.
-            string data = NewDataDir();
+            string data = NewDataDir("optionstests-");
             File.WriteAllText(Path.Combine(data, "options.ini"), "antialiasing=False\r\ninventoryKey=" + (int)KeyCode.J + "\r\n");
             CultureInfo culture = CultureInfo.CurrentCulture;
             try

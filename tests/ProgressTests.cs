@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.GameRun;
 
 /// <summary>The item record of the old game's save1.sav (BinaryFormatter), as it wrote it.</summary>
 [Serializable]
@@ -23,36 +24,18 @@ namespace Tests
         readonly List<string> errors = new List<string>();
         string data;
 
-        void Collect(string text, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) errors.Add(type + ": " + text);
-        }
-
         /// <summary>Starts the game at a scene with a script, collecting every error and exception logged meanwhile.</summary>
         void Start(string scene, int frames, params string[] script)
         {
-            data = data ?? Path.Combine(Path.GetTempPath(), "progress-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            Application.logMessageReceived += Collect;
-            try { Host.Program.Start(scene, data, script, frames); }
-            finally { Application.logMessageReceived -= Collect; }
+            data = data ?? NewDataDir("progress-tests-");
+            GameRun.Start(errors, scene, data, script, frames);
         }
 
         /// <summary>Goes on playing with more input.</summary>
-        void Play(params string[] script)
-        {
-            Application.logMessageReceived += Collect;
-            try { Input.LoadScript(script); EngineLoop.Run(20000, () => Input.ScriptFinished); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void Play(params string[] script) { GameRun.Play(errors, script); }
 
         /// <summary>Plays on until the condition holds (at most max frames).</summary>
-        void PlayUntil(Func<bool> done, int max)
-        {
-            Application.logMessageReceived += Collect;
-            try { EngineLoop.Run(max, done); }
-            finally { Application.logMessageReceived -= Collect; }
-        }
+        void PlayUntil(Func<bool> done, int max) { Collect(errors, () => EngineLoop.Run(max, done)); }
 
         /// <summary>A new game on Normal from the main menu, through the intro into map01.</summary>
         void NewGame()
@@ -64,14 +47,6 @@ namespace Tests
             Play("mouse 960 540", "wait 70", "press Space", "wait 5");
             Assert.False(GameData.CutSceneIsPlaying());
         }
-
-        static string MouseAt(Vector3 world)
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(world);
-            return "mouse " + (int)p.x + " " + (int)p.y;
-        }
-
-        void NoErrors() { Assert.True(errors.Count == 0, string.Join("\n", errors)); }
 
         const string Inventory = "GenericCanvas/InventoryUI/InventoryPanel/";
         const string Pause = "GenericCanvas/PauseMenu/Menu/Buttons/";
@@ -98,7 +73,7 @@ namespace Tests
             Play("press Escape", "wait 2", "click " + Pause + "ExitButton", "wait 5");
             Assert.Equal("CanvasMainMenu", Application.loadedLevelName);
             Assert.Equal(1f, Time.timeScale);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -118,7 +93,7 @@ namespace Tests
             Play("wait 60");
             Assert.Equal(10, GameData.players[0].minerals);
             Assert.Equal(Vector3.zero, gold.transform.position);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -137,7 +112,7 @@ namespace Tests
             Play("drag " + Inventory + "Grid/InventorySlot(Clone) | " + Inventory + "Grid/Blank", "wait 2");
             Assert.Equal(new[] { second, first, third }, EquipsInventory.instance.equipsInventory);
             Assert.Equal(new[] { 0, 1, 2 }, EquipsInventory.instance.equipsInventory.Select(i => i.slot));
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -165,7 +140,7 @@ namespace Tests
             Assert.Equal("RustySword", sword.name);
             Assert.Equal(1, sword.attackplus);
             Assert.Same(PermanentInfo.instance.inventory, EquipsInventory.instance.equipsInventory);
-            NoErrors();
+            NoErrors(errors);
         }
 
         /// <summary>Sends a worker to open the chest and pick up what it drops; returns the worker.</summary>
@@ -204,7 +179,7 @@ namespace Tests
             Assert.Equal(damage + 1, worker.Damage);
             Assert.True(HUDManager.Instance.WeaponImage.gameObject.activeSelf); // the HUD shows it in the weapon's place
             Assert.False(HUDManager.Instance.ShieldImage.gameObject.activeSelf);
-            NoErrors();
+            NoErrors(errors);
         }
 
         /// <summary>An item as a picked-up drop is put in the inventory.</summary>
@@ -237,7 +212,7 @@ namespace Tests
             Assert.Equal("map01", Application.loadedLevelName);
             Assert.False(MissionCompleted.Instance.WonOrLost);
             Assert.NotNull(GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true));
-            NoErrors();
+            NoErrors(errors);
         }
 
         const string Saves = "GenericCanvas/CanvasOptions(Clone)/LoadGame/";
@@ -285,7 +260,7 @@ namespace Tests
             // The progress: the start cutscene was seen, and is not played again.
             Assert.Equal(1, SaveMenu.instance.seenCutscenesAmount);
             Assert.False(GameData.CutSceneIsPlaying());
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -302,15 +277,14 @@ namespace Tests
             Assert.Equal("CanvasMainMenu", Application.loadedLevelName);
             Assert.Equal("map02", PermanentInfo.instance.savedLevel);
             Assert.True(GameObject.Find("Canvas/MapContainer/Maps/TopRow/Map2").GetComponent<UnityEngine.UI.Button>().interactable);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
         public void J22_AnOldSave1SavStillLoads()
         {
             // The old game's progress file: version, last level, then tagged sections up to "end".
-            data = Path.Combine(Path.GetTempPath(), "progress-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
+            data = NewDataDir("progress-tests-");
             using (var file = File.Create(Path.Combine(data, "save1.sav")))
             {
                 var writer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
@@ -330,7 +304,7 @@ namespace Tests
             Assert.Equal(ItemRarity.tier2, sword.itemRarity);
             Assert.True(GameObject.Find("Canvas/MapContainer/Maps/TopRow/Map3").GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.False(GameObject.Find("Canvas/MapContainer/Maps/BottomRow/Map4").GetComponent<UnityEngine.UI.Button>().interactable);
-            NoErrors();
+            NoErrors(errors);
         }
 
         [Fact]
@@ -378,7 +352,7 @@ namespace Tests
             // The item came along, kept under the permanent object.
             Assert.Same(sword, Assert.Single(PermanentInfo.instance.inventory));
             Assert.True(sword != null);
-            NoErrors();
+            NoErrors(errors);
         }
     }
 }
