@@ -67,6 +67,18 @@ namespace Host
         public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
         /// <summary>Makes an object inactive (as saved unticked in the scene) and returns it.</summary>
+        /// <summary>Makes go an area that notices what enters it: a trigger box at `at` that raycasts pass through.</summary>
+        public static BoxCollider TriggerArea(GameObject go, Vector3 at, Vector3 size, Vector3 center)
+        {
+            go.layer = LayerMask.NameToLayer("Ignore Raycast");
+            go.transform.position = at;
+            var box = go.GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = size;
+            box.center = center;
+            return box;
+        }
+
         public static GameObject Off(GameObject go) { go.SetActive(false); return go; }
 
         static object Convert(object value, Type to)

@@ -86,12 +86,7 @@ namespace Host
         static void Plate(GameObject gate, Cutscene gateCutscene)
         {
             GameObject plate = Build.Root("PressurePlate", typeof(BoxCollider), typeof(AudioSource), typeof(PressurePlateCondition), typeof(MultiEventTriggerer));
-            plate.layer = LayerMask.NameToLayer("Ignore Raycast");
-            plate.transform.position = PlateAt;
-            var box = plate.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(3, 1, 3);
-            box.center = new Vector3(0, 0.5f, 0);
+            var box = Build.TriggerArea(plate, PlateAt, new Vector3(3, 1, 3), new Vector3(0, 0.5f, 0));
             var source = plate.GetComponent<AudioSource>();
             source.playOnAwake = false;
             source.clip = Art<AudioClip>("Audio/Events/PlateClick");
@@ -195,12 +190,7 @@ namespace Host
             player.playAtStart = true;
 
             GameObject area = Build.Root("ShrineArea", typeof(BoxCollider), typeof(TriggerEvents), typeof(ActivateGameObjectEvent), typeof(MusicChangeEvent));
-            area.layer = LayerMask.NameToLayer("Ignore Raycast");
-            area.transform.position = ShrineAreaAt;
-            var box = area.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(8, 2, 4);
-            box.center = new Vector3(0, 1, 0);
+            Build.TriggerArea(area, ShrineAreaAt, new Vector3(8, 2, 4), new Vector3(0, 1, 0));
             Build.Set(area.GetComponent<ActivateGameObjectEvent>(), "objects", new List<GameObject> { shrine });
             var music = area.GetComponent<MusicChangeEvent>();
             music.EventMusic = Art<AudioClip>("Audio/Music/Shrine");

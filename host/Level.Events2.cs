@@ -36,13 +36,7 @@ namespace Host
             GameObject end = Build.Root("BladeWheelEnd");
             end.transform.position = WheelTo;
             GameObject wheel = Build.Root("BladeWheel", typeof(BoxCollider), typeof(Rotate));
-            wheel.layer = LayerMask.NameToLayer("Ignore Raycast");
-            wheel.transform.position = WheelFrom;
-            var blades = wheel.GetComponent<BoxCollider>();
-            blades.isTrigger = true;
-            blades.size = new Vector3(4, 3, 2);
-            blades.center = new Vector3(0, 1.5f, 0);
-            blades.enabled = false;
+            Build.TriggerArea(wheel, WheelFrom, new Vector3(4, 3, 2), new Vector3(0, 1.5f, 0)).enabled = false;
             var trap = wheel.GetComponent<Rotate>();
             trap.isDeathSpinWheel = true;
             trap.target = end.transform;
@@ -131,12 +125,7 @@ namespace Host
             // The thorn hedge: it pricks whoever enters, and the first to enter wakes the beast. Its glint fades five
             // seconds in.
             GameObject thorns = Build.Root("LairThorns", typeof(BoxCollider), typeof(CollideEventCondition), typeof(KillUnitsTrap), typeof(MultiEventTriggerer));
-            thorns.layer = LayerMask.NameToLayer("Ignore Raycast");
-            thorns.transform.position = ThornsAt;
-            var hedge = thorns.GetComponent<BoxCollider>();
-            hedge.isTrigger = true;
-            hedge.size = new Vector3(6, 2, 6);
-            hedge.center = new Vector3(0, 1, 0);
+            Build.TriggerArea(thorns, ThornsAt, new Vector3(6, 2, 6), new Vector3(0, 1, 0));
             var prick = thorns.GetComponent<KillUnitsTrap>();
             prick.dmgAmount = 5;
             prick.DeActivatedObjects = new List<GameObject> { Build.Child(thorns, "Glint", typeof(ParticleSystem)) };
@@ -155,13 +144,8 @@ namespace Host
 
             // Its tail sweep on the first blow it takes: a wave growing south from the lair's mouth.
             GameObject wave = Build.Off(Build.Root("TailSweep", typeof(BoxCollider), typeof(TriggerDamage)));
-            wave.layer = LayerMask.NameToLayer("Ignore Raycast");
-            wave.transform.position = LairMouthAt;
+            Build.TriggerArea(wave, LairMouthAt, new Vector3(8, 2, 1), new Vector3(0, 1, 0.5f));
             wave.transform.eulerAngles = new Vector3(0, 180, 0);
-            var sweep = wave.GetComponent<BoxCollider>();
-            sweep.isTrigger = true;
-            sweep.size = new Vector3(8, 2, 1);
-            sweep.center = new Vector3(0, 1, 0.5f);
             GameObject firstBlood = Build.Root("BeastFirstBlood", typeof(TakeDamageCondition), typeof(EventTriggerer), typeof(ActivateGameObjectEvent));
             firstBlood.GetComponent<TakeDamageCondition>().unit = beast;
             Build.Set(firstBlood.GetComponent<ActivateGameObjectEvent>(), "objects", new List<GameObject> { wave });

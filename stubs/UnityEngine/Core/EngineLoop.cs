@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly List<GameObject> pendingRoots = new List<GameObject>();
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int deferDepth;
         static string pendingScene;
 
@@ -273,7 +273,7 @@ namespace UnityEngine
         // ---- messages ------------------------------------------------------------------------------------------
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
-            string key = type.FullName + ":" + name + ":" + args;
+            var key = (type, name, args);
             if (methods.TryGetValue(key, out MethodInfo found)) return found;
             for (Type t = type; t != null && found == null; t = t.BaseType)
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
@@ -301,7 +301,7 @@ namespace UnityEngine
         static void CallAll(string name, bool needStarted)
         {
             foreach (Behaviour b in behaviours.ToArray())
-                if ((!needStarted || b.started) && b.isActiveAndEnabled && FindMethod(b.GetType(), name, 0) != null)
+                if ((!needStarted || b.started) && b.isActiveAndEnabled)
                     Call(b, name, null);
         }
 
