@@ -63,10 +63,6 @@ namespace Host
             return Child(parent, name, all.ToArray());
         }
 
-        /// <summary>Adds a component and returns it (shorthand for builders).</summary>
-        public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
-
-        /// <summary>Makes an object inactive (as saved unticked in the scene) and returns it.</summary>
         /// <summary>Makes go an area that notices what enters it: a trigger box at `at` that raycasts pass through.</summary>
         public static BoxCollider TriggerArea(GameObject go, Vector3 at, Vector3 size, Vector3 center)
         {
@@ -79,6 +75,7 @@ namespace Host
             return box;
         }
 
+        /// <summary>Makes an object inactive (as saved unticked in the scene) and returns it.</summary>
         public static GameObject Off(GameObject go) { go.SetActive(false); return go; }
 
         static object Convert(object value, Type to)

@@ -210,12 +210,7 @@ public class AnimationHandler : MonoBehaviour
 		}
     }
 
-    public void PlayAnimation(AnimationTypes type, AnimationStates state, AnimationClipClass.End end)
-    {
-        PlayAnimation(type, state, end, null, false);
-    }
-
-    public void PlayAnimation(AnimationTypes type, AnimationStates state, AnimationClipClass.End end, AnimationClipClass.Call call, bool offset =false)
+    public void PlayAnimation(AnimationTypes type, AnimationStates state, AnimationClipClass.End end, AnimationClipClass.Call call = null, bool offset =false)
 	{
 		HAnimationClip clip=null;
 		for(int i = 0; i < Animations.Count; i++)

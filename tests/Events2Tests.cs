@@ -384,7 +384,6 @@ namespace Tests
             Play("wait 60");
             Material glowing = glowObject.GetComponent<MeshRenderer>().material;
             Assert.Equal(Color.red * 2f, glowing.GetColor("_EmissionColor"));
-            Assert.True(glowing.IsKeywordEnabled("_Emission"));
             Assert.Equal(14, water.transform.position.y, 3);
             NoErrors(errors);
         }

@@ -53,9 +53,9 @@ namespace Steamworks
         public uint m_nMaxProgress;
     }
 
-    /// <summary>A handler for one kind of callback result, registered until it is disposed (or until the
-    /// Unity object it belongs to is destroyed).</summary>
-    public sealed class Callback<T> : IDisposable
+    /// <summary>A handler for one kind of callback result, registered until the Unity object it
+    /// belongs to is destroyed.</summary>
+    public sealed class Callback<T>
     {
         public delegate void DispatchDelegate(T param);
 
@@ -72,9 +72,6 @@ namespace Steamworks
             registered.Add(callback);
             return callback;
         }
-
-        public void Unregister() { registered.Remove(this); }
-        public void Dispose() { Unregister(); }
 
         internal static void Dispatch(T result)
         {

@@ -15,7 +15,6 @@ namespace TMPro
         float m_fontSize = 36f;
 
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
-        public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
 
         public float preferredWidth
         {

@@ -88,8 +88,6 @@ namespace UnityEngine
             return i >= 0 ? clips[i] : null;
         }
 
-        public int GetClipCount() { return clips.Count; }
-
         public bool isPlaying
         {
             get

@@ -26,8 +26,6 @@ namespace UnityEngine
         [NonSerialized] HashSet<string> triggers = new HashSet<string>();
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        /// <summary>Whether a trigger is set (there is no state machine to consume it).</summary>
-        public bool GetBool(string name) { return triggers.Contains(name); }
 
         /// <summary>Switches to the state at the given normalized time; with no time given, a different state
         /// starts from its beginning and the current one carries on.</summary>

@@ -152,8 +152,5 @@ namespace UnityEngine.Audio
             parameters[name] = value;
             return true;
         }
-
-        /// <summary>False when the parameter was never set.</summary>
-        public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name ?? "", out value); }
     }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static bool isLoadingLevel { get { return EngineLoop.Loading; } }
         public static string loadedLevelName { get { return EngineLoop.ActiveSceneName; } }
-        public static int loadedLevel { get { return EngineLoop.ActiveSceneIndex; } }
 
         public static void LoadLevel(string name) { EngineLoop.RequestLoad(name); }
         public static void LoadLevel(int index) { EngineLoop.RequestLoad(EngineLoop.SceneName(index)); }

@@ -140,15 +140,6 @@ namespace UnityEngine
             DoDestroys();
         }
 
-        /// <summary>Runs code as the engine deserializes a scene: Awake and OnEnable come after it has set the fields.</summary>
-        public static void Deferred(Action build)
-        {
-            deferDepth++;
-            try { build(); }
-            finally { deferDepth--; }
-            FlushDeferred();
-        }
-
         static void FlushDeferred()
         {
             if (deferDepth > 0) return;

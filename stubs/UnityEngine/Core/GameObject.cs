@@ -166,10 +166,6 @@ namespace UnityEngine
             foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>())
                 EngineLoop.Call(m, methodName, parameter);
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject Find(string name)
         {

@@ -223,6 +223,4 @@ namespace UnityEngine
             return true;
         }
     }
-
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 }

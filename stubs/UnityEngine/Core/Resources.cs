@@ -89,7 +89,5 @@ namespace UnityEngine
             try { return (Object)Activator.CreateInstance(type, true); }
             catch (MissingMethodException) { return (Object)RuntimeHelpers.GetUninitializedObject(type); }
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 }

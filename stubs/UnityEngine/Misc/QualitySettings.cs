@@ -14,7 +14,5 @@ namespace UnityEngine
         {
             level = index < 0 ? 0 : index >= levelNames.Length ? levelNames.Length - 1 : index;
         }
-
-        public static int GetQualityLevel() { return level; }
     }
 }

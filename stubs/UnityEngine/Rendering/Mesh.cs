@@ -32,8 +32,6 @@ namespace UnityEngine
             };
         }
 
-        public int vertexCount { get { return verticesValue.Length; } }
-
         public Vector3[] vertices
         {
             get { return (Vector3[])verticesValue.Clone(); }

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -22,7 +20,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { EngineLoop.RequestLoad(sceneName); }
         public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestLoad(EngineLoop.SceneName(sceneBuildIndex)); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestLoad(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineLoop.RequestLoadAsync(sceneName); }
 
         internal static void RaiseSceneLoaded() { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); }
     }
