@@ -178,11 +178,16 @@ namespace Host
             Build.Set(text.GetComponent<ObjectiveTextScript>(), "text", objectiveText);
             objectives.AddComponent<ObjectiveGUI>().levelObjectives = levelObjectives;
 
-            // The old result screens; the win screen unlocks the next level when it shows.
-            GameObject mission = Build.Root("MissionCompleted", typeof(MissionCompleted));
+            // The old result screens, in front of the camera with their old buttons (play again or restart, and exit); the
+            // win screen unlocks the next level when it shows.
+            GameObject mission = Build.Child(GameObject.Find("Main Camera"), "MissionCompleted", typeof(MissionCompleted));
             GameObject complete = Build.Off(Build.Child(mission, "MissionComplete", typeof(ActivateMap)));
             complete.GetComponent<ActivateMap>().map = NextLevel;
             GameObject fail = Build.Off(Build.Child(mission, "MissionFailed"));
+            CameraButton(complete, "InGamePlayAgain", 860, 300, typeof(InGamePlayAgain));
+            CameraButton(complete, "InGameExit", 1060, 300, typeof(InGameExit));
+            CameraButton(fail, "InGameRestart", 860, 300, typeof(InGameRestart));
+            CameraButton(fail, "InGameExit", 1060, 300, typeof(InGameExit));
             Build.Set(mission.GetComponent<MissionCompleted>(), "Complete", complete);
             Build.Set(mission.GetComponent<MissionCompleted>(), "Fail", fail);
 

@@ -288,6 +288,9 @@ namespace Host
             options.skill1Key = (int)KeyCode.Z;
             options.skill2Key = (int)KeyCode.C;
             options.skill3Key = (int)KeyCode.V;
+            // The old options screen, which Options makes from its prefab and the old in-level button opens.
+            options.optionsPrefab = Resources.Load<GameObject>(MenuScenes.OptionsGuiPrefab);
+            CameraButton(GameObject.Find("Main Camera"), "InGameOption", 1820, 1020, typeof(InGameOption));
             // Saving (the files are written by the PermanentObject's WIPSaveGame: a second one here would take over its
             // instance and leave it dead once the level is gone), and the voices.
             Build.Child(tech, "SaveMenu", typeof(SaveMenu));
@@ -536,7 +539,7 @@ namespace Host
             return gui;
         }
 
-        static InterfaceObject OldObject(Interface gui, string name, InterfaceType type = InterfaceType.One)
+        internal static InterfaceObject OldObject(Interface gui, string name, InterfaceType type = InterfaceType.One)
         {
             GameObject go = Build.Child(gui.gameObject, name);
             go.layer = gui.gameObject.layer;
@@ -548,9 +551,21 @@ namespace Host
             return o;
         }
 
+        /// <summary>An old in-level button: a box in front of the main camera at a screen spot (pixels), which gets
+        /// OnMouseOver while the pointer is on it; its script reads the click there.</summary>
+        static GameObject CameraButton(GameObject parent, string name, float x, float y, Type script)
+        {
+            Camera camera = GameObject.Find("Main Camera").GetComponent<Camera>();
+            GameObject go = Build.Child(parent, name, typeof(BoxCollider), script);
+            go.transform.position = camera.ScreenToWorldPoint(new Vector3(x, y, 1));
+            go.transform.rotation = camera.transform.rotation;
+            go.GetComponent<BoxCollider>().size = new Vector3(0.08f, 0.04f, 0.01f);
+            return go;
+        }
+
         /// <summary>A group object: its template group holds an object of each given name (the copies are made by
         /// SetGroups; lists show up to 12).</summary>
-        static InterfaceObject OldGroup(Interface gui, string name, params string[] members)
+        internal static InterfaceObject OldGroup(Interface gui, string name, params string[] members)
         {
             InterfaceObject o = OldObject(gui, name, InterfaceType.Group);
             GameObject templateObject = Build.Child(o.gameObject, name + "Template");

@@ -12,7 +12,7 @@ using UnityEngine.Video;
 
 namespace Host
 {
-    public static class MenuScenes
+    public static partial class MenuScenes
     {
         public const string PermanentObjectPrefab = "Prefabs/PermanentObject";
         public const string SaveButtonPrefab = "Prefabs/UI/SaveGameButton";
@@ -34,6 +34,7 @@ namespace Host
             Resources.RegisterPrefab("Prefabs/aoeCircle", AoeCircle);
             Resources.RegisterPrefab(SaveButtonPrefab, SaveButton);
             Resources.RegisterPrefab(InterfaceRendererPrefab, InterfaceRendererTemplate);
+            Resources.RegisterPrefab(OptionsGuiPrefab, OptionsGuiTemplate);
         }
 
         // ---- prefabs ---------------------------------------------------------------------------------------
@@ -357,7 +358,7 @@ namespace Host
             Build.Root("AwardDifficultyAchi", typeof(AwardDifficultyAchi));
         }
 
-        // ---- MainMenu: the old menu, a column of text labels and objects clicked in the world ------------------
+        // ---- MainMenu: the old menu, a column of text labels, objects clicked in the world and the old GUI's buttons
 
         static void MainMenu()
         {
@@ -389,6 +390,10 @@ namespace Host
 
             WorldButton("Credits", 0f).AddComponent<CreditsSelect>();
             WorldButton("Exit", -1.5f).AddComponent<MainmenuExit>();
+
+            // The old menu's buttons, and the old options screen that Options makes from its prefab.
+            OldMenuButtons();
+            GameObject.Find("Options").GetComponent<Options>().optionsPrefab = Resources.Load<GameObject>(OptionsGuiPrefab);
         }
 
         /// <summary>An object of the 3D menu: a box the mouse clicks in front of the camera.</summary>

@@ -853,6 +853,14 @@ public class InterfaceObject : MonoBehaviour
 
         newInterface.groups = new List<InterfaceGroup>();
 
+        // A copy of a button gets a collider like the original's, which the mouse finds it by (MouseRay).
+        if (boxCollider != null)
+        {
+            newInterface.boxCollider = newObject.AddComponent<BoxCollider>();
+            newInterface.boxCollider.size = boxCollider.size;
+            newInterface.boxCollider.center = boxCollider.center;
+        }
+
         return newInterface;
     }
 
