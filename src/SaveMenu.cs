@@ -122,7 +122,9 @@ public class SaveMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Resources and population per player, and the buildings and groups made while playing.
+    /// Resources and population per player, the buildings (the level's own for their health) and the
+    /// groups made while playing; after those, the level's own groups for their equipment, level and
+    /// experience, in the order of their list.
     /// </summary>
     private void SavePlayers(PSave save)
     {
@@ -144,7 +146,7 @@ public class SaveMenu : MonoBehaviour
 
             foreach (Building building in player.GetBuildings())
             {
-                if (building != null && building.createdByScript && !building.dead && building.Life > 0)
+                if (building != null && !building.dead && building.Life > 0)
                 {
                     buildings.Add(GetBuildingStats(building));
                 }
@@ -157,6 +159,14 @@ public class SaveMenu : MonoBehaviour
                     groups.Add(GetGroupStats(group));
                     groupTypes.Add((int)group.UnitGroupType);
                 }
+            }
+        }
+
+        if (PreplacedUnitGroupsList.instance != null)
+        {
+            foreach (UnitGroup group in PreplacedUnitGroupsList.instance.placedGroups)
+            {
+                groups.Add(group != null ? GetGroupStats(group) : new PGroupStats());
             }
         }
 
@@ -781,11 +791,18 @@ public class SaveMenu : MonoBehaviour
             }
         }
 
-        foreach (PGroupStats group in save.unitEquips ?? new PGroupStats[0])
+        // The groups made while playing come first, one for each of their types; the level's own follow.
+        PGroupStats[] groups = save.unitEquips ?? new PGroupStats[0];
+        int made = (save.survivedUnitGroups ?? new int[0]).Length;
+        for (int i = 0; i < groups.Length; i++)
         {
-            if (group != null)
+            if (groups[i] != null && i < made)
             {
-                SpawnGroup(group);
+                SpawnGroup(groups[i]);
+            }
+            else if (groups[i] != null)
+            {
+                LoadPlacedGroup(groups[i], i - made);
             }
         }
 
@@ -867,11 +884,20 @@ public class SaveMenu : MonoBehaviour
 
     /// <summary>
     /// Rebuilds a building made while playing. It starts as loaded from a save, so Building.Start
-    /// resumes its construction or finishes it, and its queues are put back.
+    /// resumes its construction or finishes it, and its queues are put back. One of the level's own
+    /// buildings stands where it was saved already, and only takes back its health.
     /// </summary>
     private void SpawnBuilding(PBuildings saved)
     {
         BuildingTypes type = (BuildingTypes)saved.buildingType;
+        foreach (Building placed in FindObjectsOfType<Building>())
+        {
+            if (!placed.createdByScript && placed.BuildingType == type && Vector3.Distance(placed.transform.position, saved.position ?? new PVector3()) < 0.1f)
+            {
+                placed.Life = placed.loadedLife = saved.health;
+                return;
+            }
+        }
         Transform prefab = GetBuildingPrefab(type, saved.player);
         if (prefab == null || saved.player < 0 || saved.player >= GameData.players.Count)
         {
@@ -963,23 +989,40 @@ public class SaveMenu : MonoBehaviour
         group.createdByScript = true;
         group.loadedFromSave = true;
         group.loadedHpValues = saved.unitsHps ?? new float[0];
-        group.CurrentLevel = saved.level;
-        group.ExpAmount = saved.xp;
         group.partOfControlGroup = saved.controlGroup ?? new bool[10];
         group.loadedResourceGatherTask = saved.resourceGather ?? new PVector3();
+        StartWithStats(group, saved);
+    }
 
-        // Started now so its members exist before the equipment is put on them.
+    /// <summary>
+    /// Gives one of the level's own groups its level, experience and equipment, when its record
+    /// has it in the level. PreplacedUnitGroupsList then puts it in its place.
+    /// </summary>
+    private void LoadPlacedGroup(PGroupStats saved, int index)
+    {
+        List<UnitGroup> placed = PreplacedUnitGroupsList.instance != null ? PreplacedUnitGroupsList.instance.placedGroups : new List<UnitGroup>();
+        if (index < placed.Count && placed[index] != null && index < preplacedUnitGroups.Length && preplacedUnitGroups[index].loadable && preplacedUnitGroups[index].active)
+        {
+            StartWithStats(placed[index], saved);
+        }
+    }
+
+    /// <summary>
+    /// Starts a group with its saved level and experience, so its members are made with the
+    /// level-ups, then puts the equipment on them.
+    /// </summary>
+    private static void StartWithStats(UnitGroup group, PGroupStats saved)
+    {
+        group.CurrentLevel = saved.level;
+        group.ExpAmount = saved.xp;
         group.Start();
 
-        if (saved.equips != null)
+        foreach (PItemStats record in saved.equips ?? new PItemStats[0])
         {
-            foreach (PItemStats record in saved.equips)
+            ItemStats item = PermanentInfo.CreateItem(record, null);
+            if (item != null)
             {
-                ItemStats item = PermanentInfo.CreateItem(record, null);
-                if (item != null)
-                {
-                    group.EquipItem(item);
-                }
+                group.EquipItem(item);
             }
         }
     }

@@ -221,13 +221,22 @@ namespace Tests
         public void J22_AGameSavedFromThePauseMenuLoadsBackUnitsResourcesAndCamera()
         {
             NewGame();
-            Unit worker = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Worker);
-            int index = PreplacedUnitGroupsList.instance.placedGroups.IndexOf(worker.Group);
             Play(MouseAt(Host.LevelScene.KeyAt + new Vector3(0, 0.5f, 0)), "wait", "press Mouse0", "wait 2"); // the key into the bag
+            // The worker takes the chest's sword and equips it, and "empower" gives it 5000 experience.
+            Unit worker = OpenChestAndPickUp();
+            Play("click _Tech/HUD/HUDManager/InventoryButton", "wait 2", "click " + Inventory + "Grid/InventorySlot(Clone)", "wait 2",
+                "click " + Inventory + "EquipButton", "wait 2", "click " + Inventory + "CloseButton", "wait 2",
+                "press E", "wait", "press M", "wait", "press P", "wait", "press O", "wait", "press W", "wait", "press E", "wait", "press R", "wait 2");
+            Assert.Equal((5000, 2f), (worker.Group.ExpAmount, worker.Damage));
+            // The level's own hive is hit.
+            Building hive = GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true);
+            hive.TakeDamage(80, GameData.players[1].GetUnits()[0]);
+            int index = PreplacedUnitGroupsList.instance.placedGroups.IndexOf(worker.Group);
             Play(MouseAt(worker.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3",
                 MouseAt(new Vector3(40, 0, 14)), "wait", "press Mouse1", "wait", "mouse 960 540", "press Backspace", "wait 200");
             worker.TakeDamage(5, GameData.players[1].GetUnits()[0]);
             GameData.players[0].AddMinerals(25);
+            float minerals = GameData.players[0].minerals;
             Vector3 at = worker.transform.position;
             float life = worker.Life;
 
@@ -235,6 +244,7 @@ namespace Tests
                 "click " + Saves + "ScrollView/Viewport/Content/SaveGameButtonNEW SAVE/LoadButton", "wait 2",
                 "click " + Saves + "AreYouSure/OkButton", "wait 2");
             Vector3 camera = Camera.main.transform.position;
+            float hiveLife = hive.Life;
             Play("click GenericCanvas/CanvasOptions(Clone)/CloseButton", "wait 2", "click " + Pause + "ContinueButton", "wait 2");
             Assert.True(File.Exists(Path.Combine(data, "Saves", "save1.dat")));
 
@@ -248,14 +258,18 @@ namespace Tests
                 "click " + Saves + "ScrollView/Viewport/Content/SaveGameButton0/LoadButton", "wait 2",
                 "click " + Saves + "AreYouSure/OkButton", "wait 150", "mouse 960 540", "press Return");
             Assert.Equal("map01", Application.loadedLevelName);
-            EngineLoop.Step(); // the level's first frame puts the camera back
+            EngineLoop.Step(); // the level's first frame puts the camera back, and the hive's health (which regenerates 1 at once)
+            Assert.Equal(hiveLife + 1, GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true).Life);
             Assert.True(Vector3.Distance(camera, Camera.main.transform.position) < 0.01f, "camera " + camera + ", loaded " + Camera.main.transform.position);
             Play("wait 5");
             Assert.True(PermanentInfo.instance.loadedFromSave);
-            Assert.Equal(25, GameData.players[0].minerals);
+            Assert.Equal(minerals, GameData.players[0].minerals);
             Unit loaded = PreplacedUnitGroupsList.instance.placedGroups[index].Units[0];
             Assert.True(Vector3.Distance(at, loaded.transform.position) < 0.5f, "at " + at + ", loaded at " + loaded.transform.position);
             Assert.Equal(life, loaded.Life);
+            Assert.Equal("RustySword", loaded.Group.equips[3].name);
+            Assert.Empty(EquipsInventory.instance.equipsInventory);
+            Assert.Equal((5000, 2f), (loaded.Group.ExpAmount, loaded.Damage));
             Assert.True(GameData.players[0].inventory.HasItem(GameObject.Find("OldKey").GetComponent<ItemBase>()));
             // The progress: the start cutscene was seen, and is not played again.
             Assert.Equal(1, SaveMenu.instance.seenCutscenesAmount);
