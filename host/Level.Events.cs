@@ -128,6 +128,7 @@ namespace Host
 
             var keyframes = new List<CutsceneKeyframe>
             {
+                Keyframe<KFDisableMouse>(go, "MouseOff"),
                 Keyframe<KFActivateUnitControl>(go, "UnitControlOff", ("deactivate", true)),
                 Keyframe<KFActivateComponents>(go, "CameraLock", ("components", new[] { movement }), ("deactivate", true)),
                 Keyframe<KFInterfaceFade>(go, "HudOut", ("interfaceObjects", new[] { hud }), ("time", 0.5f), ("fadeOut", true)),
@@ -141,6 +142,7 @@ namespace Host
                 Keyframe<KFInterfaceFade>(go, "HudIn", ("interfaceObjects", new[] { hud }), ("time", 0.5f), ("fadeOut", false)),
                 Keyframe<KFActivateUnitControl>(go, "UnitControlOn", ("deactivate", false)),
                 Keyframe<KFUnlockAchi>(go, "OrbAchievement", ("Achi", AchiToUnlock.Orb)),
+                Keyframe<KFEnableMouse>(go, "MouseOn"),
             };
             var cutscene = go.GetComponent<Cutscene>();
             cutscene.keyframes = keyframes;
@@ -149,7 +151,8 @@ namespace Host
                 Resources.Register("Dialog/" + Name + "/gate/Audio-en/" + line, Art<AudioClip>("Dialog/" + Name + "/gate/Audio-en/" + line));
 
             // Skipping deactivates the cutscene, so what puts things right lives beside it: control at once, the camera
-            // back home half a second later, then the camera's movement, the sound and the HUD.
+            // back home half a second later, then the camera's movement, the sound, the HUD, the achievement and the
+            // cursor.
             GameObject skip = Build.Child(cutscenes, "GateCutsceneSkip", typeof(SkipCutscene));
             var skipScript = skip.GetComponent<SkipCutscene>();
             skipScript.subtitleGUI = Object.FindObjectOfType<SubtitleGUI>();
@@ -163,6 +166,8 @@ namespace Host
                 Keyframe<KFActivateComponents>(skip, "CameraFree", ("components", new[] { movement }), ("deactivate", false)),
                 Keyframe<KFEvent>(skip, "SoundBack", ("eventToFire", soundOn.GetComponent<AudioOnEvent>())),
                 Keyframe<KFInterfaceFade>(skip, "HudIn", ("interfaceObjects", new[] { hud }), ("fadeOut", false), ("fadeInstantly", true)),
+                Keyframe<KFUnlockAchi>(skip, "OrbAchievement", ("Achi", AchiToUnlock.Orb)),
+                Keyframe<KFEnableMouse>(skip, "MouseOn"),
             };
             cutscene.SkipScript = skipScript;
 

@@ -595,15 +595,16 @@ namespace Host
             Build.Child(tech, "DialogAudio", typeof(AudioSource), typeof(DialogAudio));
 
             GameObject cutscenes = Build.Root("_Cutscenes", typeof(CutsceneList));
-            GameObject start = Build.Child(cutscenes, "StartCutscene", typeof(Cutscene), typeof(SkipCutscene));
-            var dialog = Build.Child(start, "AdvisorDialog", typeof(KFDialog)).GetComponent<KFDialog>();
-            Build.Set(dialog, "map", Name);
-            Build.Set(dialog, "cutscene", "intro");
+            GameObject start = Build.Child(cutscenes, "StartCutscene", typeof(Cutscene));
             var cutscene = start.GetComponent<Cutscene>();
-            cutscene.keyframes = new List<CutsceneKeyframe> { dialog };
+            // The cursor is locked and hidden while it plays, and given back at its end.
+            cutscene.keyframes = new List<CutsceneKeyframe> { Keyframe<KFDisableMouse>(start, "MouseOff"),
+                Keyframe<KFDialog>(start, "AdvisorDialog", ("map", Name), ("cutscene", "intro")), Keyframe<KFEnableMouse>(start, "MouseOn") };
             cutscene.mainCutsceneTree = true;
-            cutscene.SkipScript = start.GetComponent<SkipCutscene>();
+            // Skipping deactivates the cutscene, so what puts things right lives beside it: the cursor at once.
+            cutscene.SkipScript = Build.Child(cutscenes, "StartCutsceneSkip", typeof(SkipCutscene)).GetComponent<SkipCutscene>();
             cutscene.SkipScript.subtitleGUI = subtitles;
+            cutscene.SkipScript.kframes1st = new List<CutsceneKeyframe> { Keyframe<KFEnableMouse>(cutscene.SkipScript.gameObject, "MouseOn") };
             cutscenes.GetComponent<CutsceneList>().cutscenesInOrder = new List<GameObject> { start };
             gameData.startCutsceneInHierarchy = cutscene;
         }

@@ -128,13 +128,18 @@ namespace Tests
         {
             // A new game from the menu (the Steam stats live on the object kept over scene loads).
             StartNewGameSkippingIntro();
-            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 900);
-            Assert.Equal(1, GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>().PlayedCount);
-            Play("wait 5");
+            // The gate cutscene is skipped too: its skip still unlocks the achievement (and gives the cursor back).
+            var gate = GameObject.Find("_Cutscenes/GateCutscene").GetComponent<Cutscene>();
+            SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 0);
+            Assert.True(RunUntil(errors, () => gate.IsPlaying, 900));
+            Play("wait 30", "press Space", "wait 100");
+            Assert.True(gate.skipped);
+            Assert.Equal(0, gate.PlayedCount);
+            Assert.False(Screen.lockCursor);
 
             string[] stored = File.ReadAllLines(Path.Combine(data, "steam_stats.txt"));
             Assert.Contains("achievement\tA_ORB\t1", stored);
-            Assert.Contains("int\tadvisor\t1", stored);
+            Assert.Contains("int\tadvisor\t2", stored);
             Assert.DoesNotContain("achievement\tA_SKIP_ADVISOR\t1", stored);
             NoErrors(errors);
         }

@@ -38,11 +38,12 @@ namespace Tests
         void PlayUntil(Func<bool> done, int max) { Collect(errors, () => EngineLoop.Run(max, done)); }
 
         /// <summary>A new game on Normal from the main menu, through the intro into map01.</summary>
-        void NewGame()
+        void NewGame(bool skipIntro = true)
         {
             Start("CanvasMainMenu", 2000, "wait 5", "click Canvas/MainButtons/NewGameButton", "wait 2",
                 "click Canvas/DifficultyButtons/Normal", "wait 150", "mouse 960 540", "press Return", "wait 10");
             Assert.Equal("map01", Application.loadedLevelName);
+            if (!skipIntro) return;
             // The start cutscene is skipped.
             Play("mouse 960 540", "wait 70", "press Space", "wait 5");
             Assert.False(GameData.CutSceneIsPlaying());
@@ -54,10 +55,13 @@ namespace Tests
         [Fact]
         public void J23_EscapePausesAndTheMenuContinuesOpensOptionsAndExits()
         {
-            NewGame();
+            // Paused while the start cutscene plays, the menu shows the cursor.
+            NewGame(skipIntro: false);
             Play("mouse 960 540", "wait 80", "press Escape", "wait 2");
+            Assert.True(GameData.CutSceneIsPlaying());
             Assert.Equal(0f, Time.timeScale);
             Assert.True(GameObject.Find("GenericCanvas/PauseMenu/Menu") != null);
+            Assert.True(Cursor.visible && !Screen.lockCursor);
 
             Play("click " + Pause + "OptionsButton", "wait 2");
             Assert.True(CanvasOptions.Instance.gameObject.activeInHierarchy);
@@ -69,6 +73,12 @@ namespace Tests
             Play("click " + Pause + "ContinueButton", "wait 2");
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameObject.Find("GenericCanvas/PauseMenu/Menu"));
+            // The cutscene hides the cursor again until its end gives it back: a click then picks the key up.
+            Assert.True(!Cursor.visible && Screen.lockCursor);
+            PlayUntil(() => !GameData.CutSceneIsPlaying(), 600);
+            Assert.True(Cursor.visible && !Screen.lockCursor);
+            Play(MouseAt(Host.LevelScene.KeyAt + new Vector3(0, 0.5f, 0)), "wait", "press Mouse0", "wait 2");
+            Assert.True(GameData.players[0].inventory.HasItem(GameObject.Find("OldKey").GetComponent<ItemBase>()));
 
             Play("press Escape", "wait 2", "click " + Pause + "ExitButton", "wait 5");
             Assert.Equal("CanvasMainMenu", Application.loadedLevelName);
