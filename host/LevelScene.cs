@@ -769,11 +769,12 @@ namespace Host
         }
 
         /// <summary>A unit: collider on the Unit layer with a body (so trigger areas notice it; Unit removes it on
-        /// death), a legacy animation per action (a clip of one second each), an A* agent, a sound source and the Unit
-        /// script.</summary>
+        /// death), a legacy animation per action (a clip of one second each), an A* agent, a sound source, the Unit
+        /// script and the push away from touching units.</summary>
         static GameObject UnitPrefab(string name, UnitTypes type, Faction faction, UnitTasks tasks, float life, float damage, float speed, bool aggressive)
         {
-            GameObject go = new GameObject(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(AnimationHandler), typeof(AStarPathfinding), typeof(Unit));
+            GameObject go = new GameObject(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(AnimationHandler), typeof(AStarPathfinding), typeof(Unit),
+                typeof(UnitCollision));
             go.layer = UnitLayer;
             var capsule = go.GetComponent<CapsuleCollider>();
             capsule.height = 2;

@@ -147,10 +147,13 @@ namespace Tests
                     if (p.x > 41 && p.x < 47) furthestOffLine = Mathf.Max(furthestOffLine, Mathf.Abs(p.z - 34));
                 }
             }
-            // They went round the rock's side and all stand at the spot, their orders done.
+            // They went round the rock's side and all stand at the spot, their orders done, pushed apart where they touched.
             Assert.True(furthestOffLine >= 3, "passed the rock only " + furthestOffLine + " off its middle");
             Assert.All(squad, u => Assert.True(Flat(u.transform.position, new Vector3(54, 0, 34)) < 3, "legionnaire at " + u.transform.position));
             Assert.All(squad, u => Assert.False(u.HasTasks()));
+            foreach (Unit u in squad)
+                Assert.All(squad.Where(o => o != u), o => Assert.True(Flat(u.transform.position, o.transform.position) > 0.9f * u.UnitSize,
+                    "legionnaires at " + u.transform.position + " and " + o.transform.position));
             NoErrors(errors);
         }
 

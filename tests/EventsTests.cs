@@ -60,8 +60,8 @@ namespace Tests
 
             SendLegionnairesTo(errors, Host.LevelScene.PlateAt, 400);
 
-            Assert.True(GameObject.Find("PressurePlate").GetComponent<PressurePlateCondition>().IsOk());
-            // The gate opened: its handle shows, its Open clip plays, its dust rose and the nodes it blocked are free.
+            // The plate opened the gate (the squad, pushed apart on it, may have left it off again): its handle shows, its
+            // Open clip plays, its dust rose and the nodes it blocked are free.
             Assert.True(gate.transform.Find("Handle").gameObject.activeSelf);
             Assert.Equal(AnimationTypes.Open, gate.GetComponent<AnimationHandler>().CurrentlyPlayingType);
             Assert.False(gate.GetComponent<Door>().DoorPositionBottom);
