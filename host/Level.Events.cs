@@ -27,8 +27,8 @@ namespace Host
             // The lizardmen a wave brings: the computer player's (index 1 after GameData's and the AI's set-up).
             Resources.RegisterPrefab(RaiderPath, () =>
             {
-                GameObject raider = UnitPrefab("lizardman_raider", UnitTypes.Lizardman_Axe, Faction.Lizardmen, UnitTasks.Move | UnitTasks.Attack,
-                    life: 30, damage: 3, speed: 0.1f, aggressive: true);
+                GameObject raider = Drops(UnitPrefab("lizardman_raider", UnitTypes.Lizardman_Axe, Faction.Lizardmen, UnitTasks.Move | UnitTasks.Attack,
+                    life: 30, damage: 3, speed: 0.1f, aggressive: true));
                 raider.GetComponent<Unit>().Player = 1;
                 return raider;
             });

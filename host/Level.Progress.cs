@@ -120,7 +120,7 @@ namespace Host
             grid.SlotPrefab = Resources.Load<GameObject>(InventorySlotPath);
             grid.EmptyText = Text(panel, "EmptyText").gameObject;
             grid.EmptyText.GetComponent<TextMeshProUGUI>().text = "Your inventory is empty";
-            grid.itemAtlas = AtlasRenderer(root, "ItemIcons", new[] { "item_icon_RustySword" });
+            grid.itemAtlas = AtlasRenderer(root, "ItemIcons", ItemIcons);
 
             Build.Set(manager, "gridPopulator", grid);
             Build.Set(manager, "equipButton", UIButton(panel, "EquipButton", "EQUIP", manager.EquipSelected));

@@ -45,6 +45,17 @@ namespace Host
         public const string FishPilePath = "Prefabs/Resources/pileOfFish";
         public const string MeatPilePath = "Prefabs/Resources/pileOfMeat";
         public const string ItemPath = "Prefabs/ItemDrops/RustySword";
+        /// <summary>The loot, one item a tier from tier 1 (ItemList's tables; the first is ItemPath's): name, full name,
+        /// type, the attack, defence and health it adds, and its description.</summary>
+        static readonly (string name, string fullName, ItemType type, int attack, int defence, int health, string about)[] Loot =
+        {
+            ("RustySword", "Rusty Sword", ItemType.Weapon, 1, 0, 0, "An old blade."),
+            ("ChitinShield", "Chitin Shield", ItemType.Shield, 0, 1, 0, "A plate of shell."),
+            ("ScaleArmor", "Scale Armor", ItemType.Armor, 0, 2, 5, "Lizard scales, sewn tight."),
+            ("BoneHelmet", "Bone Helmet", ItemType.Helmet, 1, 2, 5, "A skull worn as a helm."),
+            ("AmberAmulet", "Amber Amulet", ItemType.Amulet, 2, 2, 10, "Warm to the touch."),
+        };
+        static string[] ItemIcons => Array.ConvertAll(Loot, item => "item_icon_" + item.name);
         public const string ProjectilePath = "Prefabs/Projectiles/Spit";
         public const string UnitImagePath = "Prefabs/GUI/UnitImage";
 
@@ -71,8 +82,8 @@ namespace Host
                 UnitTasks.Move | UnitTasks.Attack, life: 40, damage: 4, speed: 0.12f, aggressive: true));
             Resources.RegisterPrefab(HunterPath, () => UnitPrefab("Hunter", UnitTypes.Hunter, Faction.Insectoid,
                 UnitTasks.Move | UnitTasks.RangedAttack, life: 25, damage: 3, speed: 0.12f, aggressive: true));
-            Resources.RegisterPrefab(LizardmanPath, () => UnitPrefab("lizardman_axe", UnitTypes.Lizardman_Axe, Faction.Lizardmen,
-                UnitTasks.Move | UnitTasks.Attack, life: 30, damage: 3, speed: 0.1f, aggressive: true));
+            Resources.RegisterPrefab(LizardmanPath, () => Drops(UnitPrefab("lizardman_axe", UnitTypes.Lizardman_Axe, Faction.Lizardmen,
+                UnitTasks.Move | UnitTasks.Attack, life: 30, damage: 3, speed: 0.1f, aggressive: true)));
 
             Resources.RegisterPrefab(WorkerGroupPath, () => GroupPrefab("WorkerGroup", UnitGroupTypes.Worker, WorkerPath, 1, food: 5, minerals: 0, time: 3));
             Resources.RegisterPrefab(LegionnaireGroupPath, () => GroupPrefab("LegionnaireSquad", UnitGroupTypes.LegionnaireSquad, LegionnairePath, 3, food: 15, minerals: 0, time: 5));
@@ -105,7 +116,11 @@ namespace Host
             Resources.RegisterPrefab(MineralPilePath, () => PilePrefab("pileOfMinerals", ResourceTypes.Gold, "Mineral"));
             Resources.RegisterPrefab(FishPilePath, () => PilePrefab("pileOfFish", ResourceTypes.Food, "Meat"));
             Resources.RegisterPrefab(MeatPilePath, () => PilePrefab("pileOfMeat", ResourceTypes.Food, "Meat"));
-            Resources.RegisterPrefab(ItemPath, ItemPrefab);
+            for (int i = 0; i < Loot.Length; i++)
+            {
+                int tier = i;
+                Resources.RegisterPrefab("Prefabs/ItemDrops/" + Loot[i].name, () => ItemPrefab(tier));
+            }
             Resources.RegisterPrefab(ProjectilePath, () =>
             {
                 GameObject spit = new GameObject("Spit", typeof(ProjectileScript));
@@ -311,12 +326,12 @@ namespace Host
             Build.Child(tech, "LevelupManager", typeof(LevelupManager));
             Build.Child(tech, "EquipsInventory", typeof(EquipsInventory));
             var items = Build.Child(tech, "ItemList", typeof(ItemList)).GetComponent<ItemList>();
-            ItemStats item = Load<ItemStats>(ItemPath);
-            items.tier1Items = new List<ItemStats> { item };
-            items.tier2Items = new List<ItemStats> { item };
-            items.tier3Items = new List<ItemStats> { item };
-            items.tier4Items = new List<ItemStats> { item };
-            items.tier5Items = new List<ItemStats> { item };
+            List<ItemStats> Tier(int tier) => new List<ItemStats> { Load<ItemStats>("Prefabs/ItemDrops/" + Loot[tier].name) };
+            items.tier1Items = Tier(0);
+            items.tier2Items = Tier(1);
+            items.tier3Items = Tier(2);
+            items.tier4Items = Tier(3);
+            items.tier5Items = Tier(4);
             var construction = Build.Child(tech, "UnitConstructionManager", typeof(UnitConstructionManager)).GetComponent<UnitConstructionManager>();
             construction.workerUnit = Prefab(WorkerGroupPath);
             construction.legionnaireUnit = Prefab(LegionnaireGroupPath);
@@ -480,7 +495,7 @@ namespace Host
             hud.portraitAtlas = AtlasRenderer(hudObject, "PortraitAtlas", new[] {
                 "portraitMiner", "portraitLegionnaire", "portraitHunter", "portraitLizardman", "portraitHive", "portraitBarracks",
                 "portraitWorkerden", "portraitTurret", "portraitSpring", "portrait_Mineralvein2", "portrait_Fishpool2", "chest04_portrait" });
-            hud.itemAtlas = AtlasRenderer(hudObject, "ItemAtlas", new[] { "item_icon_RustySword" });
+            hud.itemAtlas = AtlasRenderer(hudObject, "ItemAtlas", ItemIcons);
             hud.WorkerIcon = Icon("Worker");
             hud.HunterIcon = Icon("Hunter");
             hud.LegionnaireIcon = Icon("Legionnaire");
@@ -959,20 +974,38 @@ namespace Host
             return Serialized(go);
         }
 
-        static GameObject ItemPrefab()
+        /// <summary>The loot item of a tier (from 0); the higher the tier, the more DNA it dissolves into.</summary>
+        static GameObject ItemPrefab(int tier)
         {
-            GameObject go = new GameObject("RustySword", typeof(BoxCollider), typeof(AudioSource), typeof(ItemStats));
+            var (name, fullName, type, attack, defence, health, about) = Loot[tier];
+            GameObject go = new GameObject(name, typeof(BoxCollider), typeof(AudioSource), typeof(ItemStats));
             Build.Child(go, "Model");
             var item = go.GetComponent<ItemStats>();
-            item.itemRarity = ItemRarity.tier1;
-            item.itemType = ItemType.Weapon;
-            item.itemName = "Rusty Sword";
-            item.itemFullName = "Rusty Sword";
-            item.itemDescription = "An old blade.";
-            item.attackplus = 1;
+            item.itemRarity = (ItemRarity)tier;
+            item.itemType = type;
+            item.itemName = fullName;
+            item.itemFullName = fullName;
+            item.itemDescription = about;
+            item.attackplus = attack;
+            item.defplus = defence;
+            item.hpplus = health;
             item.itemAmount = 1;
-            item.dnaAmount = 5;
+            item.dnaAmount = 5 * (tier + 1);
             return Serialized(go);
+        }
+
+        /// <summary>A lizardman's loot: an item on its death, of a tier rolled from the chances (tier 5 up to 5 in a
+        /// hundred, tier 4 to 15, tier 3 to 30, tier 2 to 60, tier 1 the rest).</summary>
+        static GameObject Drops(GameObject unit)
+        {
+            var drops = unit.AddComponent<ItemDropDefiner>();
+            drops.dropChance = 99;
+            drops.t5Chance = 5;
+            drops.t4Chance = 15;
+            drops.t3Chance = 30;
+            drops.t2Chance = 60;
+            drops.itemDrop = new List<ItemDropChance>();
+            return unit;
         }
 
         // ==== the inspector's defaults ================================================================================

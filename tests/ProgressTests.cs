@@ -192,6 +192,28 @@ namespace Tests
             NoErrors(errors);
         }
 
+        [Fact]
+        public void J14_KilledLizardmenDropTheItemsOfTheirRolledTiersAndOneIsPickedUp()
+        {
+            NewGame();
+            List<Unit> lizards = GameData.players[1].GetUnits().Where(u => u.UnitType == UnitTypes.Lizardman_Axe).ToList();
+            SendLegionnairesTo(errors, lizards[0].transform.position, 0);
+            PlayUntil(() => lizards.All(l => l.Life <= 0), 2000);
+            Play("wait 5");
+            // Each dropped the item of the loot table of its tier.
+            ItemStats[] drops = UnityEngine.Object.FindObjectsOfType<ItemStats>().Where(i => i.transform.position.y > -50).ToArray();
+            Assert.Equal(2, drops.Length);
+            ItemList loot = ItemList.instance;
+            var tiers = new[] { loot.tier1Items, loot.tier2Items, loot.tier3Items, loot.tier4Items, loot.tier5Items };
+            Assert.All(drops, item => Assert.Equal(Assert.Single(tiers[(int)item.itemRarity]).name, item.name));
+
+            // A right click with the squad selected fetches one into the inventory.
+            Play(MouseAt(drops[0].transform.position), "wait", "press Mouse1", "wait");
+            PlayUntil(() => EquipsInventory.instance.equipsInventory.Count > 0, 600);
+            Assert.Same(drops[0], Assert.Single(EquipsInventory.instance.equipsInventory));
+            NoErrors(errors);
+        }
+
         /// <summary>An item as a picked-up drop is put in the inventory.</summary>
         static ItemStats PickUp()
         {
