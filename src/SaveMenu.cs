@@ -791,7 +791,8 @@ public class SaveMenu : MonoBehaviour
             }
         }
 
-        // The groups made while playing come first, one for each of their types; the level's own follow.
+        // The groups made while playing come first (survivedUnitGroups holds the type of each); the
+        // level's own follow.
         PGroupStats[] groups = save.unitEquips ?? new PGroupStats[0];
         int made = (save.survivedUnitGroups ?? new int[0]).Length;
         for (int i = 0; i < groups.Length; i++)
