@@ -38,11 +38,12 @@ namespace Tests
         void PlayUntil(Func<bool> done, int max) { Collect(errors, () => EngineLoop.Run(max, done)); }
 
         /// <summary>A new game on Normal from the main menu, through the intro into map01.</summary>
-        void NewGame()
+        void NewGame(bool skipIntro = true)
         {
             Start("CanvasMainMenu", 2000, "wait 5", "click Canvas/MainButtons/NewGameButton", "wait 2",
                 "click Canvas/DifficultyButtons/Normal", "wait 150", "mouse 960 540", "press Return", "wait 10");
             Assert.Equal("map01", Application.loadedLevelName);
+            if (!skipIntro) return;
             // The start cutscene is skipped.
             Play("mouse 960 540", "wait 70", "press Space", "wait 5");
             Assert.False(GameData.CutSceneIsPlaying());
@@ -54,10 +55,13 @@ namespace Tests
         [Fact]
         public void J23_EscapePausesAndTheMenuContinuesOpensOptionsAndExits()
         {
-            NewGame();
+            // Paused while the start cutscene plays, the menu shows the cursor.
+            NewGame(skipIntro: false);
             Play("mouse 960 540", "wait 80", "press Escape", "wait 2");
+            Assert.True(GameData.CutSceneIsPlaying());
             Assert.Equal(0f, Time.timeScale);
             Assert.True(GameObject.Find("GenericCanvas/PauseMenu/Menu") != null);
+            Assert.True(Cursor.visible && !Screen.lockCursor);
 
             Play("click " + Pause + "OptionsButton", "wait 2");
             Assert.True(CanvasOptions.Instance.gameObject.activeInHierarchy);
@@ -69,6 +73,12 @@ namespace Tests
             Play("click " + Pause + "ContinueButton", "wait 2");
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameObject.Find("GenericCanvas/PauseMenu/Menu"));
+            // The cutscene hides the cursor again until its end gives it back: a click then picks the key up.
+            Assert.True(!Cursor.visible && Screen.lockCursor);
+            PlayUntil(() => !GameData.CutSceneIsPlaying(), 600);
+            Assert.True(Cursor.visible && !Screen.lockCursor);
+            Play(MouseAt(Host.LevelScene.KeyAt + new Vector3(0, 0.5f, 0)), "wait", "press Mouse0", "wait 2");
+            Assert.True(GameData.players[0].inventory.HasItem(GameObject.Find("OldKey").GetComponent<ItemBase>()));
 
             Play("press Escape", "wait 2", "click " + Pause + "ExitButton", "wait 5");
             Assert.Equal("CanvasMainMenu", Application.loadedLevelName);
@@ -182,6 +192,28 @@ namespace Tests
             NoErrors(errors);
         }
 
+        [Fact]
+        public void J14_KilledLizardmenDropTheItemsOfTheirRolledTiersAndOneIsPickedUp()
+        {
+            NewGame();
+            List<Unit> lizards = GameData.players[1].GetUnits().Where(u => u.UnitType == UnitTypes.Lizardman_Axe).ToList();
+            SendLegionnairesTo(errors, lizards[0].transform.position, 0);
+            PlayUntil(() => lizards.All(l => l.Life <= 0), 2000);
+            Play("wait 5");
+            // Each dropped the item of the loot table of its tier.
+            ItemStats[] drops = UnityEngine.Object.FindObjectsOfType<ItemStats>().Where(i => i.transform.position.y > -50).ToArray();
+            Assert.Equal(2, drops.Length);
+            ItemList loot = ItemList.instance;
+            var tiers = new[] { loot.tier1Items, loot.tier2Items, loot.tier3Items, loot.tier4Items, loot.tier5Items };
+            Assert.All(drops, item => Assert.Equal(Assert.Single(tiers[(int)item.itemRarity]).name, item.name));
+
+            // A right click with the squad selected fetches one into the inventory.
+            Play(MouseAt(drops[0].transform.position), "wait", "press Mouse1", "wait");
+            PlayUntil(() => EquipsInventory.instance.equipsInventory.Count > 0, 600);
+            Assert.Same(drops[0], Assert.Single(EquipsInventory.instance.equipsInventory));
+            NoErrors(errors);
+        }
+
         /// <summary>An item as a picked-up drop is put in the inventory.</summary>
         static ItemStats PickUp()
         {
@@ -221,13 +253,22 @@ namespace Tests
         public void J22_AGameSavedFromThePauseMenuLoadsBackUnitsResourcesAndCamera()
         {
             NewGame();
-            Unit worker = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Worker);
-            int index = PreplacedUnitGroupsList.instance.placedGroups.IndexOf(worker.Group);
             Play(MouseAt(Host.LevelScene.KeyAt + new Vector3(0, 0.5f, 0)), "wait", "press Mouse0", "wait 2"); // the key into the bag
+            // The worker takes the chest's sword and equips it, and "empower" gives it 5000 experience.
+            Unit worker = OpenChestAndPickUp();
+            Play("click _Tech/HUD/HUDManager/InventoryButton", "wait 2", "click " + Inventory + "Grid/InventorySlot(Clone)", "wait 2",
+                "click " + Inventory + "EquipButton", "wait 2", "click " + Inventory + "CloseButton", "wait 2",
+                "press E", "wait", "press M", "wait", "press P", "wait", "press O", "wait", "press W", "wait", "press E", "wait", "press R", "wait 2");
+            Assert.Equal((5000, 2f), (worker.Group.ExpAmount, worker.Damage));
+            // The level's own hive is hit.
+            Building hive = GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true);
+            hive.TakeDamage(80, GameData.players[1].GetUnits()[0]);
+            int index = PreplacedUnitGroupsList.instance.placedGroups.IndexOf(worker.Group);
             Play(MouseAt(worker.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3",
                 MouseAt(new Vector3(40, 0, 14)), "wait", "press Mouse1", "wait", "mouse 960 540", "press Backspace", "wait 200");
             worker.TakeDamage(5, GameData.players[1].GetUnits()[0]);
             GameData.players[0].AddMinerals(25);
+            float minerals = GameData.players[0].minerals;
             Vector3 at = worker.transform.position;
             float life = worker.Life;
 
@@ -235,6 +276,7 @@ namespace Tests
                 "click " + Saves + "ScrollView/Viewport/Content/SaveGameButtonNEW SAVE/LoadButton", "wait 2",
                 "click " + Saves + "AreYouSure/OkButton", "wait 2");
             Vector3 camera = Camera.main.transform.position;
+            float hiveLife = hive.Life;
             Play("click GenericCanvas/CanvasOptions(Clone)/CloseButton", "wait 2", "click " + Pause + "ContinueButton", "wait 2");
             Assert.True(File.Exists(Path.Combine(data, "Saves", "save1.dat")));
 
@@ -248,14 +290,18 @@ namespace Tests
                 "click " + Saves + "ScrollView/Viewport/Content/SaveGameButton0/LoadButton", "wait 2",
                 "click " + Saves + "AreYouSure/OkButton", "wait 150", "mouse 960 540", "press Return");
             Assert.Equal("map01", Application.loadedLevelName);
-            EngineLoop.Step(); // the level's first frame puts the camera back
+            EngineLoop.Step(); // the level's first frame puts the camera back, and the hive's health (which regenerates 1 at once)
+            Assert.Equal(hiveLife + 1, GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true).Life);
             Assert.True(Vector3.Distance(camera, Camera.main.transform.position) < 0.01f, "camera " + camera + ", loaded " + Camera.main.transform.position);
             Play("wait 5");
             Assert.True(PermanentInfo.instance.loadedFromSave);
-            Assert.Equal(25, GameData.players[0].minerals);
+            Assert.Equal(minerals, GameData.players[0].minerals);
             Unit loaded = PreplacedUnitGroupsList.instance.placedGroups[index].Units[0];
             Assert.True(Vector3.Distance(at, loaded.transform.position) < 0.5f, "at " + at + ", loaded at " + loaded.transform.position);
             Assert.Equal(life, loaded.Life);
+            Assert.Equal("RustySword", loaded.Group.equips[3].name);
+            Assert.Empty(EquipsInventory.instance.equipsInventory);
+            Assert.Equal((5000, 2f), (loaded.Group.ExpAmount, loaded.Damage));
             Assert.True(GameData.players[0].inventory.HasItem(GameObject.Find("OldKey").GetComponent<ItemBase>()));
             // The progress: the start cutscene was seen, and is not played again.
             Assert.Equal(1, SaveMenu.instance.seenCutscenesAmount);
