@@ -112,14 +112,36 @@ public class PermanentInfo : MonoBehaviour
         {
             savedLevel = save.lastUnlockedLevel;
         }
-        currentAttackLvl = save.currentAttackLvl;
-        currentDefenseLvl = save.currentDefenseLvl;
-        unitUpgrades = save.unitUpgrades ?? new bool[0];
-        abilityUpgrades = save.abilityUpgrades ?? new bool[0];
-        firstItemGet = save.FirstItem;
-        gameComplete = save.gameComplete;
-        LoadInventory(save.inventory ?? new PItemStats[0]);
+        ReadProgress(save.currentAttackLvl, save.currentDefenseLvl, save.unitUpgrades, save.abilityUpgrades, save.FirstItem, save.gameComplete, save.inventory);
         progressLoaded = true;
+    }
+
+    /// <summary>
+    /// Takes the progress kept between levels from a save's fields (the permanent save or a game save).
+    /// </summary>
+    public void ReadProgress(int attackLvl, int defenseLvl, bool[] units, bool[] abilities, bool firstItem, bool complete, PItemStats[] inventory)
+    {
+        currentAttackLvl = attackLvl;
+        currentDefenseLvl = defenseLvl;
+        unitUpgrades = units ?? new bool[0];
+        abilityUpgrades = abilities ?? new bool[0];
+        firstItemGet = firstItem;
+        gameComplete = complete;
+        LoadInventory(inventory);
+    }
+
+    /// <summary>
+    /// Puts the progress kept between levels into a save's fields (the permanent save or a game save).
+    /// </summary>
+    public void WriteProgress(out int attackLvl, out int defenseLvl, out bool[] units, out bool[] abilities, out bool firstItem, out bool complete, out PItemStats[] inventory)
+    {
+        attackLvl = currentAttackLvl;
+        defenseLvl = currentDefenseLvl;
+        units = unitUpgrades;
+        abilities = abilityUpgrades;
+        firstItem = firstItemGet;
+        complete = gameComplete;
+        inventory = SaveInventory(WIPSaveGame.PERMANENT_SAVE_VERSION);
     }
 
     /// <summary>
@@ -135,13 +157,7 @@ public class PermanentInfo : MonoBehaviour
 
         PPermanentSave save = new PPermanentSave();
         save.lastUnlockedLevel = level;
-        save.currentAttackLvl = currentAttackLvl;
-        save.currentDefenseLvl = currentDefenseLvl;
-        save.unitUpgrades = unitUpgrades;
-        save.abilityUpgrades = abilityUpgrades;
-        save.inventory = SaveInventory(WIPSaveGame.PERMANENT_SAVE_VERSION);
-        save.FirstItem = firstItemGet;
-        save.gameComplete = gameComplete;
+        WriteProgress(out save.currentAttackLvl, out save.currentDefenseLvl, out save.unitUpgrades, out save.abilityUpgrades, out save.FirstItem, out save.gameComplete, out save.inventory);
 
         if (GameData.players.Count > 0)
         {

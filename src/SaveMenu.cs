@@ -96,13 +96,7 @@ public class SaveMenu : MonoBehaviour
         {
             PermanentInfo permanent = PermanentInfo.instance;
             permanent.SaveUpgrades();
-            save.currentAttackLvl = permanent.currentAttackLvl;
-            save.currentDefenseLvl = permanent.currentDefenseLvl;
-            save.unitUpgrades = permanent.unitUpgrades;
-            save.abilityUpgrades = permanent.abilityUpgrades;
-            save.inventory = permanent.SaveInventory(WIPSaveGame.PERMANENT_SAVE_VERSION);
-            save.FirstItem = permanent.firstItemGet;
-            save.gameComplete = permanent.gameComplete;
+            permanent.WriteProgress(out save.currentAttackLvl, out save.currentDefenseLvl, out save.unitUpgrades, out save.abilityUpgrades, out save.FirstItem, out save.gameComplete, out save.inventory);
         }
         else
         {
@@ -608,13 +602,7 @@ public class SaveMenu : MonoBehaviour
         PermanentInfo permanent = PermanentInfo.instance;
         permanent.loadedFromSave = true;
         permanent.levelRestarted = false;
-        permanent.currentAttackLvl = save.currentAttackLvl;
-        permanent.currentDefenseLvl = save.currentDefenseLvl;
-        permanent.unitUpgrades = save.unitUpgrades ?? new bool[0];
-        permanent.abilityUpgrades = save.abilityUpgrades ?? new bool[0];
-        permanent.firstItemGet = save.FirstItem;
-        permanent.gameComplete = save.gameComplete;
-        permanent.LoadInventory(save.inventory);
+        permanent.ReadProgress(save.currentAttackLvl, save.currentDefenseLvl, save.unitUpgrades, save.abilityUpgrades, save.FirstItem, save.gameComplete, save.inventory);
 
         Application.LoadLevel("Intro" + permanent.LevelNumStr(save.currentLevel));
     }
