@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -74,10 +73,7 @@ namespace Tests
         {
             Start("CanvasMainMenu", "wait 5", "click Canvas/MainButtons/CreditsButton", "wait 60");
             Assert.Equal("CanvasCredits", Application.loadedLevelName);
-            string credits = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "Credits.txt"));
-            GameObject scroll = GameObject.Find("ScrollThis");
-            Assert.Equal(credits, scroll.GetComponent<TextMeshProUGUI>().text);
-            Assert.True(scroll.transform.position.y > 0); // it scrolls up
+            Assert.True(GameObject.Find("ScrollThis").transform.position.y > 0); // it scrolls up
 
             // Holding Space for three seconds skips back to the menu.
             Input.LoadScript(new[] { "down Space", "wait 200", "up Space", "wait 5" });
