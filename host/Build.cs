@@ -63,6 +63,23 @@ namespace Host
             return Child(parent, name, all.ToArray());
         }
 
+        /// <summary>Gives a UI object its rect as the scene file holds it, w by h pixels with its middle at x, y from
+        /// its parent's position (a canvas, and a container left where it was made, sits at the screen's bottom-left
+        /// corner, so under them x, y are screen pixels). Returns the object.</summary>
+        public static GameObject Place(GameObject go, float x, float y, float w, float h)
+        {
+            var rect = (RectTransform)go.transform;
+            rect.anchoredPosition = new Vector2(x, y);
+            rect.sizeDelta = new Vector2(w, h);
+            return go;
+        }
+
+        /// <summary>Places the UI objects at these paths under root (see Place).</summary>
+        public static void Place(GameObject root, params (string path, float x, float y, float w, float h)[] rects)
+        {
+            foreach (var r in rects) Place(root.transform.Find(r.path).gameObject, r.x, r.y, r.w, r.h);
+        }
+
         /// <summary>Adds a component and returns it (shorthand for builders).</summary>
         public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 

@@ -172,7 +172,7 @@ namespace Host
             var special = button.GetComponent<SpecialSkillButton>();
             special.GlowEffect = button.GetComponent<Coffee.UIExtensions.UIEffect>();
             button.GetComponent<Button>().onClick.AddListener(special.UseSpecialSkill);
-            hud.GodSpecialButton = button;
+            hud.GodSpecialButton = Build.Place(button, 1420, 140, 60, 60);
         }
     }
 }

@@ -102,6 +102,11 @@ namespace Host
             UIButton(buttons, "LoadButton", "LOAD GAME", pause.LoadButton);
             UIButton(buttons, "OptionsButton", "OPTIONS", pause.OptionsButton);
             UIButton(buttons, "ExitButton", "EXIT TO MENU", pause.ExitButton);
+            // A column of buttons in the middle of the screen.
+            Build.Place(root, ("Menu", 960, 540, 400, 700), ("Menu/Buttons/ContinueButton", 0, 250, 300, 60),
+                ("Menu/Buttons/RestartButton", 0, 150, 300, 60), ("Menu/Buttons/SaveButton", 0, 50, 300, 60),
+                ("Menu/Buttons/LoadButton", 0, -50, 300, 60), ("Menu/Buttons/OptionsButton", 0, -150, 300, 60),
+                ("Menu/Buttons/ExitButton", 0, -250, 300, 60));
             Build.Set(pause, "canvasOptionsPrefab", Resources.Load<GameObject>(CanvasOptionsPath));
             Build.Set(pause, "disabledSaveColor", new Color(0.5f, 0.5f, 0.5f, 1));
         }
@@ -132,6 +137,13 @@ namespace Host
             Build.Set(manager, "itemStatsText", Text(panel, "ItemStats"));
             Build.Set(manager, "itemDnaText", Text(panel, "ItemDna"));
             Build.Set(manager, "dnaImage", Img(panel, "DnaIcon").gameObject);
+            // The panel in the middle of the screen: the slots in rows along its top, the buttons along its bottom.
+            Build.Place(root, ("InventoryPanel", 960, 560, 900, 700), ("InventoryPanel/Grid", 0, 100, 540, 200),
+                ("InventoryPanel/EquipButton", -280, -280, 240, 60), ("InventoryPanel/DissolveButton", 0, -280, 240, 60),
+                ("InventoryPanel/DissolveTrashButton", 280, -280, 240, 60), ("InventoryPanel/CloseButton", 420, 320, 50, 50));
+            var cells = grid.gameObject.AddComponent<GridLayoutGroup>();
+            cells.cellSize = new Vector2(80, 80);
+            cells.spacing = new Vector2(10, 10);
             Build.Set(manager, "equipSounds", new[] { Art<AudioClip>("Audio/UI/Equip") });
             Build.Set(manager, "dissolveSounds", new[] { Art<AudioClip>("Audio/UI/Dissolve") });
         }
@@ -194,6 +206,8 @@ namespace Host
             UIButton(border, "ExitPlayAgainButton", "", null);
             UIButton(border, "LoadGameButton", "LOAD GAME", null);
             UIButton(border, "ContinueRestartButton", "", null);
+            Build.Place(end, ("Victory", 960, 650, 800, 300), ("Defeat", 960, 650, 800, 300), ("Border", 960, 300, 900, 120),
+                ("Border/ExitPlayAgainButton", -300, 0, 260, 60), ("Border/LoadGameButton", 0, 0, 260, 60), ("Border/ContinueRestartButton", 300, 0, 260, 60));
             var winLose = end.AddComponent<WinLose>();
             Build.Set(winLose, "oldWinScreen", complete);
             Build.Set(winLose, "oldLoseScreen", fail);

@@ -382,6 +382,9 @@ namespace Host
             // The tooltip panel (text in child 0) that every ToolTipMessage registers with.
             GameObject tooltip = Build.UI(canvas, "Tooltip", typeof(Image), typeof(TooltipObjectScript));
             Build.UI(tooltip, "Text", typeof(TextMeshProUGUI));
+            // It lets the pointer through to what it tells of.
+            tooltip.GetComponent<Image>().raycastTarget = false;
+            tooltip.GetComponentInChildren<TextMeshProUGUI>().raycastTarget = false;
 
             GameObject hudObject = Build.UI(canvas, "HUDManager");
             var hud = hudObject.AddComponent<HUDManager>();
@@ -389,27 +392,30 @@ namespace Host
             hudObject.AddComponent<IconPictureReferenceBank>().Icons = new List<Sprite>();
 
             // The command grid: 20 slots, each the button (child 0, with its tooltip), its icon (child 1) and the
-            // cooldown text (child 2).
+            // cooldown text (child 2) over it, which let the pointer through. The bottom right of the screen, four
+            // rows of five from the top left, as the code numbers them (the skills 15-18, back 19).
             GameObject grid = Build.UI(hudObject, "ButtonGrid");
             for (int i = 0; i < 20; i++)
             {
-                GameObject slot = Build.UI(grid, "Slot" + i);
-                Build.UI(slot, "Button", typeof(Image), typeof(Button), typeof(ToolTipMessage));
-                Build.UI(slot, "Icon", typeof(Image));
-                Build.UI(slot, "Cooldown", typeof(TextMeshProUGUI));
+                GameObject slot = Build.Place(Build.UI(grid, "Slot" + i), 1520 + i % 5 * 84, 160 - i / 5 * 42, 80, 40);
+                Build.Place(Build.UI(slot, "Button", typeof(Image), typeof(Button), typeof(ToolTipMessage)), 0, 0, 80, 40);
+                Img(slot, "Icon").raycastTarget = false;
+                Text(slot, "Cooldown").raycastTarget = false;
             }
             hud.ButtonGrid = grid;
-            hud.UnitGrid = Build.UI(hudObject, "UnitGrid");
+            hud.UnitGrid = Build.Place(Build.UI(hudObject, "UnitGrid"), 760, 95, 600, 170);
+            hud.UnitGrid.AddComponent<GridLayoutGroup>().cellSize = new Vector2(56, 56);
             hud.UnitImagePrefab = Resources.Load<GameObject>(UnitImagePath);
 
-            // The middle panel: one of these is shown for the selection.
-            hud.SingleInfo = Build.UI(hudObject, "SingleInfo");
-            hud.MultiInfo = Build.UI(hudObject, "MultiInfo");
-            hud.BuildingInfo = Build.UI(hudObject, "BuildingInfo");
-            hud.TargetableInfo = Build.UI(hudObject, "TargetableInfo");
+            // The middle panel, at the bottom between the portrait and the grid: one of these is shown for the selection.
+            hud.SingleInfo = Build.Place(Build.UI(hudObject, "SingleInfo"), 760, 95, 600, 170);
+            hud.MultiInfo = Build.Place(Build.UI(hudObject, "MultiInfo"), 760, 95, 600, 170);
+            hud.BuildingInfo = Build.Place(Build.UI(hudObject, "BuildingInfo"), 760, 95, 600, 170);
+            hud.TargetableInfo = Build.Place(Build.UI(hudObject, "TargetableInfo"), 760, 95, 600, 170);
 
             GameObject single = hud.SingleInfo;
             hud.UnitPortrait = Img(hudObject, "UnitPortrait");
+            Build.Place(hud.UnitPortrait.gameObject, 330, 95, 150, 150);
             hud.SingleUnitIcons = new List<Image>();
             for (int i = 0; i < 5; i++) hud.SingleUnitIcons.Add(Img(single, "UnitIcon" + i));
             hud.MapImage = Img(hudObject, "MapImage");
@@ -422,14 +428,14 @@ namespace Host
             hud.UnitLevelText = Text(single, "LevelText");
             hud.UnitAttackText = Text(single, "AttackText");
             hud.UnitDefenseText = Text(single, "DefenseText");
-            hud.ItemImageContainer = Build.UI(single, "Items");
+            hud.ItemImageContainer = Build.Place(Build.UI(single, "Items"), 70, -45, 280, 44);
             hud.WeaponImage = Img(hud.ItemImageContainer, "Weapon");
             hud.HeadgearImage = Img(hud.ItemImageContainer, "Headgear");
             hud.ArmourImage = Img(hud.ItemImageContainer, "Armour");
             hud.ShieldImage = Img(hud.ItemImageContainer, "Shield");
             hud.Trinket1Image = Img(hud.ItemImageContainer, "Trinket1");
             hud.Trinket2Image = Img(hud.ItemImageContainer, "Trinket2");
-            foreach (Transform itemImage in hud.ItemImageContainer.transform) itemImage.gameObject.AddComponent<ToolTipMessage>();
+            for (int i = 0; i < 6; i++) Build.Place(hud.ItemImageContainer.transform.GetChild(i).gameObject, i * 46, 0, 44, 44).AddComponent<ToolTipMessage>();
 
             GameObject building = hud.BuildingInfo;
             hud.BuildingHealthFill = Bar(building, "HealthBar");
@@ -438,11 +444,11 @@ namespace Host
             hud.BuildingName = Text(building, "Name");
             hud.BuildingHealthText = Text(building, "HealthText");
             hud.QueueExtraText = Text(building, "QueueExtra");
-            hud.BuildQueueContainer = Build.UI(building, "Queue");
+            hud.BuildQueueContainer = Build.Place(Build.UI(building, "Queue"), 80, -45, 230, 50);
             hud.queueImages = new HUDManager.ImageAndTooltip[4];
             for (int i = 0; i < 4; i++)
             {
-                GameObject q = Build.UI(hud.BuildQueueContainer, "Queue" + i, typeof(Image), typeof(ToolTipMessage));
+                GameObject q = Build.Place(Build.UI(hud.BuildQueueContainer, "Queue" + i, typeof(Image), typeof(ToolTipMessage)), i * 60, 0, 50, 50);
                 hud.queueImages[i] = new HUDManager.ImageAndTooltip { image = q.GetComponent<Image>(), tooltip = q.GetComponent<ToolTipMessage>() };
             }
             hud.TurretInfoContainer = Build.UI(building, "TurretInfo");
@@ -455,13 +461,15 @@ namespace Host
             hud.TargetableNameText = Text(targetable, "Name");
             hud.TargetableHintText = Text(targetable, "Hint");
 
-            GameObject resources = Build.UI(hudObject, "Resources");
+            // The stock along the top right.
+            GameObject resources = Build.Place(Build.UI(hudObject, "Resources"), 1400, 1040, 440, 40);
             hud.FoodText = Text(resources, "Food");
             hud.MineralsText = Text(resources, "Minerals");
             hud.PopulationText = Text(resources, "Population");
             hud.DnaText = Text(resources, "Dna");
+            for (int i = 0; i < 4; i++) Build.Place(resources.transform.GetChild(i).gameObject, i * 110, 0, 100, 40);
 
-            GameObject inventoryButton = Build.UI(hudObject, "InventoryButton", typeof(Image), typeof(Button));
+            GameObject inventoryButton = Build.Place(Build.UI(hudObject, "InventoryButton", typeof(Image), typeof(Button)), 1420, 60, 60, 60);
             hud.InventoryButton = inventoryButton.GetComponent<Button>();
             hud.InventoryButton.onClick.AddListener(hud.InventoryButtonClick);
 

@@ -144,6 +144,21 @@ namespace Host
             GameObject tooltip = Build.UI(canvas, "Tooltip", typeof(Image), typeof(TooltipObjectScript));
             Build.UI(tooltip, "Text", typeof(TextMeshProUGUI));
 
+            // Where the buttons are: the column of main buttons on the left, the middle screen beside it.
+            Build.Place(canvas, ("MainButtons/ContinueButton", 200, 700, 300, 60), ("MainButtons/NewGameButton", 200, 600, 300, 60),
+                ("MainButtons/LoadGameButton", 200, 500, 300, 60), ("MainButtons/OptionsButton", 200, 400, 300, 60),
+                ("MainButtons/CreditsButton", 200, 300, 300, 60), ("MainButtons/ExitButton", 200, 200, 300, 60),
+                ("MiddleScreenBackground", 1100, 540, 1200, 800), ("MiddleScreenBackground/CloseButton", 560, 360, 60, 60),
+                ("DifficultyButtons/Normal", 1100, 640, 300, 60), ("DifficultyButtons/Hard", 1100, 540, 300, 60),
+                ("DifficultyButtons/Insane", 1100, 440, 300, 60), ("MapContainer/Maps/TopRow/Map1", 800, 700, 260, 200),
+                ("MapContainer/Maps/TopRow/Map2", 1100, 700, 260, 200), ("MapContainer/Maps/TopRow/Map3", 1400, 700, 260, 200),
+                ("MapContainer/Maps/BottomRow/Map4", 950, 420, 260, 200), ("MapContainer/Maps/BottomRow/Map5", 1250, 420, 260, 200),
+                ("MapContainer/NextPage", 1640, 540, 60, 60), ("MapContainer/PreviousPage", 560, 540, 60, 60),
+                ("MapContainer/CloseButton", 1660, 900, 60, 60));
+            // The tooltip lets the pointer through to what it tells of.
+            tooltip.GetComponent<Image>().raycastTarget = false;
+            tooltip.GetComponentInChildren<TextMeshProUGUI>().raycastTarget = false;
+
             // Hover sounds for the canvas's buttons (the raycaster is on the parent).
             GameObject hover = Build.UI(canvas, "HoverSound", typeof(MenuClickAndHoverSound));
             Build.Set(hover.GetComponent<MenuClickAndHoverSound>(), "hoverSoundWhitelist", new List<string> { "Untagged" });
@@ -219,6 +234,26 @@ namespace Host
 
             Button(panel, "CloseButton", "X", close);
 
+            // Where they are: the panel in the middle of the screen, the tabs along its top, the key bindings in a
+            // column, one under another, ok and cancel at the bottom; the saved games in a column, the box over them.
+            Build.Place(panel, ("Background", 1100, 540, 1300, 950), ("Title", 1100, 985, 600, 50),
+                ("Options/TabButtons/GraphicsTab", 850, 900, 220, 60), ("Options/TabButtons/SoundTab", 1100, 900, 220, 60),
+                ("Options/TabButtons/ControlsTab", 1350, 900, 220, 60), ("Options/Graphics/DisplayMode", 1200, 780, 300, 50),
+                ("Options/Graphics/Resolution", 1200, 680, 300, 50), ("Options/Sound/Subtitles", 1100, 400, 40, 40),
+                ("Options/Controls/KeybindContainer/Content", 800, 482, 500, 756), ("Options/Controls/ResetKeys", 1450, 700, 200, 60),
+                ("Options/OkButton", 1350, 150, 200, 60), ("Options/CancelButton", 1600, 150, 200, 60),
+                ("LoadGame/ScrollView/Viewport/Content", 1100, 600, 800, 600), ("LoadGame/AreYouSure", 1100, 540, 600, 300),
+                ("LoadGame/AreYouSure/OkButton", -150, -100, 200, 60), ("LoadGame/AreYouSure/CancelButton", 150, -100, 200, 60),
+                ("CloseButton", 1700, 970, 60, 60));
+            for (int i = 0; i < toggles.transform.childCount; i++) Build.Place(toggles.transform.GetChild(i).gameObject, 1200, 560 - i * 60, 40, 40);
+            Build.Place(mold, ("Name", -100, 0, 280, 34), ("Key", 150, 0, 180, 34));
+            var keys = content.AddComponent<GridLayoutGroup>();
+            keys.cellSize = new Vector2(500, 34);
+            keys.spacing = new Vector2(0, 2);
+            var saves = loadGame.transform.Find("ScrollView/Viewport/Content").gameObject.AddComponent<GridLayoutGroup>();
+            saves.cellSize = new Vector2(800, 100);
+            saves.spacing = new Vector2(0, 10);
+
             Build.Set(co, "KBcontent", content);
             Build.Set(co, "buttonToSpawn", Resources.Load<GameObject>(SaveButtonPrefab));
             Build.Set(co, "mapIcons", new Sprite[11]);
@@ -236,6 +271,8 @@ namespace Host
             Label(button, "SaveDate", "");
             Button(button, "DeleteButton", "Delete", null);
             Button(button, "LoadButton", "Load", null);
+            Build.Place(button, ("MapIconFrame", -330, 0, 90, 90), ("LevelName", -150, 0, 240, 40), ("SaveDate", 50, 0, 160, 40),
+                ("DeleteButton", 200, 0, 120, 60), ("LoadButton", 330, 0, 120, 60));
             return button;
         }
 
@@ -451,7 +488,7 @@ namespace Host
 
         static Toggle Toggle(GameObject parent, string name, UnityAction onChange)
         {
-            var toggle = Build.UI(parent, name, typeof(Toggle)).GetComponent<Toggle>();
+            var toggle = Build.UI(parent, name, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
             toggle.onValueChanged.AddListener(on => onChange());
             return toggle;
         }

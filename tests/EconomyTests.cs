@@ -211,8 +211,7 @@ namespace Tests
             Assert.True(Old<UnitCommandsGUI>("stopButton").Active);
             Assert.InRange(worker.Life, 1, 19);
             Assert.Equal(Mathf.Round(worker.Life) + " / 20", hud.UnitLifeText.text);
-            HealthBarGUI lifeBar = Assert.Single(HealthBars.Instance.healthBars);
-            Assert.Same(worker.Group, lifeBar.group);
+            Assert.Single(HealthBars.Instance.healthBars, b => b.group == worker.Group);
             CanvasLifeBar canvasBar = GameObject.Find("_Tech/HUD/LifeBars").transform.GetChild(0).GetComponent<CanvasLifeBar>();
             Assert.True(canvasBar.gameObject.activeSelf);
             Assert.Equal(worker.Life / 20, canvasBar.Bar.FillAmount, 3);

@@ -106,9 +106,7 @@ namespace Tests
             Vector3 squad = legionnaires[0].Group.GetCenterOfGroupUnits();
 
             // The button shows the circle of 20 under the pointer; a right click puts it off, still to be had.
-            // (The pointer, put on the button by the click, goes straight on: at the screen's corner it would move the
-            // camera.)
-            Play(Button, MouseAt(squad), "wait 2");
+            Play(Button, "wait 2", MouseAt(squad), "wait");
             Assert.True(AoeCircle.instance.circle.enabled);
             Assert.Equal(20f, AoeCircle.instance.circle.orthographicSize);
             Play("press Mouse1", "wait 2", "mouse 960 540", "wait", "press Mouse0", "wait 2");
@@ -117,7 +115,7 @@ namespace Tests
             Assert.True(button.activeSelf);
 
             // Again, and a left click on the ground lays the blessing there; the gift is used up and its button goes.
-            Play(Button, MouseAt(squad), "wait 2", "press Mouse0", "wait 10");
+            Play(Button, "wait 2", MouseAt(squad), "wait", "press Mouse0", "wait 10");
             HealingAoe blessing = Object.FindObjectOfType<HealingAoe>();
             Assert.NotNull(blessing);
             Assert.True(Flat(blessing.transform.position, squad) < 0.5f, "blessing at " + blessing.transform.position);
@@ -199,7 +197,7 @@ namespace Tests
             Play("press " + ((KeyCode)global::Options.instance.skill1Key), "wait 2");
             Assert.True(behemoth.CanDoTask(UnitTasks.Attack) && !behemoth.CanDoTask(UnitTasks.RangedAttack));
             Assert.Equal("M", swapLetter.text);
-            Play("click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "mouse 960 540", "wait 2");
+            Play("click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "wait 2");
             Assert.True(behemoth.CanDoTask(UnitTasks.RangedAttack) && !behemoth.CanDoTask(UnitTasks.Attack));
             Assert.Equal("R", swapLetter.text);
             player.food += 25; // (not AddFood: food gathered would complete the objective)

@@ -71,6 +71,8 @@ namespace UnityEngine
         {
             Time.BeginFrame();
             Input.NextFrame();
+            // The engine sends the frame's input event to OnGUI before Update; the OnGUI after LateUpdate draws.
+            if (Event.current.isKey || Event.current.isMouse) { CallAll("OnGUI", true); Event.current = new Event(); }
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
@@ -86,6 +88,7 @@ namespace UnityEngine
             RunInvokes();
             CallAll("LateUpdate", true);
             DoDestroys();
+            Canvas.Render();
             CallAll("OnGUI", true);
             RunCoroutines(true);
             foreach (AsyncOperation op in loads.ToArray())

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem, with the work of its StandaloneInputModule and of
 // ExecuteEvents: `current`, IsPointerOverGameObject, and the pointer events that UI objects get from the
-// mouse (each Update) and from the input script (ClickObject, DragObject, called by the Input stand-in).
+// mouse (each Update) and from the input script's drag (DragObject, called by the Input stand-in).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
         static PointerEventData mouse;        // the mouse pointer, kept between frames
-        static int scriptedFrame = -1;        // frame of the last ClickObject / DragObject
         const float DragThreshold = 10f;      // pixels a press moves before it becomes a drag
 
         // The first EventSystem that is enabled.
@@ -28,10 +27,10 @@ namespace UnityEngine.EventSystems
         void OnEnable() { if (!systems.Contains(this)) systems.Add(this); }
         void OnDisable() { systems.Remove(this); }
 
-        // True when the mouse is over a UI object that a raycaster hits, or a scripted click hit one this frame.
+        // True when the mouse is over a UI object that a raycaster hits.
         public bool IsPointerOverGameObject()
         {
-            return scriptedFrame == Time.frameCount || RaycastAll(Input.mousePosition).Count > 0;
+            return RaycastAll(Input.mousePosition).Count > 0;
         }
 
         // The hits of every active raycaster at a screen point, topmost first.
@@ -44,40 +43,30 @@ namespace UnityEngine.EventSystems
             return hits.OrderByDescending(h => h.depth).ToList();
         }
 
-        // The mouse, as the input module reads it each frame (skipped on a frame the script clicked).
+        // The mouse, as the input module reads it each frame.
         void Update()
         {
-            if (current != this || scriptedFrame == Time.frameCount) return;
+            if (current != this) return;
             Vector2 pos = Input.mousePosition;
             PointerEventData data = Mouse(pos);
             List<RaycastResult> hits = RaycastAll(pos);
             GameObject over = hits.Count > 0 ? hits[0].gameObject : null;
+            // Both edges in one frame: a button held now was let go of before it was pressed again.
+            bool held = Input.GetMouseButton(0), up = Input.GetMouseButtonUp(0);
+            if (up && held) Release(data, over);
             if (Input.GetMouseButtonDown(0)) Press(data, over);
-            if (Input.GetMouseButtonUp(0)) Release(data, over);
+            if (up && !held) Release(data, over);
             SetHover(data, over);
             if (Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) Drag(data, false);
         }
 
-        // Input script: "click the UI object": pointer enter, down, up and click on it (each bubbling up
-        // to the first parent with a handler), as a left click at screenPos.
-        internal static void ResetPointer() { mouse = null; scriptedFrame = -1; }
-
-        internal static void ClickObject(GameObject go, Vector2 screenPos)
-        {
-            if (go == null) return;
-            scriptedFrame = Time.frameCount;
-            PointerEventData data = Mouse(screenPos);
-            SetHover(data, go);
-            Press(data, go);
-            Release(data, go);
-        }
+        internal static void ResetPointer() { mouse = null; }
 
         // Input script: "drag this object onto that one": press on `from`, begin drag, drag to pos,
         // drop on `to` (bubbling up to its first drop handler), end drag.
         internal static void DragObject(GameObject from, GameObject to, Vector2 pos)
         {
             if (from == null) return;
-            scriptedFrame = Time.frameCount;
             RectTransform fromRect = from.transform as RectTransform;
             PointerEventData data = Mouse(fromRect != null ? GraphicRaycaster.ScreenRect(fromRect).center : pos);
             SetHover(data, from);

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Event (IMGUI): during OnGUI, Event.current is the frame's input event: a key that
-// went down this frame (isKey, keyCode), else a mouse button that went down or up (isMouse), else nothing.
+// Stand-in for UnityEngine.Event (IMGUI): the frame's input event, which OnGUI gets before Update (see EngineLoop.Step):
+// a key that went down this frame (isKey, keyCode), else a mouse button that went down or up (isMouse); in the
+// OnGUI that draws after LateUpdate, nothing.
 namespace UnityEngine
 {
     public class Event

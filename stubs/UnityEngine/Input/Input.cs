@@ -172,7 +172,9 @@ namespace UnityEngine
         ///   scroll V           Mouse ScrollWheel axis is V for this frame
         ///   axis NAME V        hold axis NAME at V until changed
         ///   type TEXT          inputString is TEXT (the rest of the line) this frame
-        ///   click PATH         click the UI object GameObject.Find(PATH) finds (rest of the line)
+        ///   click PATH         move the pointer to the middle of the UI object GameObject.Find(PATH) finds (rest of
+        ///                      the line) and press the left button there (up on the next frame): the EventSystem's
+        ///                      raycast decides what it clicks
         ///   drag FROM TO       drag one UI object onto another ("quote" paths with spaces, or separate them with |)
         ///   wait [N]           end this frame's steps; go on N frames later (default 1)
         /// </summary>
@@ -236,7 +238,7 @@ namespace UnityEngine
                 case "type": typed.Append(rest); break;
                 case "click":
                     GameObject go = FindPath(Unquote(rest));
-                    if (go != null) { Vector2 pos = ScreenPos(go); MoveMouse(new Vector3(pos.x, pos.y, 0)); EventSystem.ClickObject(go, pos); }
+                    if (go != null) { Vector2 pos = ScreenPos(go); MoveMouse(new Vector3(pos.x, pos.y, 0)); Press(KeyCode.Mouse0); releaseNext.Add(KeyCode.Mouse0); }
                     break;
                 case "drag":
                     string[] paths = SplitPaths(rest);
