@@ -486,6 +486,7 @@ namespace Host
             return label;
         }
 
+        /// <summary>A toggle whose box (an Image) the pointer clicks.</summary>
         static Toggle Toggle(GameObject parent, string name, UnityAction onChange)
         {
             var toggle = Build.UI(parent, name, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();

@@ -217,6 +217,39 @@ namespace Tests
             NoErrors(errors);
         }
 
+        // ---- the pointer on the UI ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void Pointer_HudButtonsShowTheirOwnTooltips_AClickLeavesTheCamera_AndIsBlockedWhileAKeyIsAwaited()
+        {
+            // The hive selected, the pointer over its worker button and then over its (passive) healing button.
+            Start();
+            GameData.players[0].food += 5;
+            Play(Click(new Vector3(24, 2, 24)));
+            string Over(string path) => "mouse " + UnityEngine.UI.GraphicRaycaster.ScreenRect((RectTransform)GameObject.Find(path).transform).center.x
+                + " " + UnityEngine.UI.GraphicRaycaster.ScreenRect((RectTransform)GameObject.Find(path).transform).center.y;
+            TMPro.TextMeshProUGUI tip = TooltipObjectScript.Instance.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+            Play(Over(Grid + "0/Button"), "wait 2");
+            Assert.StartsWith("Worker", tip.text);
+            Play(Over(Grid + "18/Button"), "wait 2");
+            Assert.StartsWith("Heals and resurrects", tip.text);
+
+            // A click on a HUD button leaves the pointer on it, and the camera where it was.
+            Vector3 camera = Camera.main.transform.position;
+            Play("click " + Grid + "0/Button", "wait 60");
+            Assert.Equal(1, ((Building)UnitSelection.selectedUnits[0]).unitsList.Count);
+            Assert.Equal(camera, Camera.main.transform.position);
+
+            // While a key binding of the pause menu's options listens, a click on the panel's close button does nothing.
+            const string Options = "GenericCanvas/CanvasOptions(Clone)/";
+            Play("press Escape", "wait 2", "click GenericCanvas/PauseMenu/Menu/Buttons/OptionsButton", "wait 2",
+                "click " + Options + "Options/TabButtons/ControlsTab", "wait 2",
+                "click " + Options + "Options/Controls/KeybindContainer/Content/KeybindButton1", "wait 2",
+                "click " + Options + "CloseButton", "wait 5");
+            Assert.True(GameObject.Find(Options) != null);
+            NoErrors(errors);
+        }
+
         // ---- J16 map view ------------------------------------------------------------------------------------------
 
         [Fact]

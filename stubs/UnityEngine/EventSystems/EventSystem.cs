@@ -60,6 +60,7 @@ namespace UnityEngine.EventSystems
             if (Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) Drag(data, false);
         }
 
+        // A new input script starts with a pointer at rest.
         internal static void ResetPointer() { mouse = null; }
 
         // Input script: "drag this object onto that one": press on `from`, begin drag, drag to pos,
