@@ -4,7 +4,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -78,6 +81,35 @@ namespace Host
         public static void Place(GameObject root, params (string path, float x, float y, float w, float h)[] rects)
         {
             foreach (var r in rects) Place(root.transform.Find(r.path).gameObject, r.x, r.y, r.w, r.h);
+        }
+
+        /// <summary>The scene's main camera (tagged MainCamera, with its audio source and listener) with the given
+        /// components besides.</summary>
+        public static GameObject MainCamera(params Type[] comps)
+        {
+            var all = new List<Type> { typeof(Camera), typeof(AudioSource), typeof(AudioListener) };
+            all.AddRange(comps);
+            GameObject camera = Root("Main Camera", all.ToArray());
+            camera.tag = "MainCamera";
+            return camera;
+        }
+
+        /// <summary>The orthographic camera that sees the old GUI (tagged UICamera).</summary>
+        public static GameObject UICamera()
+        {
+            GameObject camera = Root("UICamera", typeof(Camera));
+            camera.tag = "UICamera";
+            camera.GetComponent<Camera>().orthographic = true;
+            return camera;
+        }
+
+        /// <summary>A uGUI button (Image, Button, a text child) whose onClick calls the handler.</summary>
+        public static GameObject Button(GameObject parent, string name, string label, UnityAction onClick)
+        {
+            GameObject go = UI(parent, name, typeof(Image), typeof(Button));
+            UI(go, "Text", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = label;
+            if (onClick != null) go.GetComponent<Button>().onClick.AddListener(onClick);
+            return go;
         }
 
         /// <summary>Makes go an area that notices what enters it: a trigger box at `at` that raycasts pass through.</summary>

@@ -233,15 +233,9 @@ namespace Host
             campaign.BuildableBuildings = new List<Transform> { Prefab(AIHutPath), Prefab(AIBarracksPath) };
 
             // The hut stands finished (CampaignAI finishes its pre-built buildings); the worker is its own.
-            GameObject hut = (GameObject)Object.Instantiate(Resources.Load<GameObject>(AIHutPath), AIHutAt, Quaternion.identity);
-            hut.name = "LizardmanHut";
-            Building hutBuilding = hut.GetComponent<Building>();
+            Building hutBuilding = FinishedBuilding(AIHutPath, AIHutAt);
+            hutBuilding.gameObject.name = "LizardmanHut";
             hutBuilding.faction = Faction.Lizardmen;
-            hutBuilding.active = true;
-            hutBuilding.loadedFromSave = true;
-            hutBuilding.loadedLife = hutBuilding.maxLife;
-            hutBuilding.loadedRallyPoint = hutBuilding.spawningPoint.position + new Vector3(0, 0, -3);
-            hutBuilding.CreatedByPlayer = false;
             ((List<Building>)Build.Get(campaign, "PreBuiltBuildings")).Add(hutBuilding);
             GameObject worker = (GameObject)Object.Instantiate(Resources.Load<GameObject>(AIWorkerGroupPath), AIWorkerAt, Quaternion.identity);
             worker.name = "LizardmanWorkerGroup";
@@ -282,7 +276,7 @@ namespace Host
             defend.units = new List<UnitGroup>();
             defend.rallyPoint = Build.Root("DefendPoint");
             defend.rallyPoint.transform.position = AIDefendAt;
-            defend.aggroPoint = hut;
+            defend.aggroPoint = hutBuilding.gameObject;
             defend.range = 4;
             defend.aggroRange = 30;
             defend.timerToReDo = 30;

@@ -37,8 +37,7 @@ namespace Host
             EngineLoop.RegisterScene(NextLevel, () =>
             {
                 Build.Root("GameData", typeof(GameData));
-                GameObject camera = Build.Root("Main Camera", typeof(Camera), typeof(AudioSource), typeof(AudioListener));
-                camera.tag = "MainCamera";
+                Build.MainCamera();
             });
         }
 
@@ -81,14 +80,6 @@ namespace Host
             });
         }
 
-        static GameObject UIButton(GameObject parent, string name, string label, UnityAction onClick)
-        {
-            GameObject go = Build.UI(parent, name, typeof(Image), typeof(Button));
-            Text(go, "Text").text = label;
-            if (onClick != null) go.GetComponent<Button>().onClick.AddListener(onClick);
-            return go;
-        }
-
         // ---- the pause menu -------------------------------------------------------------------------------------
 
         static void PauseMenu(GameObject canvas)
@@ -96,12 +87,12 @@ namespace Host
             GameObject root = Build.UI(canvas, "PauseMenu");
             var pause = root.AddComponent<CanvasPauseMenu>();
             GameObject buttons = Build.UI(Build.UI(root, "Menu", typeof(Image)), "Buttons");
-            UIButton(buttons, "ContinueButton", "CONTINUE", pause.ContinueButton);
-            UIButton(buttons, "RestartButton", "RESTART", pause.RestartLevelButton);
-            UIButton(buttons, "SaveButton", "SAVE GAME", pause.SaveButton);
-            UIButton(buttons, "LoadButton", "LOAD GAME", pause.LoadButton);
-            UIButton(buttons, "OptionsButton", "OPTIONS", pause.OptionsButton);
-            UIButton(buttons, "ExitButton", "EXIT TO MENU", pause.ExitButton);
+            Build.Button(buttons, "ContinueButton", "CONTINUE", pause.ContinueButton);
+            Build.Button(buttons, "RestartButton", "RESTART", pause.RestartLevelButton);
+            Build.Button(buttons, "SaveButton", "SAVE GAME", pause.SaveButton);
+            Build.Button(buttons, "LoadButton", "LOAD GAME", pause.LoadButton);
+            Build.Button(buttons, "OptionsButton", "OPTIONS", pause.OptionsButton);
+            Build.Button(buttons, "ExitButton", "EXIT TO MENU", pause.ExitButton);
             // A column of buttons in the middle of the screen.
             Build.Place(root, ("Menu", 960, 540, 400, 700), ("Menu/Buttons/ContinueButton", 0, 250, 300, 60),
                 ("Menu/Buttons/RestartButton", 0, 150, 300, 60), ("Menu/Buttons/SaveButton", 0, 50, 300, 60),
@@ -128,10 +119,10 @@ namespace Host
             grid.itemAtlas = AtlasRenderer(root, "ItemIcons", ItemIcons);
 
             Build.Set(manager, "gridPopulator", grid);
-            Build.Set(manager, "equipButton", UIButton(panel, "EquipButton", "EQUIP", manager.EquipSelected));
-            Build.Set(manager, "dissolveButton", UIButton(panel, "DissolveButton", "DISSOLVE", manager.DissolveSelected));
-            Build.Set(manager, "dissolveTrashButton", UIButton(panel, "DissolveTrashButton", "DISSOLVE JUNK", manager.DissolveTrash));
-            UIButton(panel, "CloseButton", "X", manager.ToggleInventory);
+            Build.Set(manager, "equipButton", Build.Button(panel, "EquipButton", "EQUIP", manager.EquipSelected));
+            Build.Set(manager, "dissolveButton", Build.Button(panel, "DissolveButton", "DISSOLVE", manager.DissolveSelected));
+            Build.Set(manager, "dissolveTrashButton", Build.Button(panel, "DissolveTrashButton", "DISSOLVE JUNK", manager.DissolveTrash));
+            Build.Button(panel, "CloseButton", "X", manager.ToggleInventory);
             Build.Set(manager, "itemNameText", Text(panel, "ItemName"));
             Build.Set(manager, "itemDescriptionText", Text(panel, "ItemDescription"));
             Build.Set(manager, "itemStatsText", Text(panel, "ItemStats"));
@@ -208,9 +199,9 @@ namespace Host
             Build.Off(Build.UI(end, "Victory", typeof(Image)));
             Build.Off(Build.UI(end, "Defeat", typeof(Image)));
             GameObject border = Build.Off(Build.UI(end, "Border", typeof(Image)));
-            UIButton(border, "ExitPlayAgainButton", "", null);
-            UIButton(border, "LoadGameButton", "LOAD GAME", null);
-            UIButton(border, "ContinueRestartButton", "", null);
+            Build.Button(border, "ExitPlayAgainButton", "", null);
+            Build.Button(border, "LoadGameButton", "LOAD GAME", null);
+            Build.Button(border, "ContinueRestartButton", "", null);
             Build.Place(end, ("Victory", 960, 650, 800, 300), ("Defeat", 960, 650, 800, 300), ("Border", 960, 300, 900, 120),
                 ("Border/ExitPlayAgainButton", -300, 0, 260, 60), ("Border/LoadGameButton", 0, 0, 260, 60), ("Border/ContinueRestartButton", 300, 0, 260, 60));
             var winLose = end.AddComponent<WinLose>();

@@ -142,9 +142,7 @@ namespace Host
             GameObject gameData = Build.Root("GameData", typeof(GameData));
 
             GameObject camera = MainCamera();
-            GameObject uiCamera = Build.Root("UICamera", typeof(Camera));
-            uiCamera.tag = "UICamera";
-            uiCamera.GetComponent<Camera>().orthographic = true;
+            Build.UICamera();
             Build.Root("EventSystem", typeof(EventSystem));
             // The skill circle that follows the mouse (GameData makes one from the prefab when the level has none).
             GameObject circle = Build.Root("aoeCircle", typeof(AoeCircle));
@@ -191,10 +189,8 @@ namespace Host
         {
             // The camera carries the selection and the building placement (HoverEffect and BuildButtons look
             // them up on it).
-            GameObject camera = Build.Root("Main Camera", typeof(Camera), typeof(AudioListener), typeof(AudioSource),
-                typeof(CameraBoundaries), typeof(CameraMovement), typeof(BuildingPlacement));
+            GameObject camera = Build.MainCamera(typeof(CameraBoundaries), typeof(CameraMovement), typeof(BuildingPlacement));
             UnitSelectionObject(camera);
-            camera.tag = "MainCamera";
             camera.transform.position = new Vector3(34, 30, 4);
             camera.transform.eulerAngles = new Vector3(50, 0, 0);
             camera.GetComponent<Camera>().fieldOfView = 50;
@@ -654,16 +650,23 @@ namespace Host
         /// placed building is.</summary>
         static Building PlayerBuilding(string path, Vector3 at)
         {
+            Building building = FinishedBuilding(path, at);
+            building.Player = 0;
+            UnitSelection.Buildings.Add(building);
+            return building;
+        }
+
+        /// <summary>A building placed in the scene finished: it starts as a loaded one, at full life.</summary>
+        static Building FinishedBuilding(string path, Vector3 at)
+        {
             GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
             go.name = System.IO.Path.GetFileName(path);
             Building building = go.GetComponent<Building>();
-            building.Player = 0;
             building.active = true;
             building.loadedFromSave = true;
             building.loadedLife = building.maxLife;
             building.loadedRallyPoint = building.spawningPoint.position + new Vector3(0, 0, -3);
             building.CreatedByPlayer = false;
-            UnitSelection.Buildings.Add(building);
             return building;
         }
 

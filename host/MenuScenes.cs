@@ -75,7 +75,7 @@ namespace Host
 
             // The camera's own AudioSource plays the menu music (CanvasOptions reads it as the parent of the
             // click source); its child 4 is the UI sound source (MenuClickAndHoverSound in a "Main" scene).
-            GameObject camera = MainCamera();
+            GameObject camera = Build.MainCamera();
             for (int i = 0; i < 4; i++) Build.Child(camera, "CameraChild" + i);
             AudioSource uiSounds = Build.Child(camera, "UISounds", typeof(AudioSource)).GetComponent<AudioSource>();
 
@@ -88,21 +88,21 @@ namespace Host
 
             // The main buttons.
             GameObject buttons = Build.UI(canvas, "MainButtons");
-            Button(buttons, "ContinueButton", "CONTINUE", manager.ContinueButton);
-            Button(buttons, "NewGameButton", "NEW GAME", manager.NewGameButton);
-            Button(buttons, "LoadGameButton", "LOAD GAME", manager.LoadButton);
-            Button(buttons, "OptionsButton", "OPTIONS", manager.OptionsButton);
-            Button(buttons, "CreditsButton", "CREDITS", manager.CreditsButton);
-            Button(buttons, "ExitButton", "EXIT", manager.ExitButton);
+            Build.Button(buttons, "ContinueButton", "CONTINUE", manager.ContinueButton);
+            Build.Button(buttons, "NewGameButton", "NEW GAME", manager.NewGameButton);
+            Build.Button(buttons, "LoadGameButton", "LOAD GAME", manager.LoadButton);
+            Build.Button(buttons, "OptionsButton", "OPTIONS", manager.OptionsButton);
+            Build.Button(buttons, "CreditsButton", "CREDITS", manager.CreditsButton);
+            Build.Button(buttons, "ExitButton", "EXIT", manager.ExitButton);
 
             // The middle screen: its background with the close button, and the difficulty choice; child 2 is the
             // harder setting, unlocked by completing the game, with the tooltip that says so.
             GameObject middle = Build.UI(canvas, "MiddleScreenBackground", typeof(Image));
-            Button(middle, "CloseButton", "X", manager.CloseButton);
+            Build.Button(middle, "CloseButton", "X", manager.CloseButton);
             GameObject difficulty = Build.UI(canvas, "DifficultyButtons");
-            Button(difficulty, "Normal", "NORMAL", () => manager.DifficultyPressed(0));
-            Button(difficulty, "Hard", "HARD", () => manager.DifficultyPressed(1));
-            GameObject insane = Button(difficulty, "Insane", "INSANE", () => manager.DifficultyPressed(2));
+            Build.Button(difficulty, "Normal", "NORMAL", () => manager.DifficultyPressed(0));
+            Build.Button(difficulty, "Hard", "HARD", () => manager.DifficultyPressed(1));
+            GameObject insane = Build.Button(difficulty, "Insane", "INSANE", () => manager.DifficultyPressed(2));
             insane.AddComponent<ToolTipMessage>().tooltipMessage = "Unlocked by completing the game on any difficulty";
 
             // The act selection: child 0 the header, whose child 0 is the chapter title (its children 0 and 1 are
@@ -123,9 +123,9 @@ namespace Host
                 Build.UI(map, "VineLock", typeof(Image));
                 Build.UI(map, "Name", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Act " + i;
             }
-            Button(maps, "NextPage", ">", () => manager.ChangePage(true));
-            Button(maps, "PreviousPage", "<", () => manager.ChangePage(false));
-            Button(maps, "CloseButton", "X", manager.CloseButton);
+            Build.Button(maps, "NextPage", ">", () => manager.ChangePage(true));
+            Build.Button(maps, "PreviousPage", "<", () => manager.ChangePage(false));
+            Build.Button(maps, "CloseButton", "X", manager.CloseButton);
 
             // Options and load game share one panel (CanvasOptions): child 1 its title, child 2 the options, child 3
             // the saved games.
@@ -179,9 +179,9 @@ namespace Host
 
             GameObject options = Build.UI(panel, "Options");
             GameObject tabs = Build.UI(options, "TabButtons");
-            Button(tabs, "GraphicsTab", "GRAPHICS", () => co.OptionsTopButton(1));
-            Button(tabs, "SoundTab", "SOUND", () => co.OptionsTopButton(2));
-            Button(tabs, "ControlsTab", "CONTROLS", () => co.OptionsTopButton(3));
+            Build.Button(tabs, "GraphicsTab", "GRAPHICS", () => co.OptionsTopButton(1));
+            Build.Button(tabs, "SoundTab", "SOUND", () => co.OptionsTopButton(2));
+            Build.Button(tabs, "ControlsTab", "CONTROLS", () => co.OptionsTopButton(3));
 
             // Graphics: display mode (1), resolution (3, its caption in child 0) and the seven graphics toggles (4).
             GameObject graphics = Build.UI(options, "Graphics");
@@ -215,12 +215,12 @@ namespace Host
             Label(mold, "Key", "");
             var setter = mold.GetComponent<OptionsKeybindSetter>();
             mold.GetComponent<Button>().onClick.AddListener(setter.StartListening);
-            Button(controls, "ResetKeys", "RESET", co.ResetKeysButton);
+            Build.Button(controls, "ResetKeys", "RESET", co.ResetKeysButton);
             Slider(controls, "RotationSpeed", null);
             Slider(controls, "CameraSpeed", null);
 
-            Button(options, "OkButton", "OK", co.OptionsOkButton);
-            Button(options, "CancelButton", "CANCEL", co.OptionsCancelButton);
+            Build.Button(options, "OkButton", "OK", co.OptionsOkButton);
+            Build.Button(options, "CancelButton", "CANCEL", co.OptionsCancelButton);
 
             // Saved games: the list's content, and the confirmation (its text 2 holds the X that becomes the verb).
             GameObject loadGame = Build.UI(panel, "LoadGame");
@@ -230,10 +230,10 @@ namespace Host
             Label(sure, "Title", "ARE YOU SURE?");
             Label(sure, "SureText", "Are you sure you want to X");
             Label(sure, "SelectedText", "");
-            Button(sure, "OkButton", "OK", co.AreYouSureOk);
-            Button(sure, "CancelButton", "CANCEL", co.AreYouSureCancel);
+            Build.Button(sure, "OkButton", "OK", co.AreYouSureOk);
+            Build.Button(sure, "CancelButton", "CANCEL", co.AreYouSureCancel);
 
-            Button(panel, "CloseButton", "X", close);
+            Build.Button(panel, "CloseButton", "X", close);
 
             // Where they are: the panel in the middle of the screen, the tabs along its top, the key bindings in a
             // column, one under another, ok and cancel at the bottom; the saved games in a column, the box over them.
@@ -270,8 +270,8 @@ namespace Host
             Build.UI(Build.UI(button, "MapIconFrame"), "MapIcon", typeof(Image));
             Label(button, "LevelName", "");
             Label(button, "SaveDate", "");
-            Button(button, "DeleteButton", "Delete", null);
-            Button(button, "LoadButton", "Load", null);
+            Build.Button(button, "DeleteButton", "Delete", null);
+            Build.Button(button, "LoadButton", "Load", null);
             Build.Place(button, ("MapIconFrame", -330, 0, 90, 90), ("LevelName", -150, 0, 240, 40), ("SaveDate", 50, 0, 160, 40),
                 ("DeleteButton", 200, 0, 120, 60), ("LoadButton", 330, 0, 120, 60));
             return button;
@@ -290,27 +290,21 @@ namespace Host
         /// look through it).</summary>
         internal static void IntroScene(string level, string actName)
         {
-            MainCamera();
+            Build.MainCamera();
             Build.Root("IconPictureReferenceBank", typeof(IconPictureReferenceBank))
                 .GetComponent<IconPictureReferenceBank>().Icons = new List<Sprite>();
 
             // The old loading screen, an Interface seen by the UI camera whose texts use the menu font: background,
             // act name, the tip (LoadingScreenTip picks it from its list and changes it), "press any key" and the bar.
-            GameObject uiCamera = Build.Root("UICamera", typeof(Camera));
-            uiCamera.tag = "UICamera";
-            uiCamera.GetComponent<Camera>().orthographic = true;
+            Build.UICamera();
             GameObject old = Build.Root("LoadingScreenInterface");
             Interface gui = old.AddComponent<Interface>();
             gui.atlas.Add(AtlasReader.GetAtlas(MenuFontAtlas));
             gui.interfaceRendererGameObject = Resources.Load<GameObject>(InterfaceRendererPrefab);
             InterfaceObject OldObject(string name, InterfaceType type)
             {
-                var o = Build.Child(old, name, typeof(InterfaceObject)).GetComponent<InterfaceObject>();
-                o.name = name;
-                o.Type = type;
+                InterfaceObject o = LevelScene.OldObject(gui, name, type);
                 if (type == InterfaceType.Text) o.AtlasName = gui.atlas[0].name;
-                o.mInterface = gui;
-                gui.interfaceObjects.Add(o);
                 return o;
             }
             InterfaceObject background = OldObject("LoadingBackground", InterfaceType.One);
@@ -400,7 +394,7 @@ namespace Host
         static void MainMenu()
         {
             GameData gameData = GameDataObject().GetComponent<GameData>();
-            GameObject camera = MainCamera();
+            GameObject camera = Build.MainCamera();
             camera.transform.position = new Vector3(0, 0, -10);
             // Orthographic: the text menu reads the mouse as a world point (Controls.mouse) against its labels.
             camera.GetComponent<Camera>().orthographic = true;
@@ -465,22 +459,6 @@ namespace Host
             go.GetComponent<GameData>().permanenInfo = Resources.Load<GameObject>(PermanentObjectPrefab);
             // The settings of this scene (Options sets itself as the instance in Awake and reads options.ini in Start).
             Build.Root("Options", typeof(Options));
-            return go;
-        }
-
-        static GameObject MainCamera()
-        {
-            GameObject camera = Build.Root("Main Camera", typeof(Camera), typeof(AudioSource), typeof(AudioListener));
-            camera.tag = "MainCamera";
-            return camera;
-        }
-
-        /// <summary>A uGUI button (Image, Button, a text child) whose onClick calls the handler.</summary>
-        static GameObject Button(GameObject parent, string name, string label, UnityAction onClick)
-        {
-            GameObject go = Build.UI(parent, name, typeof(Image), typeof(Button));
-            Build.UI(go, "Text", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = label;
-            if (onClick != null) go.GetComponent<Button>().onClick.AddListener(onClick);
             return go;
         }
 

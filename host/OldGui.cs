@@ -23,10 +23,7 @@ namespace Host
         /// (they fire while the mouse button is down on them); the others fire as it comes up.</summary>
         static void OldMenuButtons()
         {
-            GameObject camera = Build.Root("UICamera", typeof(Camera));
-            camera.tag = "UICamera";
-            camera.transform.position = new Vector3(0, 0, -10);
-            camera.GetComponent<Camera>().orthographic = true;
+            Build.UICamera().transform.position = new Vector3(0, 0, -10);
             Build.Root("MouseRay", typeof(MouseRay));
 
             GameObject guiObject = Build.Root("OldMenu");

@@ -10,18 +10,8 @@ namespace Tests
 {
     // J8 fight, J13 skills and effects, J15 level-up, J21 the computer player: map01 started from the host, played
     // through its input, and the rules these rest on.
-    public class CombatTests
+    public class CombatTests : Map01Run
     {
-        readonly List<string> errors = new List<string>();
-
-        void Start(int frames, params string[] script) { GameRun.Start(errors, "map01", NewDataDir("combat-tests-"), script, frames, stack: true); }
-
-        void Play(params string[] script) { GameRun.Play(errors, script, 100000, stack: true); }
-
-        void Frames(int n) { Collect(errors, () => EngineLoop.Run(n), stack: true); }
-
-        bool RunUntil(System.Func<bool> done, int max) { return GameRun.RunUntil(errors, done, max, stack: true); }
-
         static List<Unit> Units(int player, UnitTypes type) { return GameData.players[player].GetUnits().Where(u => u.UnitType == type).ToList(); }
 
         /// <summary>Starts map01 and plays past the start cutscene (the HUD's skill display is off while it plays).</summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -25,12 +24,7 @@ namespace Tests
 
         /// <summary>map01 reached as a new game from the menu (so the progress kept between levels is there), its start
         /// cutscene skipped.</summary>
-        void StartNewGame()
-        {
-            Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
-            Play("mouse 960 540", "wait 70", "press Space", "wait 10");
-            Assert.Equal("map01", Application.loadedLevelName);
-        }
+        void StartNewGame() { NewGame(errors, NewDataDir("economy-tests-")); }
 
         void Play(params string[] script) { GameRun.Play(errors, script); }
 

@@ -135,9 +135,7 @@ namespace Tests
         {
             // A new game on Normal (the Steam stats live on the object kept from the menu), its last mission won: the
             // mission-complete screen, then Space, moves on to the thank-you scene.
-            Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
-            Play("wait 70", "press Space", "wait 10");
-            Assert.Equal("map01", Application.loadedLevelName);
+            NewGame(errors, data = NewDataDir("events2-tests-"));
             var completed = new GameObject("MissionCompleted").AddComponent<MissionCompletedEvent>();
             completed.FireEvent();
             Play("wait 5", "press Space", "wait 10");

@@ -40,12 +40,7 @@ namespace Tests
         }
 
         /// <summary>Starts a new game from the main menu (host/scripts/newgame.txt) and skips map01's start cutscene.</summary>
-        void StartNewGameSkippingIntro()
-        {
-            Start("CanvasMainMenu", File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")));
-            Assert.Equal("map01", Application.loadedLevelName);
-            Play("wait 70", "press Space", "wait 10");
-        }
+        void StartNewGameSkippingIntro() { NewGame(errors, data = NewDataDir("events-tests-")); }
 
         // ---- J18: scripted level events ------------------------------------------------------------------------
 

@@ -9,18 +9,8 @@ namespace Tests
 {
     // J13 the boss's skills and cleave and the god's special, J15 the behemoth's level-up: map01 started from the
     // host, played through its input, and the rules these rest on.
-    public class ExtraTests
+    public class ExtraTests : Map01Run
     {
-        readonly List<string> errors = new List<string>();
-
-        void Start(int frames, params string[] script) { GameRun.Start(errors, "map01", NewDataDir("extra-tests-"), script, frames, stack: true); }
-
-        void Play(params string[] script) { GameRun.Play(errors, script, 100000, stack: true); }
-
-        void Frames(int n) { Collect(errors, () => EngineLoop.Run(n), stack: true); }
-
-        bool RunUntil(System.Func<bool> done, int max) { return GameRun.RunUntil(errors, done, max, stack: true); }
-
         /// <summary>The pointer on the HUD's minimap over a spot of the map (160 pixels from (20, 20) for 120 x 120
         /// units; world z runs right to left, x upwards).</summary>
         static string MinimapAt(Vector3 world)

@@ -8,6 +8,21 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>A test class that starts map01 from the host and plays it on through its input, collecting every
+    /// error and exception logged meanwhile with its stack trace.</summary>
+    public abstract class Map01Run
+    {
+        protected readonly List<string> errors = new List<string>();
+
+        protected void Start(int frames, params string[] script) { GameRun.Start(errors, "map01", GameRun.NewDataDir("map01-tests-"), script, frames, stack: true); }
+
+        protected void Play(params string[] script) { GameRun.Play(errors, script, 100000, stack: true); }
+
+        protected void Frames(int n) { GameRun.Collect(errors, () => EngineLoop.Run(n), stack: true); }
+
+        protected bool RunUntil(Func<bool> done, int max) { return GameRun.RunUntil(errors, done, max, stack: true); }
+    }
+
     /// <summary>What the tests share that start the game from the host as the program runs it (a scene, a data
     /// directory, an input script, the frame loop) and play on through its input, collecting every error and
     /// exception logged meanwhile.</summary>
@@ -44,6 +59,15 @@ namespace Tests
         public static void Start(List<string> errors, string scene, string data, string[] script, int frames, bool stack = false)
         {
             Collect(errors, () => Host.Program.Start(scene, data, script, frames), stack);
+        }
+
+        /// <summary>A new game on Normal from the main menu (host/scripts/newgame.txt) into map01, with the data directory;
+        /// its start cutscene skipped unless asked not to.</summary>
+        public static void NewGame(List<string> errors, string data, bool skipIntro = true)
+        {
+            Start(errors, "CanvasMainMenu", data, File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")), 20000);
+            Assert.Equal("map01", Application.loadedLevelName);
+            if (skipIntro) Play(errors, SkipStartCutscene);
         }
 
         /// <summary>Goes on playing the started game with more input, until the script is done (at most the frames).</summary>

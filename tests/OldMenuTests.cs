@@ -94,7 +94,7 @@ namespace Tests
             // After a defeat the old restart button plays the level again from its intro.
             (scenes, _) = Record(() =>
             {
-                GameRun.Start(errors, "CanvasMainMenu", NewDataDir("oldgui-"), File.ReadAllLines(Path.Combine(Repo(), "host/scripts/newgame.txt")), 2000);
+                NewGame(errors, NewDataDir("oldgui-"), skipIntro: false);
                 Building hive = GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true);
                 hive.TakeDamage(hive.maxLife, GameData.players[1].GetUnits()[0]);
                 Play(errors, new[] { "wait 10", "mouse 860 300", "wait", "press Mouse0", "wait 150", "press Return", "wait 5" });

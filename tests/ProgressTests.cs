@@ -38,16 +38,7 @@ namespace Tests
         void PlayUntil(Func<bool> done, int max) { Collect(errors, () => EngineLoop.Run(max, done)); }
 
         /// <summary>A new game on Normal from the main menu, through the intro into map01.</summary>
-        void NewGame(bool skipIntro = true)
-        {
-            Start("CanvasMainMenu", 2000, "wait 5", "click Canvas/MainButtons/NewGameButton", "wait 2",
-                "click Canvas/DifficultyButtons/Normal", "wait 150", "mouse 960 540", "press Return", "wait 10");
-            Assert.Equal("map01", Application.loadedLevelName);
-            if (!skipIntro) return;
-            // The start cutscene is skipped.
-            Play("mouse 960 540", "wait 70", "press Space", "wait 5");
-            Assert.False(GameData.CutSceneIsPlaying());
-        }
+        void NewGame(bool skipIntro = true) { GameRun.NewGame(errors, data = data ?? NewDataDir("progress-tests-"), skipIntro); }
 
         const string Inventory = "GenericCanvas/InventoryUI/InventoryPanel/";
         const string Pause = "GenericCanvas/PauseMenu/Menu/Buttons/";
@@ -57,7 +48,7 @@ namespace Tests
         {
             // Paused while the start cutscene plays, the menu shows the cursor.
             NewGame(skipIntro: false);
-            Play("mouse 960 540", "wait 80", "press Escape", "wait 2");
+            Play("mouse 960 540", "wait", "press Escape", "wait 2");
             Assert.True(GameData.CutSceneIsPlaying());
             Assert.Equal(0f, Time.timeScale);
             Assert.True(GameObject.Find("GenericCanvas/PauseMenu/Menu") != null);
