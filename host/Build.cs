@@ -112,6 +112,24 @@ namespace Host
             return go;
         }
 
+        /// <summary>The tooltip panel (text in child 0) that ToolTipMessages register with; it lets the pointer through
+        /// to what it tells of.</summary>
+        public static GameObject TooltipPanel(GameObject canvas)
+        {
+            GameObject tooltip = UI(canvas, "Tooltip", typeof(Image), typeof(TooltipObjectScript));
+            UI(tooltip, "Text", typeof(TextMeshProUGUI));
+            foreach (Graphic graphic in tooltip.GetComponentsInChildren<Graphic>(true)) graphic.raycastTarget = false;
+            return tooltip;
+        }
+
+        /// <summary>Lays go's children out in rows of cells, as the scene's GridLayoutGroup does.</summary>
+        public static void Grid(GameObject go, Vector2 cellSize, Vector2 spacing)
+        {
+            var grid = go.AddComponent<GridLayoutGroup>();
+            grid.cellSize = cellSize;
+            grid.spacing = spacing;
+        }
+
         /// <summary>Makes go an area that notices what enters it: a trigger box at `at` that raycasts pass through.</summary>
         public static BoxCollider TriggerArea(GameObject go, Vector3 at, Vector3 size, Vector3 center)
         {

@@ -132,9 +132,7 @@ namespace Host
             Build.Place(root, ("InventoryPanel", 960, 560, 900, 700), ("InventoryPanel/Grid", 0, 100, 540, 200),
                 ("InventoryPanel/EquipButton", -280, -280, 240, 60), ("InventoryPanel/DissolveButton", 0, -280, 240, 60),
                 ("InventoryPanel/DissolveTrashButton", 280, -280, 240, 60), ("InventoryPanel/CloseButton", 420, 320, 50, 50));
-            var cells = grid.gameObject.AddComponent<GridLayoutGroup>();
-            cells.cellSize = new Vector2(80, 80);
-            cells.spacing = new Vector2(10, 10);
+            Build.Grid(grid.gameObject, new Vector2(80, 80), new Vector2(10, 10));
             Build.Set(manager, "equipSounds", new[] { Art<AudioClip>("Audio/UI/Equip") });
             Build.Set(manager, "dissolveSounds", new[] { Art<AudioClip>("Audio/UI/Dissolve") });
         }

@@ -44,8 +44,7 @@ namespace Host
         public const string MineralPilePath = "Prefabs/Resources/pileOfMinerals";
         public const string FishPilePath = "Prefabs/Resources/pileOfFish";
         public const string MeatPilePath = "Prefabs/Resources/pileOfMeat";
-        public const string ItemPath = "Prefabs/ItemDrops/RustySword";
-        /// <summary>The loot, one item a tier from tier 1 (ItemList's tables; the first is ItemPath's): name, full name,
+        /// <summary>The loot, one item a tier from tier 1 (ItemList's tables, each under LootPath): name, full name,
         /// type, the attack, defence and health it adds, and its description.</summary>
         static readonly (string name, string fullName, ItemType type, int attack, int defence, int health, string about)[] Loot =
         {
@@ -56,6 +55,7 @@ namespace Host
             ("AmberAmulet", "Amber Amulet", ItemType.Amulet, 2, 2, 10, "Warm to the touch."),
         };
         static string[] ItemIcons => Array.ConvertAll(Loot, item => "item_icon_" + item.name);
+        static string LootPath(int tier) => "Prefabs/ItemDrops/" + Loot[tier].name;
         public const string ProjectilePath = "Prefabs/Projectiles/Spit";
         public const string UnitImagePath = "Prefabs/GUI/UnitImage";
 
@@ -119,7 +119,7 @@ namespace Host
             for (int i = 0; i < Loot.Length; i++)
             {
                 int tier = i;
-                Resources.RegisterPrefab("Prefabs/ItemDrops/" + Loot[i].name, () => ItemPrefab(tier));
+                Resources.RegisterPrefab(LootPath(tier), () => ItemPrefab(tier));
             }
             Resources.RegisterPrefab(ProjectilePath, () =>
             {
@@ -325,7 +325,7 @@ namespace Host
             Build.Child(tech, "LevelupManager", typeof(LevelupManager));
             Build.Child(tech, "EquipsInventory", typeof(EquipsInventory));
             var items = Build.Child(tech, "ItemList", typeof(ItemList)).GetComponent<ItemList>();
-            List<ItemStats> Tier(int tier) => new List<ItemStats> { Load<ItemStats>("Prefabs/ItemDrops/" + Loot[tier].name) };
+            List<ItemStats> Tier(int tier) => new List<ItemStats> { Load<ItemStats>(LootPath(tier)) };
             items.tier1Items = Tier(0);
             items.tier2Items = Tier(1);
             items.tier3Items = Tier(2);
@@ -393,12 +393,8 @@ namespace Host
         {
             GameObject canvas = Build.UI(tech, "HUD", typeof(Canvas), typeof(GraphicRaycaster));
 
-            // The tooltip panel (text in child 0) that every ToolTipMessage registers with.
-            GameObject tooltip = Build.UI(canvas, "Tooltip", typeof(Image), typeof(TooltipObjectScript));
-            Build.UI(tooltip, "Text", typeof(TextMeshProUGUI));
-            // It lets the pointer through to what it tells of.
-            tooltip.GetComponent<Image>().raycastTarget = false;
-            tooltip.GetComponentInChildren<TextMeshProUGUI>().raycastTarget = false;
+            // The tooltip panel that every ToolTipMessage registers with.
+            Build.TooltipPanel(canvas);
 
             GameObject hudObject = Build.UI(canvas, "HUDManager");
             var hud = hudObject.AddComponent<HUDManager>();
@@ -418,7 +414,7 @@ namespace Host
             }
             hud.ButtonGrid = grid;
             hud.UnitGrid = Build.Place(Build.UI(hudObject, "UnitGrid"), 760, 95, 600, 170);
-            hud.UnitGrid.AddComponent<GridLayoutGroup>().cellSize = new Vector2(56, 56);
+            Build.Grid(hud.UnitGrid, new Vector2(56, 56), Vector2.zero);
             hud.UnitImagePrefab = Resources.Load<GameObject>(UnitImagePath);
 
             // The middle panel, at the bottom between the portrait and the grid: one of these is shown for the selection.

@@ -140,10 +140,8 @@ namespace Host
             Build.Set(manager, "mapVineBorders", new Sprite[1]);
             Build.Set(manager, "mapVineLock", new Sprite[1]);
 
-            // The tooltip panel (text in child 0) that ToolTipMessages register with; it clones itself for a
-            // second panel, so it sits under the canvas.
-            GameObject tooltip = Build.UI(canvas, "Tooltip", typeof(Image), typeof(TooltipObjectScript));
-            Build.UI(tooltip, "Text", typeof(TextMeshProUGUI));
+            // The tooltip panel; it clones itself for a second panel, so it sits under the canvas.
+            Build.TooltipPanel(canvas);
 
             // Where the buttons are: the column of main buttons on the left, the middle screen beside it.
             Build.Place(canvas, ("MainButtons/ContinueButton", 200, 700, 300, 60), ("MainButtons/NewGameButton", 200, 600, 300, 60),
@@ -156,9 +154,6 @@ namespace Host
                 ("MapContainer/Maps/BottomRow/Map4", 950, 420, 260, 200), ("MapContainer/Maps/BottomRow/Map5", 1250, 420, 260, 200),
                 ("MapContainer/NextPage", 1640, 540, 60, 60), ("MapContainer/PreviousPage", 560, 540, 60, 60),
                 ("MapContainer/CloseButton", 1660, 900, 60, 60));
-            // The tooltip lets the pointer through to what it tells of.
-            tooltip.GetComponent<Image>().raycastTarget = false;
-            tooltip.GetComponentInChildren<TextMeshProUGUI>().raycastTarget = false;
 
             // Hover sounds for the canvas's buttons (the raycaster is on the parent).
             GameObject hover = Build.UI(canvas, "HoverSound", typeof(MenuClickAndHoverSound));
@@ -248,12 +243,8 @@ namespace Host
                 ("CloseButton", 1700, 970, 60, 60));
             for (int i = 0; i < toggles.transform.childCount; i++) Build.Place(toggles.transform.GetChild(i).gameObject, 1200, 560 - i * 60, 40, 40);
             Build.Place(mold, ("Name", -100, 0, 280, 34), ("Key", 150, 0, 180, 34));
-            var keys = content.AddComponent<GridLayoutGroup>();
-            keys.cellSize = new Vector2(500, 34);
-            keys.spacing = new Vector2(0, 2);
-            var saves = loadGame.transform.Find("ScrollView/Viewport/Content").gameObject.AddComponent<GridLayoutGroup>();
-            saves.cellSize = new Vector2(800, 100);
-            saves.spacing = new Vector2(0, 10);
+            Build.Grid(content, new Vector2(500, 34), new Vector2(0, 2));
+            Build.Grid(loadGame.transform.Find("ScrollView/Viewport/Content").gameObject, new Vector2(800, 100), new Vector2(0, 10));
 
             Build.Set(co, "KBcontent", content);
             Build.Set(co, "buttonToSpawn", Resources.Load<GameObject>(SaveButtonPrefab));

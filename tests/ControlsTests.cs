@@ -229,8 +229,11 @@ namespace Tests
             Start();
             GameData.players[0].food += 5;
             Play(Click(new Vector3(24, 2, 24)));
-            string Over(string path) => "mouse " + UnityEngine.UI.GraphicRaycaster.ScreenRect((RectTransform)GameObject.Find(path).transform).center.x
-                + " " + UnityEngine.UI.GraphicRaycaster.ScreenRect((RectTransform)GameObject.Find(path).transform).center.y;
+            string Over(string path)
+            {
+                Vector2 centre = UnityEngine.UI.GraphicRaycaster.ScreenRect((RectTransform)GameObject.Find(path).transform).center;
+                return "mouse " + centre.x + " " + centre.y;
+            }
             TMPro.TextMeshProUGUI tip = TooltipObjectScript.Instance.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
             Play(Over(Grid + "0/Button"), "wait 2");
             Assert.StartsWith("Worker", tip.text);
