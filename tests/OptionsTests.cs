@@ -17,14 +17,22 @@ namespace Tests
         public void J3_ChangedSettingAndKeyBindingAreSavedAndReadBackAfterARestart()
         {
             string data = NewDataDir("optionstests-");
-            // Turn VSync off and bind "up Key" (the 14th binding button) to the up arrow, then Ok.
+            // Turn VSync off, bind "up Key" (the 14th binding button) to the up arrow, press the camera speed's slider
+            // and the master volume's in their middles, then Ok.
             Host.Program.Start("CanvasMainMenu", data, new[] { "wait 5", "click Canvas/MainButtons/OptionsButton", "wait 5",
                 "click " + Options + "Graphics/Toggles/VSync", "wait 2",
                 "click " + Options + "TabButtons/ControlsTab", "wait 2",
                 "click " + Options + "Controls/KeybindContainer/Content/KeybindButton14", "wait 2",
                 "press UpArrow", "wait 3",
+                "click " + Options + "Controls/CameraSpeed/Slider", "wait 2",
+                "click " + Options + "TabButtons/SoundTab", "wait 2",
+                "click " + Options + "Sound/Sliders/MasterVolume/Slider", "wait 2",
                 "click " + Options + "OkButton", "wait 3" }, 2000);
             string ini = File.ReadAllText(Path.Combine(data, "options.ini"));
+            Assert.Contains("volume=0.5\r\n", ini);
+            Assert.Contains("unitvolume=1\r\n", ini);
+            Assert.Equal(0.5f, AudioListener.volume);
+            Assert.Equal(global::Options.instance.maxCameraSpeed / 2, global::Options.instance.cameraSpeed, 3);
             Assert.Contains("vsync=False\r\n", ini);
             Assert.Contains("upKey=" + (int)KeyCode.UpArrow + "\r\n", ini);
             Assert.Contains("downKey=" + (int)KeyCode.S + "\r\n", ini);
