@@ -242,12 +242,9 @@ namespace Host
                 ("LoadGame/AreYouSure/OkButton", -150, -100, 200, 60), ("LoadGame/AreYouSure/CancelButton", 150, -100, 200, 60),
                 ("CloseButton", 1700, 970, 60, 60));
             for (int i = 0; i < toggles.transform.childCount; i++) Build.Place(toggles.transform.GetChild(i).gameObject, 1200, 560 - i * 60, 40, 40);
-            // The slider rows: the sound's in a column on its tab, the speeds right of the key bindings; each its label
-            // on the left and its track on the right.
+            // The slider rows: the sound's in a column on its tab, the speeds right of the key bindings.
             for (int i = 0; i < sliders.transform.childCount; i++) Build.Place(sliders.transform.GetChild(i).gameObject, 1100, 760 - i * 90, 600, 40);
             Build.Place(controls, ("RotationSpeed", 1400, 580, 600, 40), ("CameraSpeed", 1400, 480, 600, 40));
-            foreach (Slider slider in options.GetComponentsInChildren<Slider>(true))
-                Build.Place(slider.transform.parent.gameObject, ("Label", -180, 0, 240, 40), ("Slider", 150, 0, 360, 30));
             Build.Place(mold, ("Name", -100, 0, 280, 34), ("Key", 150, 0, 180, 34));
             Build.Grid(content, new Vector2(500, 34), new Vector2(0, 2));
             Build.Grid(loadGame.transform.Find("ScrollView/Viewport/Content").gameObject, new Vector2(800, 100), new Vector2(0, 10));
@@ -474,12 +471,14 @@ namespace Host
             return toggle;
         }
 
-        /// <summary>A labelled 0-100 slider: child 0 the label, child 1 the slider (its Image the track the pointer presses).</summary>
+        /// <summary>A labelled 0-100 slider: child 0 the label on the left, child 1 the slider on the right (its Image
+        /// the track the pointer presses).</summary>
         static Slider Slider(GameObject parent, string name, UnityAction onChange)
         {
             GameObject row = Build.UI(parent, name);
             Label(row, "Label", name);
             var slider = Build.UI(row, "Slider", typeof(Image), typeof(Slider)).GetComponent<Slider>();
+            Build.Place(row, ("Label", -180, 0, 240, 40), ("Slider", 150, 0, 360, 30));
             slider.maxValue = 100;
             if (onChange != null) slider.onValueChanged.AddListener(v => onChange());
             return slider;
