@@ -92,11 +92,12 @@ public class AIBuildUnitTask : AITaskBase
                 }
             }
 
-            // If the building could not queue the unit, UnitsUnderConstruction stays empty and the
+            // If the building could not queue the unit, UnitsUnderConstruction does not grow and the
             // task retries later.
+            int queuedBefore = building.UnitsUnderConstruction.Count;
             building.BuildUnit(unitType);
 
-            if (building.UnitsUnderConstruction.Count == 0)
+            if (building.UnitsUnderConstruction.Count <= queuedBefore)
             {
                 status = AITaskStatusEnum.WaitingToStart;
                 return;
@@ -148,7 +149,7 @@ public class AIBuildUnitTask : AITaskBase
         {
             status = AITaskStatusEnum.Running;
         }
-        else if(status == AITaskStatusEnum.Running)
+        else if(status == AITaskStatusEnum.Running && buildingUnit)
         {
             status = AITaskStatusEnum.Done;
         }
