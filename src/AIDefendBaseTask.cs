@@ -190,7 +190,7 @@ public class AIDefendBaseTask : AITaskBase
 
                     if(checkForMoreUnits)
                     {
-                        // No barracks yet: builds one if a worker exists and does nothing else
+                        // No barracks yet: builds one if a worker exists and queues no unit
                         // this pass.
                         if (!AI.AIPlayer.CheckIfBuildingTypeExists(BuildingTypes.Barracks))
                         {
@@ -200,9 +200,8 @@ public class AIDefendBaseTask : AITaskBase
                                 (subTasks[subTasks.Count - 1] as AIBuildBuildingTask).Init(AI, BuildingTypes.Barracks);
                                                        
                             }
-                            return;
                         }
-
+                        else
                         for (int i = 0; i < unitTypes.Count; i++)
                         {
                             if (amountofUnits[i] != amounts[i])
