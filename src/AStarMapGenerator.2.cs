@@ -110,6 +110,8 @@ public class AStarRoom : MonoBehaviour
 
             for (int i = 0; i < 8; i++)
             {
+                if (current.neighbors[i] == -1)
+                    continue;
                 AStarNode newNodeNeighbor = AStarMapGenerator.Nodes[current.neighbors[i]];
                 // The start node is excluded, so it keeps its own heat and is never queued again.
                 if (newNodeNeighbor != null && newNodeNeighbor.walkable && newNodeNeighbor.index != node.index && (Vector3.SqrMagnitude(newNodeNeighbor.landPosition - transform.position) <= rng))
