@@ -110,7 +110,7 @@ public class AStarMapGenerator : MonoBehaviour
 		canClick = false;
 		if (drawingInformation != null)
 		{
-			if (drawingInformation.manuallyChangedNodes == null || drawingInformation.manuallyChangedNodes.Length == 0)
+			if (drawingInformation.manuallyChangedNodes == null || drawingInformation.manuallyChangedNodes.Length < _y * _x)
 			{
 				drawingInformation.manuallyChangedNodes = new byte[_y * _x];	
 			}
@@ -136,10 +136,9 @@ public class AStarMapGenerator : MonoBehaviour
 				node.size = Size.x;
 				if (raycastToLand)
 				{
-					// The ray direction works out to (0, -body.position.y, 0), so it points
-					// straight down only while the body sits above y = 0. If nothing is hit,
+					// The ray points straight down from the cell centre. If nothing is hit,
 					// hit.point stays at zero and landPosition becomes (0, Size.y/2, 0).
-					Physics.Raycast(node.position, node.position - new Vector3(0, body.position.y, 0) - node.position, out RaycastHit hit, 100, raycastLayerMask);
+					Physics.Raycast(node.position, Vector3.down, out RaycastHit hit, 100, raycastLayerMask);
 					node.landPosition = hit.point + new Vector3(0, Size.y / 2f, 0);
 					raycastedToLand = true;
 					if (UseWaypoints)
@@ -687,7 +686,7 @@ public class AStarMapGenerator : MonoBehaviour
     /// <summary>
     /// This is a breadth-first walk that visits at most maxRange - 1 neighbours, then returns the
     /// index of the walkable cell closest to node in 3D. It returns -1 when none is seen. The loop
-    /// ends only once i reaches maxRange - 1.
+    /// ends once i reaches maxRange - 1 or every reachable cell has been walked.
     /// </summary>
     public static int GetANeighborAvaibility(ref List<AStarNode> checkedNodes, ref AStarNode node, int maxRange)
     {
@@ -704,7 +703,7 @@ public class AStarMapGenerator : MonoBehaviour
 		int i = 0;
 		int j = 0;
 		checkedForNeighbors[0] = node;
-		while (i < maxRange - 1)
+		while (i < maxRange - 1 && j <= i)
 		{
 			var get = checkedForNeighbors[j];
 			for (int k = 0; k < get.neighbors.Length; k++)
