@@ -8,15 +8,12 @@ using UnityEngine;
 public class AStarNodeCompareClass : IComparer<AStarNode>
 {
 	/// <summary>
-	/// x is set from the first left argument seen and then kept for later calls.
+	/// x is set from the left argument of each call.
 	/// </summary>
 	int x = -1;
 	public int Compare(AStarNode thisAStarNode, AStarNode thatAStarNode)
 	{
-		if (x < 0)
-        {
-			x = thisAStarNode.index;
-        }
+		x = thisAStarNode.index;
 		int other = thatAStarNode.index;
 		if (x == other)
 		{
@@ -30,10 +27,7 @@ public class AStarNodeWithCompareClass : IComparer<AStarNodeWithCost>
 	int x = -1;
 	public int Compare(AStarNodeWithCost thisAStarNode, AStarNodeWithCost thatAStarNode)
 	{
-		if (x < 0)
-		{
-			x = thisAStarNode.node.index;
-		}
+		x = thisAStarNode.node.index;
 		int other = thatAStarNode.node.index;
 		if (x == other)
 		{
@@ -52,9 +46,9 @@ public class AStarNodeWithCompareClass2 : IComparer<AStarNodeWithCost>
 	{
 		float costThis = thisAStarNodeCost.costs;
 		float costThat = thatAStarNodeCost.costs;
-		if (costThis == costThat && thisAStarNodeCost.node.index == thatAStarNodeCost.node.index)
+		if (costThis == costThat)
 		{
-			return 0;
+			return thisAStarNodeCost.node.index.CompareTo(thatAStarNodeCost.node.index);
 		}
 		return costThis < costThat ? 1 : -1;
 	}
@@ -92,17 +86,14 @@ public class AStarNodeCostCompareClass : IComparer<AStarNodeCost>
 	}
 }
 /// <summary>
-/// Orders by nodeIndex against the index fixed in x at the first call.
+/// Orders by nodeIndex against the index set in x from the left argument.
 /// </summary>
 public class AStarNodeCostIndexesCompareClass : IComparer<AStarNodeCostIndexes>
 {
 	int x = -1;
 	public int Compare(AStarNodeCostIndexes thisAStarNodeCostIndexes, AStarNodeCostIndexes thatAStarNodeCostIndexes)
 	{
-		if (x < 0)
-		{
-			x = thisAStarNodeCostIndexes.nodeIndex;
-		}
+		x = thisAStarNodeCostIndexes.nodeIndex;
 		int other = thatAStarNodeCostIndexes.nodeIndex;
 		if (x == other)
 		{

@@ -30,7 +30,7 @@ namespace Tests
         {
             StartAfterCutscene();
             // (Where the slams fall is random: a set seed makes the fight repeat.)
-            Random.InitState(5);
+            Random.InitState(3);
             Unit crab = GameData.players[2].GetUnits().Single(u => u.UnitType == UnitTypes.Crab_Boss);
             List<Unit> legionnaires = Units(0, UnitTypes.Legionnaire);
             // The legionnaires, sent on the minimap to the crab, meet it and fight.
