@@ -43,9 +43,8 @@ public class AdvisorAudio : MonoBehaviour {
             // The clip length replaces the delay, so the next warning waits for this clip plus 2
             // seconds; a 3 s clip blocks all warnings for 5 s.
             playDelay = clip.length;
-            // The delay value is passed as the volume scale here, so the clip plays at its own
-            // length as volume.
-            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip, playDelay);
+            // The clip plays at the audio source's own volume.
+            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip);
             playDelay = playDelay + 2.0f;
         }
     }
@@ -57,7 +56,7 @@ public class AdvisorAudio : MonoBehaviour {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(PopulationCapReached);
             playDelay = clip.length;
-            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip, playDelay);
+            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip);
             playDelay = playDelay + 2.0f;
         }
     }
@@ -69,7 +68,7 @@ public class AdvisorAudio : MonoBehaviour {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(NotEnoughFood);
             playDelay = clip.length;
-            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip, playDelay);
+            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip);
             playDelay = playDelay + 2.0f;
         }
     }
@@ -81,7 +80,7 @@ public class AdvisorAudio : MonoBehaviour {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(NotEnoughMaterials);
             playDelay = clip.length;
-            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip, playDelay);
+            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip);
             playDelay = playDelay + 2.0f;
         }
     }
@@ -96,7 +95,7 @@ public class AdvisorAudio : MonoBehaviour {
             startTime2 = Time.time;
             AudioClip clip = GetRandomClip(YourForcesAreUnderAttack);
             playDelay = clip.length;
-            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip, playDelay);
+            AdvisorAudioPlayer.GetComponent<AudioSource>().PlayOneShot(clip);
             playDelay = playDelay + 2.0f;
         }
     }
