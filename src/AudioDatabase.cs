@@ -126,12 +126,11 @@ public class AudioDatabase : MonoBehaviour
 				// Unless forced, a source that is still playing is never interrupted.
 				if (((!force && !audioPlayer.isPlaying) || force)) {
 					// Sub-type lists are used when audioType is 0 and subType is in range, or when
-					// audioType is 2 and any subType other than -1 is given; otherwise the direct
-					// typeList is tried. With audioType 0 and subType -1, the check passes and
-					// indexing throws.
-					if ((bl.audioType == 0 && subType < bl.subTypeList.Length) || (bl.audioType == 2 && subType != -1)) {
+					// audioType is 2 and any subType of 0 or more is given; otherwise the direct
+					// typeList is tried. A negative subType never selects a sub-type list.
+					if ((bl.audioType == 0 && subType >= 0 && subType < bl.subTypeList.Length) || (bl.audioType == 2 && subType >= 0)) {
 						ADSubTypeList stl = bl.subTypeList [subType];
-						if (type < stl.typeList.Length) {
+						if (type >= 0 && type < stl.typeList.Length) {
 							ADTypeList tl = stl.typeList [type];
 							// percentage is a skip chance, not a play chance: with 0.3, about 30%
 							// of calls return silently. Zero or less never skips, and an empty
@@ -161,7 +160,7 @@ public class AudioDatabase : MonoBehaviour
 
 							audioPlayer.Play ();
 						}
-					} else if (type < bl.typeList.Length) {
+					} else if (type >= 0 && type < bl.typeList.Length) {
 						ADTypeList tl = bl.typeList [type];
 						if (tl.audioClipList.Length == 0 || (tl.percentage > 0 && rand.NextDouble () <= tl.percentage)) {
 							return;
