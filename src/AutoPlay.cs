@@ -45,10 +45,16 @@ public class AutoPlay : MonoBehaviour {
         movieAS = GetComponent<AudioSource>(); //for the sound
 
         mTex = (MovieTexture)Resources.Load(movieName, typeof(MovieTexture)); //load the video
-         // Only logs; the next line still dereferences mTex, so a missing resource throws there.
+         // A missing resource is logged and the video is skipped straight to the next level.
          if( mTex == null ) {
 
             Debug.LogError( "Couldnt load movie: " + movieName);
+            ended = true;
+            Cursor.visible = true;
+            Screen.lockCursor = false;
+            Application.targetFrameRate = -1;
+            loadingScreen.LoadLevelAsync(videoLevelname);
+            return;
         }
 
         movieAS.clip = mTex.audioClip; 
