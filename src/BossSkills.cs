@@ -83,8 +83,8 @@ public class BossSkills : MonoBehaviour
 
         // Pull runs for half a second: (Time.time - pullTime) * 2 goes from 0 to 1 in 0.5 s, and
         // movement stops once it reaches 0.9, so pulled units end about 10% short of the boss
-        // instead of on top of it. toPull and positions are index-paired lists, and nothing here
-        // clears them, so a later Pull appends to both.
+        // instead of on top of it. toPull and positions are index-paired lists, and each Pull
+        // clears and refills both.
         if (toPull.Count > 0 && (Time.time - pullTime) * 2 < 0.9)
         {
             for (int i = 0; i < toPull.Count; i++)
@@ -700,9 +700,9 @@ public class BossSkills : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops a bomb at a random spawn point aimed at a random enemy unit within 190. The target
-    /// list is built twice; if no units are in range the index throws, even though the caller only
-    /// checked that units or buildings are present.
+    /// Drops a bomb at a random spawn point aimed at a random enemy unit within 190. If no units
+    /// are in range no bomb is dropped, even though the caller only checked that units or
+    /// buildings are present.
     /// </summary>
     public void Summon()
     {
@@ -711,10 +711,16 @@ public class BossSkills : MonoBehaviour
             return;
         }
 
+        List<Unit> targets = GetTargetsInRange(190);
+        if (targets.Count == 0)
+        {
+            return;
+        }
+
         int index = UnityEngine.Random.Range(0, spawnPos.Count);
         GameObject bomb = Instantiate(ability4, spawnPos[index].position, Quaternion.identity);
-        index = UnityEngine.Random.Range(0, GetTargetsInRange(190).Count);
-        bomb.GetComponent<ChalaBomb>().thisTarget = GetTargetsInRange(190)[index];
+        index = UnityEngine.Random.Range(0, targets.Count);
+        bomb.GetComponent<ChalaBomb>().thisTarget = targets[index];
         bomb.GetComponent<ChalaBomb>().Init();
     }
 
@@ -947,6 +953,8 @@ public class BossSkills : MonoBehaviour
         // Assumes effect is assigned, unlike SkeletonSwing, which checks it for null.
         effect.Play(true);
         pullTime = Time.time;
+        toPull.Clear();
+        positions.Clear();
         foreach (Unit u in GameData.players[0].GetUnits())
         {
             if (u != null && Vector3.Distance(u.transform.position, myTransform.position) <= 35.0f)
