@@ -413,6 +413,7 @@ public class Building : HiveObject
         }
         else if (!loadedFromSave)
         {
+            initialized = false;
             Destroy(gameObject);
             return;
         }
@@ -976,7 +977,7 @@ public class Building : HiveObject
         }
 
         //Activate the building rallypoint
-        if (Player == 0 && Selected && RallyPointIndicator != null && !rallyPoint.gameObject.activeInHierarchy && FullyConstructed)
+        if (Player == 0 && Selected && RallyPointIndicator != null && rallyPoint != null && !rallyPoint.gameObject.activeInHierarchy && FullyConstructed)
         {
             rallyPoint.gameObject.SetActive(true);
         }
