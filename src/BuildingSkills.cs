@@ -134,8 +134,8 @@ public class BuildingSkills : MonoBehaviour
             }
         }
 
-        // Second pass walks every currently buildable type, including ones this building does not
-        // list in BuildableUnits; dic decides which get a button.
+        // Second pass walks the currently buildable types, which GetCurrentlyBuildableUnits takes
+        // from this same building's BuildableUnits; dic decides which get a button.
         foreach (var u in currentUnits)
         {
             if (building == null)
