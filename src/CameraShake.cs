@@ -8,6 +8,7 @@ public class CameraShake : MonoBehaviour
     public float reductionThreshold;
 
     private Vector3 originalPos;
+    private Vector3 shakeOffset;
 
      
     void Awake()
@@ -23,11 +24,16 @@ public class CameraShake : MonoBehaviour
      
     void Update()
     {
+        // Last frame's offset is taken off first, so the shake does not drift and moves made
+        // since then are kept.
+        camTransform.localPosition -= shakeOffset;
+        shakeOffset = Vector3.zero;
         originalPos = camTransform.localPosition;
 
         if (shakeDuration > 0)
         {
-            camTransform.localPosition = originalPos + Random.insideUnitSphere * shakeAmount;
+            shakeOffset = Random.insideUnitSphere * shakeAmount;
+            camTransform.localPosition = originalPos + shakeOffset;
 
             shakeDuration -= Time.deltaTime * decreaseFactor;
 
