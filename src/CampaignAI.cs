@@ -74,9 +74,10 @@ public class CampaignAI : MonoBehaviour
             else
             {
                 // Otherwise it goes in front of the AI with the smallest index above its own. For
-                // example, with registered AIs 2 and 5 and this index 3, it is inserted at
-                // position 5.
+                // example, with registered AIs 2 and 5 and this index 3, it is inserted at the
+                // list position currently held by AI 5.
                 int min = -1;
+                int minPos = -1;
                 for (int i = 0; i < GameData.players.Count; i++)
                 {
                     PlayerClass tempPlayer = GameData.players[i];
@@ -87,6 +88,7 @@ public class CampaignAI : MonoBehaviour
                             if (tempPlayer.AI.index < min || min == -1)
                             {
                                 min = tempPlayer.AI.index;
+                                minPos = i;
                             }
                         }
                     }
@@ -99,7 +101,7 @@ public class CampaignAI : MonoBehaviour
                 }
                 else
                 {
-                    GameData.players.Insert(min, AIPlayer);
+                    GameData.players.Insert(minPos, AIPlayer);
                 }
             }
         }
