@@ -99,7 +99,7 @@ public class CanvasConstructionBarManager : MonoBehaviour
         // The list is rebuilt from children only after new bars are added, keeping bar order equal
         // to child order.
         if (needRefresh)
-            bars = new List<CanvasConstructionBar>(GetComponentsInChildren<CanvasConstructionBar>());
+            bars = new List<CanvasConstructionBar>(GetComponentsInChildren<CanvasConstructionBar>(true));
     }
 
 }
