@@ -228,6 +228,7 @@ public class CanvasOptions : MonoBehaviour
             SetVolumeToSliders();
             SetCorrectTicks();
             resolutionDropdown.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = Options.instance.resolutionX + "x" + Options.instance.resolutionY;
+            resolution = Options.instance.resolutionX + "x" + Options.instance.resolutionY;
             // Index 0 is fullscreen and index 1 is windowed, the same mapping used in
             // DisplaymodeDropdown.
             displaymodeDropdown.value = Options.instance.fullScreen ? 0 : 1;
