@@ -90,6 +90,6 @@ public class ChangeEmissionEvent : EventBase
             mat = targetObject.GetComponent<SkinnedMeshRenderer>().material;
         }
 
-        mat.EnableKeyword("_Emission");
+        mat.EnableKeyword("_EMISSION");
     }
 }
