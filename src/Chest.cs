@@ -23,7 +23,6 @@ public class Chest : HiveObject
         if (ChestOpened == true)
         {
             animationHandler.PlayAnimation(AnimationTypes.Open, AnimationStates.Once, new AnimationClipClass.End(this.animationEnded));
-            ChestOpened = false;
         }
     }
     public override void Deselect()
