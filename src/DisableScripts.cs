@@ -12,7 +12,7 @@ public class DisableScripts : MonoBehaviour
     {
         // When this component is disabled, the level is left to be marked initialized by
         // EnableScripts.
-        if (!enabled || !isActiveAndEnabled)
+        if (!enabled)
             return;
         GameData.Instance.levelInitialized = true;
     }
