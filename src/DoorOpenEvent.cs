@@ -33,6 +33,7 @@ public class DoorOpenEvent : EventBase
             if (door != null)
             {
                 door.DoorPositionBottom = false;
+                door.Gear_rotate = true;
             }
 
             opened = true;
