@@ -42,7 +42,7 @@ public static class ExtensionMethods
 
 	public static void DrawBox(Rect pos, Color col)
 	{
-		// A new texture is created on every call and never destroyed.
+		// A new texture is created on every call and destroyed once drawn.
 		Texture2D texture = new Texture2D(1, 1);
 		texture.SetPixel(1, 1, col);
 		texture.Apply();
@@ -51,6 +51,7 @@ public static class ExtensionMethods
 		GUIStyle ostyle = new GUIStyle();
 		ostyle.normal.background = texture;
 		GUI.Box(pos, GUIContent.none, ostyle);
+		UnityEngine.Object.Destroy(texture);
 	}
 
 	public static Color InvertColor(this Color color)
