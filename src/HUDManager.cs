@@ -182,6 +182,9 @@ public class HUDManager : MonoBehaviour
     List<HiveObject> previousSelectionList = new List<HiveObject>();
     int lastFrameMainSelectionIndex = -1;
 
+    Texture2D portraitTexture;
+    Sprite portraitSprite;
+
     #endregion
     #region methods
     /// <summary>
@@ -929,6 +932,12 @@ public class HUDManager : MonoBehaviour
 			Sprite set = Sprite.Create(fullTexture, new Rect(0,0,sprite.w,sprite.h), new Vector2(0.5f,0.5f));
 			UnitPortrait.sprite = set;
             UnitPortrait.color = Color.white;
+            if (portraitSprite != null)
+                Destroy(portraitSprite);
+            if (portraitTexture != null)
+                Destroy(portraitTexture);
+            portraitSprite = set;
+            portraitTexture = fullTexture;
 		}
 		else
 		{
@@ -1171,7 +1180,7 @@ public class HUDManager : MonoBehaviour
         foreach (var unit in UnitSelection.selectedUnits)
         {
             Unit myUnit = unit as Unit;
-            if (myUnit != null && myUnit.Group != null)
+            if (myUnit != null && myUnit.Group != null && !groups.Contains(myUnit.Group))
             {
                 groups.Add(myUnit.Group);
             }
@@ -1179,7 +1188,7 @@ public class HUDManager : MonoBehaviour
         if (groups.Count > 0)
         {
             // Indexes the list of groups built from selected units with the main selection index;
-            // a group appears once per unit in it, so the list can hold repeats.
+            // each group appears once, in the order its first unit was selected.
             return groups[UnitSelection.mainSelectionIndex];
         }
 
