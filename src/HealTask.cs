@@ -1,7 +1,8 @@
 using UnityEngine;
 /// <summary>
 /// Drives a healer toward a wounded ally through a MoveTask, heals it on animation callbacks, and
-/// walks back to the spot where it last healed once the ally is out of reach.
+/// walks back to the spot where it last healed (or where it started, before any heal) once the
+/// ally is out of reach.
 /// </summary>
 public class HealTask : UnitTask
     {
@@ -48,6 +49,7 @@ public class HealTask : UnitTask
                 subTask = new MoveTask(unit, friend.position);
                 lastTargetLocation = friend.position;
             }
+            returnPosition = unit.Position;
             healAmount = unit.HealAmount;
             // healDistance widens the unit's own heal distance, and healingCircle adds 2 more; for
             // example HealDistance 3 gives 5.25 and 7.25.
@@ -101,9 +103,9 @@ public class HealTask : UnitTask
                     {
                         subTask = new MoveTask(unit, friend.position);
                         lastTargetLocation = friend.position;
-                        // timeAway starts at 0, so before the first heal this check passes at once
-                        // and the healer returns as soon as any repath happens.
-                        if(distance>=healingCircle || Time.time > timeAway)
+                        // timeAway stays 0 until the first heal, so the time limit only applies
+                        // once healing has begun.
+                        if(distance>=healingCircle || (timeAway > 0 && Time.time > timeAway))
                         {
                             Debug.Log("Oh screw this, stopping following, unit healed too far");
                             friend = null;
