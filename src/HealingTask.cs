@@ -74,7 +74,7 @@ public class HealingTask : UnitTask
 
                 nearTheTarget = true;
 
-                if (Time.fixedTime > healDistance)
+                if (Time.fixedTime > nextHeal)
                 {
                     // A dead target clears target, so the next Run ends the task.
                     if (targetUnit.Life <= 0)
