@@ -42,10 +42,13 @@ public class IconPictureReferenceBank : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears Instance whenever any bank is destroyed, including a duplicate removed in Awake.
+	/// Clears Instance when the bank that holds it is destroyed; a duplicate removed in Awake leaves it.
 	/// </summary>
 	private void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 	}
 }
