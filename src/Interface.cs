@@ -250,12 +250,26 @@ public class Interface : MonoBehaviour
 					}
 					else if(iObject.Type == InterfaceType.Group)
 					{
-						foreach(InterfaceObject groupObject in interfaceObjects)
+						foreach(InterfaceObject groupObject in iObject.group.interfaceObjects)
 						{
 							if(groupObject.Type == InterfaceType.Text)
 							{
 								groupObject.ReDraw(false);
 								groupObject.forceTextCalculation = true;
+							}
+						}
+						// The copies of the group are the ones drawn, so their texts are redrawn too.
+						foreach(InterfaceGroup cloneGroup in iObject.groups)
+						{
+							if(cloneGroup == null)
+								continue;
+							foreach(InterfaceObject groupObject in cloneGroup.interfaceObjects)
+							{
+								if(groupObject.Type == InterfaceType.Text)
+								{
+									groupObject.ReDraw(false);
+									groupObject.forceTextCalculation = true;
+								}
 							}
 						}
 					}
