@@ -71,9 +71,13 @@ public class InterfaceGroup :MonoBehaviour
 			}
 			else
 			{
-				// Throws if the parent element has not been cloned yet, because the lookup only
-				// holds elements already added.
-				groupObject.transform.parent = clone.interfaceObjectsByName[clone.uiPartNames[groupObject.ResizeByObject]].transform;
+				// If the parent element has not been cloned yet, the element is placed under the
+				// group for now and moved under its parent once every element is cloned.
+				InterfaceObject resizeParent;
+				if(clone.interfaceObjectsByName.TryGetValue(clone.uiPartNames[groupObject.ResizeByObject], out resizeParent))
+					groupObject.transform.parent = resizeParent.transform;
+				else
+					groupObject.transform.parent = obj.transform;
 				groupObject.transform.position = tempPos;
 			}
 			groupObject.Sprite = null;
@@ -82,6 +86,15 @@ public class InterfaceGroup :MonoBehaviour
 			clone.interfaceObjectsByName.Add(clone.interfaceObjects[clone.interfaceObjects.Count-1].name, clone.interfaceObjects[clone.interfaceObjects.Count-1]);
 
 
+		}
+		foreach(InterfaceObject groupObject in clone.interfaceObjects)
+		{
+			InterfaceObject resizeParent;
+			if(groupObject.ResizeByGroupObject && groupObject.transform.parent == obj.transform
+				&& clone.interfaceObjectsByName.TryGetValue(clone.uiPartNames[groupObject.ResizeByObject], out resizeParent))
+			{
+				groupObject.transform.parent = resizeParent.transform;
+			}
 		}
 		return clone;
 	}
