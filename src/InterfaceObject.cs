@@ -822,6 +822,14 @@ public class InterfaceObject : MonoBehaviour
         newInterface.Size = Size;
         newInterface.ScaledSize = ScaledSize;
         newInterface.Position = Position;
+        newInterface.Offset = Offset;
+        newInterface.width = width;
+        newInterface.height = height;
+        newInterface.angle = angle;
+        newInterface.BorderLeft = BorderLeft;
+        newInterface.BorderRight = BorderRight;
+        newInterface.BorderUp = BorderUp;
+        newInterface.BorderDown = BorderDown;
         
         newInterface.AtlasName = AtlasName;
         newInterface.SpriteName = SpriteName;
@@ -842,6 +850,7 @@ public class InterfaceObject : MonoBehaviour
         newInterface.tooltip = tooltip;
         newInterface.ResizeType = this.ResizeType;
         newInterface.ResizeByObject = ResizeByObject;
+        newInterface.ResizeByObjectName = ResizeByObjectName;
         newInterface.ResizeByGroupObject = ResizeByGroupObject;
         newInterface.partOfGroup = partOfGroup;
 
@@ -881,8 +890,8 @@ public class InterfaceObject : MonoBehaviour
                 for (int i = 0; i < childs.Count; i++)
                 {
                     // Child indexes at or beyond the list size are skipped silently. Negative
-                    // indexes are not checked here.
-                    if (childs[i] < group.interfaceObjects.Count)
+                    // indexes are skipped as well.
+                    if (childs[i] >= 0 && childs[i] < group.interfaceObjects.Count)
                     {
                         InterfaceObject child = group.interfaceObjects[childs[i]];
                         if (child != null)
@@ -897,7 +906,7 @@ public class InterfaceObject : MonoBehaviour
             {
                 for (int i = 0; i < childs.Count; i++)
                 {
-                    if (childs[i] < mInterface.interfaceObjects.Count)
+                    if (childs[i] >= 0 && childs[i] < mInterface.interfaceObjects.Count)
                     {
                         InterfaceObject child = mInterface.interfaceObjects[childs[i]];
                         if (child != null)
@@ -1244,8 +1253,8 @@ public class InterfaceObject : MonoBehaviour
 
 
 /// <summary>
-/// The first object compared sets the reference priority for all later calls on this instance.
-/// Equal priorities return 1, so the comparison is not symmetric.
+/// Objects are compared by priority on every call.
+/// Equal priorities return 1, so an object is inserted before those of its priority.
 /// </summary>
 public class InterfaceObjectCompareClass : IComparer<InterfaceObject>
 {
@@ -1259,12 +1268,8 @@ public class InterfaceObjectCompareClass : IComparer<InterfaceObject>
     /// <returns></returns>
     public int Compare(InterfaceObject thisInterfaceObject, InterfaceObject thatInterfaceObject)
     {
-        // x is only captured while it is negative, so a first object with a negative priority is
-        // read again on every call.
-        if (x < 0)
-        {
-            x = thisInterfaceObject.priority;
-        }
+        // The priority of the first object is read on every call.
+        x = thisInterfaceObject.priority;
         int y = thatInterfaceObject.priority;
 
         if (x == y)
