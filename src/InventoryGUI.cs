@@ -595,6 +595,7 @@ public class InventoryGUI : MonoBehaviour {
                 if (UnitSelection.selectedGroup.equips[(int)selectedItem.itemType] != null)
                 {
                 EquipsInventory.instance.equipsInventory[trueSlot] = UnitSelection.selectedGroup.equips[(int)selectedItem.itemType];
+                UnitSelection.selectedGroup.equips[(int)selectedItem.itemType].slot = trueSlot;
                 }
                 else
                 {
@@ -695,6 +696,7 @@ public class InventoryGUI : MonoBehaviour {
             if (UnitSelection.selectedGroup.equips[(int)selectedItem.itemType] != null)
             {
                 EquipsInventory.instance.equipsInventory[trueSlot] = UnitSelection.selectedGroup.equips[(int)selectedItem.itemType];
+                UnitSelection.selectedGroup.equips[(int)selectedItem.itemType].slot = trueSlot;
             }
             else
             {
