@@ -44,10 +44,11 @@ public class InventorySlotDrag : MonoBehaviour, IBeginDragHandler, IDragHandler,
         // Reset the double click detection to ensure that dragging an item does not trigger equipping it.
         slot.ResetDoubleClick();
         // Populate the "dragged item" with the dragged item so that we know what we are dragging.
+        draggedItem = null;
         if (slot.HasItem)
         {
-            // draggedItem is static and is never cleared, so a drop into this slot without a fresh
-            // drag reuses the old item.
+            // draggedItem is static and is cleared at the start of every drag, so an empty-slot
+            // drag carries no item.
             GetSlotItem();
             // Create a new drag image object from the prefab.
             dragImage = Instantiate(dragObjectPrefab, InventoryUIManager.Instance.transform).transform as RectTransform;
@@ -98,7 +99,7 @@ public class InventorySlotDrag : MonoBehaviour, IBeginDragHandler, IDragHandler,
         }
 
         // If we drop something into its own original slot, nothing at all should happen.
-        if(slot.Index == draggedItem.slot)
+        if(draggedItem == null || slot.Index == draggedItem.slot)
         {
             // Items are matched through ItemStats.slot, which must equal their list index;
             // RepopulateGrid is expected to keep that true.
