@@ -171,8 +171,8 @@ public class InventoryUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Without Shift held, a click replaces the selection. With Shift it adds to it. The same slot
-    /// can be added twice, and then it counts twice toward the DNA total.
+    /// Without Shift held, a click replaces the selection. With Shift it adds to it. A slot already
+    /// selected is not added again.
     /// </summary>
     public void SelectSlot(InventorySlot slot)
     {
@@ -187,7 +187,8 @@ public class InventoryUIManager : MonoBehaviour
         }
 
         slot.HighlightActive(true);
-        selectedSlots.Add(slot);
+        if (!selectedSlots.Contains(slot))
+            selectedSlots.Add(slot);
         //If there's multiple, update all animators to the first selected animator.
         if (selectedSlots.Count > 1)
         {
