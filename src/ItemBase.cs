@@ -227,9 +227,10 @@ public class ItemBase : MonoBehaviour
                 GameData.players[0].AddFood(FoodAmount, FoodType);
             }
 
-            // clicked is never reset, so the resource stays claimed after collection; the move to
-            // the origin keeps the group from reaching it again.
+            // clicked is never reset, so the resource stays claimed after collection; clearing the
+            // collector keeps the group from collecting it again.
             transform.position = Vector3.zero;
+            theUnit = null;
 
             if (PickUpSound != null)
             {
