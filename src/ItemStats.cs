@@ -226,11 +226,13 @@ public class ItemStats : MonoBehaviour
             // Parked at y -100; OnLevelLoading relies on this value to recognise stored items.
             myTransform.position = new Vector3(0, -100f, 0);
             myTransform.GetChild(0).gameObject.SetActive(false);
-            // This assumes the label exists; it is null when ItemNames.Instance was missing at
-            // Start.
-            itemNameGUI.SetActive(false);
-            ItemNames.Instance.itemNames.Remove(itemNameGUI);
-            itemNameGUI = null;
+            // The label is null when ItemNames.Instance was missing at Start.
+            if (itemNameGUI != null)
+            {
+                itemNameGUI.SetActive(false);
+                ItemNames.Instance.itemNames.Remove(itemNameGUI);
+                itemNameGUI = null;
+            }
 
             if (GetComponent<Collider>() != null)
             {
