@@ -12,7 +12,7 @@ public class KFActivateObjects : CutsceneKeyframe {
 	[SerializeField] private List<float> waitTimes;
 	[SerializeField] private bool forceLoad;
 	/// <summary>
-	/// Not reset between runs, so a second Do continues indexing from where the last one stopped.
+	/// Reset at the start of each Do, so every run indexes waitTimes from the beginning.
 	/// </summary>
 	private int indx;
 
@@ -27,6 +27,7 @@ public class KFActivateObjects : CutsceneKeyframe {
     public override IEnumerator Do(CutsceneKeyframe parentKeyframe)
     {
         IsPlaying = true;
+		indx = 0;
 
 		if (startDelay > 0)
 		{
