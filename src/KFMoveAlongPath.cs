@@ -72,8 +72,7 @@ public class KFMoveAlongPath : CutsceneKeyframe {
 
     public override void ApplyEffects()
     {
-        // Places the subject at the last target point reached, which is the default zero vector if
-        // the keyframe never ran.
-        subject.position = targetPos;
+        // Places the subject at the end of the path, so samples must not be empty.
+        subject.position = samples[samples.Count - 1];
     }
 }
