@@ -27,8 +27,12 @@ public class KFPlayAnimation : CutsceneKeyframe
             // Play animation
             subject.PlayAnimation(animation, AnimationStates.Once, End, null);
         }
+        else
+        {
+            End();
+        }
 
-        // With a null subject nothing calls End, so this loop never finishes.
+        // Wait until End clears IsPlaying.
         while (IsPlaying)
         {
             yield return null;
