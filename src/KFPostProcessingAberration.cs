@@ -35,7 +35,11 @@ public class KFPostProcessingAberration : CutsceneKeyframe
         yield return new WaitForSeconds(waitTime);
         IsPlaying = true;
         ChromaticAberration aberration = null;
-        ppVolume.profile.TryGetSettings<ChromaticAberration>(out aberration);
+        if (!ppVolume.profile.TryGetSettings<ChromaticAberration>(out aberration))
+        {
+            IsPlaying = false;
+            yield break;
+        }
         aberration.enabled.Override(true);
         aberration.intensity.value = 0f;
         
