@@ -23,13 +23,16 @@ public class KFSetHP : CutsceneKeyframe
 	}
 
 	/// <summary>
-	/// Applying effects destroys the Unit components instead of setting their life.
+	/// Applying effects sets the life of every listed unit, as playing does.
 	/// </summary>
 	public override void ApplyEffects()
 	{
 		foreach (Unit unit in this.units)
 		{
-			global::UnityEngine.Object.Destroy(unit);
+			if (!(unit == null))
+			{
+				unit.Life = this.setHpTo;
+			}
 		}
 	}
 
