@@ -238,6 +238,12 @@ public class LevelupManager : MonoBehaviour
                             case LevelUpRewardType.Boss_Slayer:
                                 Debug.LogError("Boss_Slayer not implemented yet");
                                 break;
+                            case LevelUpRewardType.Heal_Power:
+                                unit.HealAmount += GenericLevelUps[j].UpStats[k].Amount;
+                                break;
+                            case LevelUpRewardType.Heal_PowerPerc:
+                                unit.HealAmount += unit.HealAmount * GenericLevelUps[j].UpStats[k].Amount;
+                                break;
                             default:
                                 break;
                         }
@@ -463,6 +469,12 @@ public class LevelupManager : MonoBehaviour
                             case LevelUpRewardType.Boss_Slayer:
                                 bossSlayerPlus += k.Amount * 100;
                                 break;
+                            case LevelUpRewardType.Heal_Power:
+                                healPowerPlus += k.Amount;
+                                break;
+                            case LevelUpRewardType.Heal_PowerPerc:
+                                healPowerPlusPerc += k.Amount * 100;
+                                break;
                             default:
                                 break;
                         }
@@ -639,6 +651,12 @@ public class LevelupManager : MonoBehaviour
                                     break;
                                 case LevelUpRewardType.Boss_Slayer:
                                     bossSlayerPlus += k.Amount * 100;
+                                    break;
+                                case LevelUpRewardType.Heal_Power:
+                                    healPowerPlus += k.Amount;
+                                    break;
+                                case LevelUpRewardType.Heal_PowerPerc:
+                                    healPowerPlusPerc += k.Amount * 100;
                                     break;
                                 default:
                                     break;
