@@ -52,6 +52,7 @@ public class LiftSpikes : MonoBehaviour {
 		startTime = Time.time;
 		travelTime = Time.time + liftTime;
 		started = true;
+		start2 = false;
 		first = true;
 	}
 }
