@@ -66,7 +66,10 @@ public class LightIntensityAnimator : MonoBehaviour
 
         // Turns back up once min/current exceeds changeFrom, e.g. min 1 flips when intensity drops
         // below about 1.11.
-        if (!intensityGoingUp && (minIntensity / light.intensity > changeFrom))
+        // A zero minimum flips once intensity falls below (1 - changeFrom) of maxIntensity.
+        if (!intensityGoingUp && (minIntensity <= 0f
+            ? light.intensity / maxIntensity < 1f - changeFrom
+            : minIntensity / light.intensity > changeFrom))
         {
             intensityGoingUp = true;
 
