@@ -113,8 +113,7 @@ public class MainMenuButtonFunctions : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the plain pressed handlers are removed here. The pressedWithParameter subscriptions
-    /// made in OnEnable stay attached across disable and enable.
+    /// Removes the pressed and pressedWithParameter handlers subscribed in OnEnable.
     /// </summary>
     private void OnDisable()
     {
@@ -126,6 +125,12 @@ public class MainMenuButtonFunctions : MonoBehaviour
         this.prevButton.pressed -= this.Previous;
         this.nextButton.pressed -= this.Next;
         this.loadGameButton.pressed -= this.LoadGamePressed;
+
+        this.mapSelectionCloseButton.pressedWithParameter -= this.Close;
+        this.difficultySelectionCloseButton.pressedWithParameter -= this.Close;
+        this.difficultyNormal.pressedWithParameter -= this.DifficultyPressed;
+        this.difficultySurvival.pressedWithParameter -= this.DifficultyPressed;
+        this.difficultyHard.pressedWithParameter -= this.DifficultyPressed;
     }
 
     /// <summary>
@@ -243,8 +248,8 @@ public class MainMenuButtonFunctions : MonoBehaviour
 
     /// <summary>
     /// Insane unlocks when the game has been completed, or when Steam stats record a normal or hard
-    /// completion. Each call adds or removes the handler again, so the event's subscription count
-    /// depends on how many times each branch has run.
+    /// completion. Each call removes the handler and adds it back only when unlocked, so it is
+    /// attached at most once.
     /// </summary>
     private void CheckUnlocks() {
         if (SteamStatsAndAchievements.instance != null) {
@@ -256,6 +261,7 @@ public class MainMenuButtonFunctions : MonoBehaviour
                 difficultyInsane.tooltip = "Unlocked by completing the game on any difficulty";
             } 
             else {
+                difficultyInsane.pressedWithParameter -= DifficultyPressed;
                 difficultyInsane.pressedWithParameter += DifficultyPressed;
                 difficultyInsane.delegateParameter = 2;
                 difficultyInsane.SpriteName = "DifficultyInsanityNoGlowBluetint";
@@ -273,6 +279,7 @@ public class MainMenuButtonFunctions : MonoBehaviour
                 difficultyInsane.tooltip = "Unlocked by completing the game on any difficulty";
             }
             else if (PermanentInfo.instance.gameComplete) {
+                difficultyInsane.pressedWithParameter -= DifficultyPressed;
                 difficultyInsane.pressedWithParameter += DifficultyPressed;
                 difficultyInsane.delegateParameter = 2;
                 difficultyInsane.SpriteName = "DifficultyInsanityNoGlowBluetint";
