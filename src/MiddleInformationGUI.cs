@@ -898,8 +898,8 @@ public class MiddleInformationGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Only buildings have a queue to cancel. A building with upgrades cancels research at that
-    /// index, and any other building cancels a queued unit.
+    /// Only buildings have a queue to cancel. A building with upgrades and no queued units cancels
+    /// research at that index, and otherwise a queued unit is cancelled.
     /// </summary>
     void CancelPressed(object slot)
     {
@@ -907,7 +907,7 @@ public class MiddleInformationGUI : MonoBehaviour
         Building building = selectedHiveObject as Building;
         int selectedSlot = (int)slot;
 
-        if (building.hasUpgrades)
+        if (building.hasUpgrades && building.UnitsUnderConstruction.Count == 0)
         {
             building.CancelUpgrade(selectedSlot);
         }
