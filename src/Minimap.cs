@@ -419,8 +419,8 @@ public class Minimap : MonoBehaviour
         minimapStartingPosition = minimapPosition - minimapOffset;
         // u and v are the click's fractions of the minimap's screen size, inverted to match
         // WorldPosToMinimapPos.
-        float u = 1.0f - positionOnMinimap.x / minimapPosition.x;
-        float v = positionOnMinimap.y / minimapPosition.y;
+        float u = 1.0f - positionOnMinimap.x / minimapStartingPosition.x;
+        float v = positionOnMinimap.y / minimapStartingPosition.y;
         // Rays start at height 200 and look down for the floor.
         Vector3 worldPos = new Vector3(sizeOfTheWorld.x * v, 200.0f, sizeOfTheWorld.z * u);
 
@@ -434,8 +434,8 @@ public class Minimap : MonoBehaviour
         positionOnMinimap -= new Vector2(minimapOffset.x * s, minimapOffset.y);
         minimapStartingPosition = minimapPosition - minimapOffset;
 
-        u = 1.0f - positionOnMinimap.x / minimapPosition.x;
-        v = positionOnMinimap.y / minimapPosition.y;
+        u = 1.0f - positionOnMinimap.x / minimapStartingPosition.x;
+        v = positionOnMinimap.y / minimapStartingPosition.y;
         worldPos = new Vector3(sizeOfTheWorld.x * v, 200.0f, sizeOfTheWorld.z * u);
 
         if (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0))

@@ -27,7 +27,7 @@ public class MinimapMouseTeleporter : MonoBehaviour
             Vector2 minimapPosition = Controls.UICamera.WorldToScreenPoint(minimap.minimapInterfaceObject.transform.position + minimap.minimapInterfaceObject.ScaledSize);
             Vector2 minimapOffset = Controls.UICamera.WorldToScreenPoint(minimap.minimapInterfaceObject.transform.position);
             positionOnMinimap -= minimapOffset;
-            // Unlike MinimapClick, the size here is measured relative to the offset.
+            // As in MinimapClick, the size here is measured relative to the offset.
             minimapPosition -= minimapOffset;
             float u = 1.0f - positionOnMinimap.x / minimapPosition.x;
             float v = positionOnMinimap.y / minimapPosition.y;
