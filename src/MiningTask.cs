@@ -192,9 +192,9 @@ public class MiningTask : UnitTask
 
                     if (removeWallBlock)
                     {
-                        // particle is null when miningParticle was missing, so this step depends
-                        // on that asset being set.
-                        particle.SetActive(false);
+                        // particle is null when miningParticle was missing.
+                        if (particle != null)
+                            particle.SetActive(false);
                         wall.Remove();
                         removeWallBlock = true;
                         End();
