@@ -5,7 +5,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Per-frame pointer handling for world-space interface objects on the GUI layer: keeps a held
-/// button firing, raycasts for hover and press at most every 0.075 s, and places the tooltip.
+/// button firing, raycasts for hover and press at most every 0.075 s and on each mouse-button
+/// release, and places the tooltip.
 /// </summary>
 public class MouseRay : MonoBehaviour
 {
@@ -83,7 +84,7 @@ public class MouseRay : MonoBehaviour
         }
         // Abs keeps the throttle working if rayTime is ahead of the clock. Between raycasts the
         // last hit object is kept and re-hovered.
-        if (Mathf.Abs(rayTime - Time.realtimeSinceStartup) > 0.075f)
+        if (Mathf.Abs(rayTime - Time.realtimeSinceStartup) > 0.075f || Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1))
         {
             var hits = new List<RaycastHit>(Physics.RaycastAll(Controls.UICamera.ScreenPointToRay(Input.mousePosition), 300, 1 << LayerMask.NameToLayer("GUI")));
             if (hits.Count > 0)
@@ -114,9 +115,16 @@ public class MouseRay : MonoBehaviour
                     {
                         hitObject.ButtonState = ButtonState.Pressed;
                     }
-                    else if (((Input.GetMouseButtonUp(0) && !UnitSelection.isDragging) || (hitObject.rightMouseClick && Input.GetMouseButtonUp(1))) && hitObject.pressed != null && !UnitSelection.isDragging)
+                    else if (((Input.GetMouseButtonUp(0) && !UnitSelection.isDragging) || (hitObject.rightMouseClick && Input.GetMouseButtonUp(1))) && (hitObject.pressed != null || hitObject.pressedWithParameter != null) && !UnitSelection.isDragging)
                     {
-                        hitObject.pressed.Invoke();
+                        if (hitObject.pressed != null)
+                        {
+                            hitObject.pressed.Invoke();
+                        }
+                        else
+                        {
+                            hitObject.pressedWithParameter.Invoke(hitObject.delegateParameter);
+                        }
                     }
                     else
                     {
