@@ -81,7 +81,7 @@ public class MoveTask : UnitTask
                 {
                     isLeader = true;
                 }
-                else
+                else if (taskPathfindingDetails.leader != null)
                 {
                     followLeader = true;
                 }
