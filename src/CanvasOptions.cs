@@ -671,7 +671,7 @@ public class CanvasOptions : MonoBehaviour
                 //make sure save is laoded fine
                 if (WIPSaveGame.Instance.LoadGame(out compareSave, Path.GetFileName(loadedSaveNames[i])))
                 {
-                    if (compareSave.date > newestsavelong)
+                    if (newestsaveindex == -1 || compareSave.date > newestsavelong)
                     {
                         newestsavelong = compareSave.date;
                         newestsaveindex = i;

@@ -949,8 +949,8 @@ public class OptionsGUI : MonoBehaviour {
 
         // This is a selection sort: each pass finds the save with the largest date and moves it to
         // sortedSaves, so the list ends up newest first. Files that fail to load are dropped
-        // during the scan. A pass where no save loads, or where every date is 0 or less, leaves k
-        // at -1 and removes nothing, so the loop relies on the failed loads having been removed.
+        // during the scan. The first save that loads in a pass is always taken as a candidate, so
+        // each pass removes at least one entry.
         while(saves.Count > 0)
         {
             int k = -1;
@@ -961,7 +961,7 @@ public class OptionsGUI : MonoBehaviour {
                 SaveDataStructures.PSave loadedSave = null;
                 if(WIPSaveGame.Instance.LoadGame(out loadedSave, Path.GetFileName(saves[i])) == true)
                 {
-                    if(loadedSave.date > bigger)
+                    if(k == -1 || loadedSave.date > bigger)
                     {
                         bigger = loadedSave.date;
                         k = i;
