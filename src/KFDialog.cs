@@ -72,6 +72,7 @@ public class KFDialog : CutsceneKeyframe {
 					{
 						gui.Subtitle("", "");
                         audio.GetComponent<AudioSource>().Stop();
+                        AudioListener.pause = false;
                         IsPlaying = false;
                         yield break;
 					}
@@ -88,6 +89,7 @@ public class KFDialog : CutsceneKeyframe {
 					}
 					yield return 0;
 				}
+				AudioListener.pause = false;
 
                 // Between lines the subtitle clears for a short gap; after the last line it waits
                 // waitAfterLastDialog.

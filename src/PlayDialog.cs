@@ -60,6 +60,7 @@ public class PlayDialog : MonoBehaviour {
 					if (Input.GetKey(KeyCode.Space)){
 						gui.Subtitle("", "", true);
 						audio.GetComponent<AudioSource> ().Stop ();
+						AudioListener.pause = false;
 						yield break;
 					}
 					// Pauses all audio while the game is paused. The wait is based on Time.time,
@@ -71,6 +72,7 @@ public class PlayDialog : MonoBehaviour {
 					}
 					yield return null;
 				}
+				AudioListener.pause = false;
 				// Gaps between lines use minimumWaitBetweenDialogs, and after the last line
 				// waitAfterLastDialog is used. WaitForSeconds is scaled time.
 				if (index < dialogs.Count-1){
