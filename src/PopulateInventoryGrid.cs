@@ -37,7 +37,15 @@ public class PopulateInventoryGrid : MonoBehaviour
             // Destroy is deferred until the end of the frame, so the old slots stay as children
             // until then.
             for (int i = helperList.Count - 1; i >= 0; i--)
-                Destroy(helperList[i].gameObject);
+            {
+                InventorySlot oldSlot = helperList[i];
+                if (oldSlot.HasItem && oldSlot.SlotImage != null && oldSlot.SlotImage.sprite != null)
+                {
+                    Destroy(oldSlot.SlotImage.sprite.texture);
+                    Destroy(oldSlot.SlotImage.sprite);
+                }
+                Destroy(oldSlot.gameObject);
+            }
         }
 
         helperList = new List<InventorySlot>();
