@@ -206,6 +206,7 @@ public class RangedAttackTask : AttackTask
                 // events, for units with fogOfWardisabled set.
                 if (fogOfWarDamage && UnityEngine.Time.fixedTime > timer)
                 {
+                    fogOfWarDamage = false;
                     if (unit.UnitType != UnitTypes.Behemoth)
                         FireAProjectile();
                     else
