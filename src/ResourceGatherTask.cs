@@ -213,6 +213,21 @@ public class ResourceGatherTask : UnitTask
                             // A resourceAmount of -1 means the chest never runs out.
                             if (resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount > 0 || resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount == -1)
                             {
+                                if (unit.fogOfWardisabled)
+                                {
+                                    var animClass = unit.animationHandler.Animations.Find(m => m.type == (resourceStack.type == ResourceTypes.Food ? AnimationTypes.GatherMeat : AnimationTypes.DigChest));
+
+                                    if (animClass != null)
+                                    {
+                                        var clip = animClass.animations[UnityEngine.Random.Range(0, animClass.animations.Count)];
+
+                                        timer = Time.fixedTime + clip.clip.length * ((clip.animationTime <= 0 ? 100 : clip.animationTime) / 100);
+                                    }
+                                    else
+                                    {
+                                        timer = Time.fixedTime + 3;
+                                    }
+                                }
                                 unit.animationHandler.PlayAnimation(resourceStack.type == ResourceTypes.Food ? AnimationTypes.GatherMeat : AnimationTypes.DigChest, AnimationStates.Once, AddResource, null, false);
                             }
                             else
