@@ -359,10 +359,10 @@ namespace SaveDataStructures
         public PGameObject()
         {
             id = "";
-            activeSelf = true;
+            activeSelf = false;
             isStatic = false;
             // Defaults mark a record that was never filled from a real object.
-            layer = 1;
+            layer = 0;
             tag = "Untagged";
             name = "__EMPTYGAMEOBJECT__";
             transform = null;
