@@ -67,7 +67,11 @@ public class SceneProgressLoader : MonoBehaviour
         }
 
         if (WIPSaveGame.Instance.save == null)
+        {
             Debug.LogError("** Error: Load save before enabling SceneProgressLoader! **");
+            GetComponent<DisableScripts>().EnableScripts();
+            return;
+        }
 
         // _Tech GameObject is parent for most stuff, find that
         GameObject techObject = GameObject.Find("_Tech");
@@ -92,8 +96,10 @@ public class SceneProgressLoader : MonoBehaviour
         {
             Debug.LogWarning("Error: Cannot find InventoryGUI GameObject!");
         }
-
-        inventory.gameObject.SetActive(false);
+        else
+        {
+            inventory.gameObject.SetActive(false);
+        }
 
         // Activate cutscenes
         Debug.Log("Activating cutscenes");
@@ -104,7 +110,7 @@ public class SceneProgressLoader : MonoBehaviour
             Debug.LogWarning("Error: Cannot find _Cutscenes GameObject!");
         }
 
-        for (int i = 0; i < WIPSaveGame.Instance.save.watchedCutscenes.Count; i++)
+        for (int i = 0; cutscenes != null && i < WIPSaveGame.Instance.save.watchedCutscenes.Count; i++)
         {
             Transform found = FindChildTrans(WIPSaveGame.Instance.save.watchedCutscenes[i], cutscenes.transform);
 
