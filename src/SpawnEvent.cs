@@ -6,8 +6,8 @@ public class SpawnEvent : EventBase {
 
 	public override void FireEvent(){
 		Debug.Log("Synnytetään tyyppi");
-		// The field is overwritten with the spawned copy, so the next firing clones that instance.
-		Tyyppi = (GameObject)Instantiate(Tyyppi, SpawnPosition.transform.position, transform.rotation);
+		// The field keeps the original prefab, so each firing clones that prefab.
+		Instantiate(Tyyppi, SpawnPosition.transform.position, transform.rotation);
 		
 	} 
 }
