@@ -65,6 +65,8 @@ public class Torch : HiveObject
                 lightGameObject = new GameObject("The Light");
                 cachedLight = lightGameObject.AddComponent<Light>();
                 cachedLight.color = TorchLightColour;
+                cachedLight.intensity = 0;
+                cachedLight.range = 0;
 
                 lightGameObject.transform.position = lightPosition.position;
             }
@@ -151,6 +153,8 @@ public class Torch : HiveObject
                     lightGameObject = new GameObject("The Light");
                     cachedLight = lightGameObject.AddComponent<Light>();
                     cachedLight.color = TorchLightColour;
+                    cachedLight.intensity = 0;
+                    cachedLight.range = 0;
                     lightGameObject.transform.position = lightPosition.position;
                 }
                 timeH = Time.time + 1;
@@ -179,7 +183,7 @@ public class Torch : HiveObject
             // Called every frame while off; the delayed destroy keeps the flame for 0.3 s and the
             // truthiness check stops repeat work once it is gone.
             Destroy(flame.gameObject, 0.3f);
-            if (audiosource != null)
+            if (audiosource != null && audiosource.clip != lightextinguishaudioclip)
             {
                 audiosource.Stop();
             }
