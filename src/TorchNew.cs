@@ -38,6 +38,8 @@ public class TorchNew : MonoBehaviour {
             flame.transform.position = spawningPoint.position;
             lightGameObject = new GameObject("The Light");
             lightGameObject.AddComponent<Light>();
+            lightGameObject.GetComponent<Light>().intensity = 0;
+            lightGameObject.GetComponent<Light>().range = 0;
             lightGameObject.GetComponent<Light>().color = TorchLightColour;
             lightGameObject.transform.position = lightPosition.position;
             // Fade-in lasts one second in ten steps of 0.1 s.
@@ -45,13 +47,17 @@ public class TorchNew : MonoBehaviour {
             timeIntens = Time.time;
             timer = .1f;
         }
+        else if (GetComponent<AudioSource>() != null)
+        {
+            GetComponent<AudioSource>().Stop();
+        }
     }
 
     void Update()
     {
         if (FireOn)
         {
-            // A looping burning sound is kept playing while lit and stopped while out.
+            // A looping burning sound is kept playing while lit and stopped when put out.
             if (GetComponent<AudioSource>() != null && !GetComponent<AudioSource>().isPlaying)
             {
                 GetComponent<AudioSource>().Play();
@@ -60,11 +66,6 @@ public class TorchNew : MonoBehaviour {
         }
         if (!FireOn)
         {
-            if (GetComponent<AudioSource>() != null && GetComponent<AudioSource>().isPlaying)
-            {
-                GetComponent<AudioSource>().Stop();
-            }
-
             LightIntensityDown();
         }
 
@@ -74,6 +75,7 @@ public class TorchNew : MonoBehaviour {
         {
             if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1)) { 
             // Needs an AudioSource on this object.
+            if (FireOn) GetComponent<AudioSource>().Stop();
             GetComponent<AudioSource>().PlayOneShot(Firelighting, 1.0f);
 
             if (FireOn)
@@ -106,6 +108,8 @@ public class TorchNew : MonoBehaviour {
                     flame.transform.position = spawningPoint.position;
                     lightGameObject = new GameObject("The Light");
                     lightGameObject.AddComponent<Light>();
+                    lightGameObject.GetComponent<Light>().intensity = 0;
+                    lightGameObject.GetComponent<Light>().range = 0;
                     lightGameObject.GetComponent<Light>().color = TorchLightColour;
                     lightGameObject.transform.position = lightPosition.position;
                     timeH = Time.time + 1;
