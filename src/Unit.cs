@@ -483,10 +483,11 @@ public class Unit : HiveObject
 
                         if (CanDoTask(UnitTasks.RangedAttack))
                         {
-                            AddTask(new RangedAttackTask(this, target.transform, true), true);
+                            RangedAttackTask rangedTask = new RangedAttackTask(this, target.transform, true);
+                            AddTask(rangedTask, true);
                             if (returnPos != Vector3.zero)
                             {
-                                (taskList[0] as RangedAttackTask).returnPosition = returnPos;
+                                rangedTask.returnPosition = returnPos;
                             }
                         }
                         else if (CanDoTask(UnitTasks.Attack))
@@ -495,12 +496,12 @@ public class Unit : HiveObject
                                 AddTask(new StationaryAttackTask(this, target.transform), true);
                             else
                             {
-                                AddTask(new MeleeAttackTask(this, target.transform, true), true);
-                            }
-
-                            if (returnPos != Vector3.zero)
-                            {
-                                (taskList[0] as MeleeAttackTask).returnPosition = returnPos;
+                                MeleeAttackTask meleeTask = new MeleeAttackTask(this, target.transform, true);
+                                AddTask(meleeTask, true);
+                                if (returnPos != Vector3.zero)
+                                {
+                                    meleeTask.returnPosition = returnPos;
+                                }
                             }
                         }
                         else
@@ -1239,10 +1240,11 @@ public class Unit : HiveObject
                 animationHandler.PlayAnimation(AnimationTypes.Idle, AnimationStates.LoopRandom, true);
             else
                 animationHandler.PlayAnimation(AnimationTypes.Idle, AnimationStates.LoopRandom);
+            bool firstIdleFrame = offsetIdle;
             // The random idle offset is used only on the first idle frame after activity.
             offsetIdle = false;
 
-            if (GetComponent<AudioSource>() != null && unitIdle.Count > 0 && unitIdle[0] != null)
+            if (firstIdleFrame && GetComponent<AudioSource>() != null && unitIdle.Count > 0 && unitIdle[0] != null)
             {
                 GetComponent<AudioSource>().PlayOneShot(unitIdle[0], 1f);
             }
@@ -1341,10 +1343,11 @@ public class Unit : HiveObject
                         Building target2 = GetViableTargetBuilding(PerceptionDistance);
                         if (target2 != null)
                         {
-                            AddTask(new BuildingAttackTask(this, target2.transform), true);
+                            BuildingAttackTask buildingTask = new BuildingAttackTask(this, target2.transform);
+                            AddTask(buildingTask, true);
                             if (returnPos != Vector3.zero)
                             {
-                                (taskList[0] as BuildingAttackTask).returnPosition = returnPos;
+                                buildingTask.returnPosition = returnPos;
                             }
                         }
                     }
@@ -1381,10 +1384,11 @@ public class Unit : HiveObject
                 {
                     if (CanDoTask(UnitTasks.RangedAttack))
                     {
-                        AddTask(new RangedAttackTask(this, target.transform, true), true);
+                        RangedAttackTask rangedTask = new RangedAttackTask(this, target.transform, true);
+                        AddTask(rangedTask, true);
                         if (returnPos != Vector3.zero)
                         {
-                            (taskList[0] as RangedAttackTask).returnPosition = returnPos;
+                            rangedTask.returnPosition = returnPos;
                         }
                     }
                     else if (CanDoTask(UnitTasks.Attack))
@@ -1393,11 +1397,12 @@ public class Unit : HiveObject
                             AddTask(new StationaryAttackTask(this, target.transform), true);
                         else
                         {
-                            AddTask(new MeleeAttackTask(this, target.transform, true), true);
-                        }
-                        if (returnPos != Vector3.zero)
-                        {
-                            (taskList[0] as MeleeAttackTask).returnPosition = returnPos;
+                            MeleeAttackTask meleeTask = new MeleeAttackTask(this, target.transform, true);
+                            AddTask(meleeTask, true);
+                            if (returnPos != Vector3.zero)
+                            {
+                                meleeTask.returnPosition = returnPos;
+                            }
                         }
                     }
                 }
