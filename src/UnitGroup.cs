@@ -852,7 +852,10 @@ public class UnitGroup : HiveObject
 				{
 					CanvasMinimap.Instance.AddEventMarker(MinimapEventMarkerType.Battle, this.transform.position);
 
-					advisor.PlayYourForcesAreUnderAttack();
+					if (advisor != null)
+					{
+						advisor.PlayYourForcesAreUnderAttack();
+					}
 				}
 			}
 		}
