@@ -50,7 +50,14 @@ public class VideoSceneChanger : MonoBehaviour
     {
         if (skipNext)
         {
-            video.enabled = false;
+            if (video != null)
+            {
+                video.enabled = false;
+            }
+            if (delay != null)
+            {
+                StopCoroutine(delay);
+            }
             ChangeScene();
             return;
         }
@@ -121,7 +128,10 @@ public class VideoSceneChanger : MonoBehaviour
             if (UseLoadingScreen)
             {
                 LoadingScreenScript.LoadLevelAsync(NextSceneName);
-                video.enabled = false;
+                if (video != null)
+                {
+                    video.enabled = false;
+                }
                 if (SkipGraphic != null)
                 {
                     SkipGraphic.enabled = false;
