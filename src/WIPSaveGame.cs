@@ -345,11 +345,10 @@ public class WIPSaveGame : MonoBehaviour
 
         if (difficulty == (int)MainMenuSub.Difficulty.Normal)
         {
-            // Only a non-empty file is backed up; File.Copy with overwrite false throws if a .bak
-            // from an interrupted run is still there.
+            // Only a non-empty file is backed up; a .bak from an interrupted run is overwritten.
             if (File.Exists(savePath + "hive.dat") && new FileInfo(savePath + "hive.dat").Length > 0)
             {
-                File.Copy(savePath + "hive.dat", savePath + "hive.dat.bak", false);
+                File.Copy(savePath + "hive.dat", savePath + "hive.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -391,7 +390,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveH.dat") && new FileInfo(savePath + "hiveH.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveH.dat", savePath + "hiveH.dat.bak", false);
+                File.Copy(savePath + "hiveH.dat", savePath + "hiveH.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -430,7 +429,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveI.dat") && new FileInfo(savePath + "hiveI.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveI.dat", savePath + "hiveI.dat.bak", false);
+                File.Copy(savePath + "hiveI.dat", savePath + "hiveI.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -469,7 +468,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveS.dat") && new FileInfo(savePath + "hiveS.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveS.dat", savePath + "hiveS.dat.bak", false);
+                File.Copy(savePath + "hiveS.dat", savePath + "hiveS.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -527,7 +526,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveSave.dat") && new FileInfo(savePath + "hiveSave.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveSave.dat", savePath + "hiveSave.dat.bak", false);
+                File.Copy(savePath + "hiveSave.dat", savePath + "hiveSave.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -565,7 +564,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveSaveH.dat") && new FileInfo(savePath + "hiveSaveH.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveSaveH.dat", savePath + "hiveSaveH.dat.bak", false);
+                File.Copy(savePath + "hiveSaveH.dat", savePath + "hiveSaveH.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -604,7 +603,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveSaveI.dat") && new FileInfo(savePath + "hiveSaveI.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveSaveI.dat", savePath + "hiveSaveI.dat.bak", false);
+                File.Copy(savePath + "hiveSaveI.dat", savePath + "hiveSaveI.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -643,7 +642,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             if (File.Exists(savePath + "hiveSaveS.dat") && new FileInfo(savePath + "hiveSaveS.dat").Length > 0)
             {
-                File.Copy(savePath + "hiveSaveS.dat", savePath + "hiveSaveS.dat.bak", false);
+                File.Copy(savePath + "hiveSaveS.dat", savePath + "hiveSaveS.dat.bak", true);
                 backup = true;
                 Debug.Log("Created backup file..");
             }
@@ -810,7 +809,7 @@ public class WIPSaveGame : MonoBehaviour
         {
             // The backup sits in the same folder, so LoadSaves and the scans below can see a
             // leftover .bak file.
-            File.Copy(filePath, filePath + ".bak", false);
+            File.Copy(filePath, filePath + ".bak", true);
             backup = true;
             Debug.Log("Created backup file..");
         }
