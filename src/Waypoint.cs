@@ -98,7 +98,7 @@ public class Waypoint : MonoBehaviour
 
             foreach(Waypoint w in AdditionalWaypoints)
             {
-				if(w != lastWaypoint)
+				if(w != null && w != lastWaypoint)
 				{
 					waypoints.Add (w);
                 }
