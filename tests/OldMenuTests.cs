@@ -105,6 +105,17 @@ namespace Tests
         }
 
         [Fact]
+        public void J1_AnOldGuiButtonClickedBetweenMouseRaysLooksStillFires()
+        {
+            // MouseRay looks under the mouse on the frame after the move and then every five frames; the quick click on
+            // Options comes up two frames after that look, before the next one, and still opens the options screen.
+            var errors = new List<string>();
+            GameRun.Start(errors, "MainMenu", NewDataDir("oldgui-"), new[] { "wait 3", "mouse 1820 790", "wait 2", "press Mouse0", "wait 10" }, 100);
+            Assert.True(Options.instance.optionsGUI.optionsMenu.activeSelf, "the options screen did not open on the click");
+            NoErrors(errors);
+        }
+
+        [Fact]
         public void J2_LoadingScreenShowsRandomTipsThroughTheOldInterface()
         {
             Start("Intro01", "wait 150");
