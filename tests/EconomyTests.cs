@@ -90,6 +90,9 @@ namespace Tests
             Assert.Equal(0, player.minerals);
             Building barracks = Assert.Single(player.GetBuildings(BuildingTypes.Barracks));
             Assert.False(barracks.FullyConstructed);
+            // Selected while it is being built, it has no rally point yet.
+            Play(Click(barracks.transform.position + new Vector3(0, 3, 2)));
+            Assert.True(barracks.Selected);
 
             Play("wait 900");
             Assert.True(barracks.FullyConstructed);
@@ -100,6 +103,25 @@ namespace Tests
             Play(Click(barracks.transform.position + new Vector3(0, 3, 2)));
             Assert.Contains(UnitGroupTypes.LegionnaireSquad, UnitConstructionManager.Instance.GetCurrentlyBuildableUnits());
             Assert.StartsWith("Legionnaire", HUDManager.Instance.ButtonGridButtonsTooltips[0].tooltipMessage);
+            NoErrors(errors);
+        }
+
+        [Fact]
+        public void J10_ABarracksPutDownAfterItsMineralsAreSpentIsNotMadeAndGivesNothingBack()
+        {
+            StartMap01();
+            PlayerClass player = GameData.players[0];
+            player.AddMinerals(20);
+            Play(Click(Worker(28).transform.position + Vector3.up));
+            Play("click " + Grid + "15/Button", "wait 2", "click " + Grid + "1/Button", "wait 40");
+            Assert.True(BuildingPlacement.placementModeActive);
+
+            // The button checked the cost; the minerals are spent before the barracks is put down, so it is not made.
+            player.RemoveMinerals(15);
+            Play(Click(new Vector3(10, 0, 44)).Concat(new[] { "wait 5" }).ToArray());
+            Assert.False(BuildingPlacement.placementModeActive);
+            Assert.Empty(player.GetBuildings(BuildingTypes.Barracks));
+            Assert.Equal(5, player.minerals);
             NoErrors(errors);
         }
 
