@@ -117,6 +117,21 @@ namespace Tests
         }
 
         [Fact]
+        public void J14_AShiftClickedSlotClickedAgainIsDissolvedOnceAndTheOtherItemStays()
+        {
+            NewGame();
+            ItemStats first = PickUp(), second = PickUp();
+            int dna = GameData.players[0].dna;
+            // The first slot is clicked, then clicked again with Shift held: it stays selected once.
+            Play("click _Tech/HUD/HUDManager/InventoryButton", "wait 2", "click " + Inventory + "Grid/InventorySlot(Clone)", "wait 2",
+                "down LeftShift", "click " + Inventory + "Grid/InventorySlot(Clone)", "wait 2", "up LeftShift", "wait",
+                "click " + Inventory + "DissolveButton", "wait 2");
+            Assert.Same(second, Assert.Single(EquipsInventory.instance.equipsInventory));
+            Assert.Equal(dna + first.dnaAmount, GameData.players[0].dna);
+            NoErrors(errors);
+        }
+
+        [Fact]
         public void J23_RestartFromThePauseMenuGivesBackTheInventoryTheLevelBeganWith()
         {
             // Progress with a sword in the inventory, as a won level leaves it in hive.dat.
@@ -367,6 +382,10 @@ namespace Tests
         [Fact]
         public void J20_TheDoneObjectiveWinsUnlocksMap02AndContinueMovesOn()
         {
+            // Progress from an earlier run in hive.dat, with the backup copy of an interrupted save still beside it.
+            Start("CanvasMainMenu", 5, "wait 3");
+            PermanentInfo.instance.SaveToFile("map01", null);
+            File.WriteAllText(Path.Combine(data, "hive.dat.bak"), "stale");
             NewGame();
             Assert.Equal("\n<i>Gather 10 food</i>\n\n", ObjectiveTextScript.Text.text);
             ItemStats sword = PickUp();
