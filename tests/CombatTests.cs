@@ -210,6 +210,27 @@ namespace Tests
         }
 
         [Fact]
+        public void J13_TheMedicFollowsAWoundedAllyWalkingAwayUntilSheHealsIt()
+        {
+            StartAfterCutscene();
+            Unit medic = Units(0, UnitTypes.Medic)[0];
+            Unit ally = Units(0, UnitTypes.Legionnaire)[0];
+            Order(ally, new Vector3(50, 0, 30));
+            Frames(40);
+            Play(MouseAt(medic.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
+            Assert.Contains(medic, UnitSelection.selectedUnits);
+
+            // A right click on the wounded legionnaire, still walking away out of her reach, sends the medic after
+            // it: she keeps following through her new paths until she has healed it.
+            ally.Life -= 30;
+            Play(MouseAt(ally.transform.position + Vector3.up), "wait", "press Mouse1", "wait 2");
+            Assert.IsType<HealTask>(medic.CurrentTask);
+            RunUntil(() => medic.amountHealed > 0 || !(medic.CurrentTask is HealTask), 900);
+            Assert.True(medic.amountHealed > 0, "the medic gave up with " + medic.CurrentTask + " to " + (medic.CurrentTask as MoveTask)?.Position);
+            NoErrors(errors);
+        }
+
+        [Fact]
         public void HuntersAcidLowersTheTargetsArmourOnlyWhileItLasts()
         {
             StartAfterCutscene();
