@@ -228,6 +228,7 @@ public class CanvasOptions : MonoBehaviour
             SetVolumeToSliders();
             SetCorrectTicks();
             resolutionDropdown.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = Options.instance.resolutionX + "x" + Options.instance.resolutionY;
+            resolution = Options.instance.resolutionX + "x" + Options.instance.resolutionY;
             // Index 0 is fullscreen and index 1 is windowed, the same mapping used in
             // DisplaymodeDropdown.
             displaymodeDropdown.value = Options.instance.fullScreen ? 0 : 1;
@@ -670,7 +671,7 @@ public class CanvasOptions : MonoBehaviour
                 //make sure save is laoded fine
                 if (WIPSaveGame.Instance.LoadGame(out compareSave, Path.GetFileName(loadedSaveNames[i])))
                 {
-                    if (compareSave.date > newestsavelong)
+                    if (newestsaveindex == -1 || compareSave.date > newestsavelong)
                     {
                         newestsavelong = compareSave.date;
                         newestsaveindex = i;
