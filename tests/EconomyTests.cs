@@ -125,7 +125,7 @@ namespace Tests
             NoErrors(errors);
         }
 
-        // ---- J11: train units (and issue 3: the player's counts as units are paid for, made and lost) -------------
+        // ---- J11: train units (and the player's counts as units are paid for, made and lost) ----------------------
 
         [Fact]
         public void J11_QueuedWorkersArePaidForAppearUpToTheCapAndALostOneIsUncounted()
