@@ -237,7 +237,7 @@ namespace Host
             hutBuilding.gameObject.name = "LizardmanHut";
             hutBuilding.faction = Faction.Lizardmen;
             ((List<Building>)Build.Get(campaign, "PreBuiltBuildings")).Add(hutBuilding);
-            GameObject worker = (GameObject)Object.Instantiate(Resources.Load<GameObject>(AIWorkerGroupPath), AIWorkerAt, Quaternion.identity);
+            GameObject worker = Object.Instantiate(Resources.Load<GameObject>(AIWorkerGroupPath), AIWorkerAt, Quaternion.identity);
             worker.name = "LizardmanWorkerGroup";
             ((List<UnitGroup>)Build.Get(campaign, "PreBuiltUnitGroups")).Add(worker.GetComponent<UnitGroup>());
 

@@ -63,7 +63,7 @@ namespace Host
             }
             Build.Set(waypoints, "waypoints", points);
 
-            GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>(DimetrodonGroupPath), PatrolAt[0], Quaternion.identity);
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(DimetrodonGroupPath), PatrolAt[0], Quaternion.identity);
             go.name = "DimetrodonGroup";
             UnitGroup group = go.GetComponent<UnitGroup>();
             group.Player = -1;

@@ -110,7 +110,7 @@ namespace Host
             });
 
             // The beast, sleeping; what waking does to it acts on it from its own object.
-            GameObject beastObject = (GameObject)Object.Instantiate(Resources.Load<GameObject>(BeastPath), BeastAt, Quaternion.identity);
+            GameObject beastObject = Object.Instantiate(Resources.Load<GameObject>(BeastPath), BeastAt, Quaternion.identity);
             beastObject.name = "RhinoBeetle";
             Unit beast = beastObject.GetComponent<Unit>();
             var fiercer = beastObject.AddComponent<ChangeStatsEvent>();

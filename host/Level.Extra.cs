@@ -35,7 +35,7 @@ namespace Host
 
             // The boss, placed on its own (it makes its group; the save keeps it and its skills with the level's other
             // placed ones).
-            GameObject boss = (GameObject)Object.Instantiate(Resources.Load<GameObject>(CrabBossPath), CrabBossAt, Quaternion.identity);
+            GameObject boss = Object.Instantiate(Resources.Load<GameObject>(CrabBossPath), CrabBossAt, Quaternion.identity);
             boss.name = "Crab_Boss";
             boss.GetComponent<Unit>().Player = -1;
 

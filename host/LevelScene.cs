@@ -550,8 +550,7 @@ namespace Host
 
         static Interface OldInterface(GameObject go)
         {
-            var gui = go.AddComponent<Interface>();
-            return gui;
+            return go.AddComponent<Interface>();
         }
 
         internal static InterfaceObject OldObject(Interface gui, string name, InterfaceType type = InterfaceType.One)
@@ -655,7 +654,7 @@ namespace Host
         /// <summary>A building placed in the scene finished: it starts as a loaded one, at full life.</summary>
         static Building FinishedBuilding(string path, Vector3 at)
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
+            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
             go.name = System.IO.Path.GetFileName(path);
             Building building = go.GetComponent<Building>();
             building.active = true;
@@ -668,7 +667,7 @@ namespace Host
 
         static UnitGroup PlayerGroup(string path, Vector3 at)
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
+            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), at, Quaternion.identity);
             go.name = System.IO.Path.GetFileName(path);
             UnitGroup group = go.GetComponent<UnitGroup>();
             group.Player = 0;
@@ -756,7 +755,7 @@ namespace Host
             Build.Set(campaign, "PopulationCap", 20);
             campaign.index = 1;
 
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(LizardmanGroupPath), new Vector3(62, 0, 46), Quaternion.identity);
+            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(LizardmanGroupPath), new Vector3(62, 0, 46), Quaternion.identity);
             go.name = "LizardmanGroup";
             UnitGroup group = go.GetComponent<UnitGroup>();
             group.faction = Faction.Lizardmen;

@@ -1,7 +1,7 @@
 // The old immediate-mode GUI's menus (an Interface and its InterfaceObjects), standing in for the scene and prefab
 // files: the old main menu's buttons (MainMenuButtonFunctions) in the MainMenu scene, and the old options screen
-// (OptionsGUI) that Options makes from its prefab. The Interface draws nothing and makes no colliders in the first
-// commit (ResetSprite returns false), so each button holds the collider that MouseRay finds it by on the GUI layer, as
+// (OptionsGUI) that Options makes from its prefab. The Interface draws nothing and makes no colliders in the game's
+// code (its ResetSprite always returns false), so each button holds the collider that MouseRay finds it by on the GUI layer, as
 // the scene file holds it. Places are in pixels of the UI camera's screen, from its bottom left.
 using System.Collections.Generic;
 using UnityEngine;
