@@ -187,7 +187,7 @@ namespace Tests
 
             // Cooling down, neither the key nor the HUD button starts it again, and nothing more is paid.
             player.food += 10;
-            Play("press " + Key(global::Options.instance.skill1Key), "wait 2", "click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
+            Play("press " + Key(global::Options.instance.skill1Key), "wait 2", "click " + Grid + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
                 "mouse 960 540", "wait"); // (the pointer off the button and the screen's edge again)
             Assert.False(AoeCircle.instance.circle.enabled);
             Assert.Equal(15f, player.food);
@@ -199,7 +199,7 @@ namespace Tests
             foreach (Unit legionnaire in legionnaires) legionnaire.Life -= 30;
             Unit medic = Units(0, UnitTypes.Medic)[0];
             Play(MouseAt(medic.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3",
-                "click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
+                "click " + Grid + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
                 MouseAt(legionnaires[0].Group.GetCenterOfGroupUnits()), "wait", "press Mouse0", "wait 3");
             Assert.NotNull(Object.FindObjectOfType<HealingAoe>());
             Assert.False(medic.GetComponent<UnitSkills>().skill1Ready);
@@ -268,7 +268,7 @@ namespace Tests
             List<Unit> legionnaires = Units(0, UnitTypes.Legionnaire);
             Vector3 squad = legionnaires[0].Group.GetCenterOfGroupUnits();
             var skills = infestor.GetComponent<UnitSkills>();
-            string slot = "click _Tech/HUD/HUDManager/ButtonGrid/Slot";
+            string slot = "click " + Grid;
             Play(MouseAt(infestor.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3");
 
             // The HUD's undying button, then a click on the legionnaires, lays the undying circle over them.
@@ -301,7 +301,7 @@ namespace Tests
             List<Unit> lizards = Units(1, UnitTypes.Lizardman_Axe);
             lizards[1].Life = 20; // the weaker one
             Play(MouseAt(infestor.transform.position + Vector3.up), "wait", "press Mouse0", "wait 3",
-                "click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
+                "click " + Grid + SkillButtons.Instance.skill1Index + "/Button", "wait 2",
                 MouseAt(lizards[0].transform.position), "wait", "press Mouse0", "wait 2");
             // Out of range, the infestor walks nearer and casts on arrival: the plague seeds in the weaker lizardman.
             Assert.True(RunUntil(() => Object.FindObjectOfType<PlagueAoE>() != null, 900), "the plague was not cast");

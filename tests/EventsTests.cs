@@ -176,7 +176,7 @@ namespace Tests
         [Fact]
         public void J26_GatheringTheGateTheShrineAndItsTorchPlayTheirClipsAtTheOptionsVolumes()
         {
-            Start("map01", new[] { "mouse 960 540", "wait 70", "press Space", "wait 10" }, options: "volume=0.8\nmusicvolume=0.5\nunitvolume=0.5\nadvisorvolume=1\n");
+            Start("map01", SkipStartCutscene, options: "volume=0.8\nmusicvolume=0.5\nunitvolume=0.5\nadvisorvolume=1\n");
             Assert.Equal(0.8f, AudioListener.volume);
             Assert.Equal(0.5f, AudioDatabase.Instance.masterVolume);
 

@@ -187,7 +187,7 @@ namespace Tests
             Play("press " + ((KeyCode)global::Options.instance.skill1Key), "wait 2");
             Assert.True(behemoth.CanDoTask(UnitTasks.Attack) && !behemoth.CanDoTask(UnitTasks.RangedAttack));
             Assert.Equal("M", swapLetter.text);
-            Play("click _Tech/HUD/HUDManager/ButtonGrid/Slot" + SkillButtons.Instance.skill1Index + "/Button", "wait 2");
+            Play("click " + Grid + SkillButtons.Instance.skill1Index + "/Button", "wait 2");
             Assert.True(behemoth.CanDoTask(UnitTasks.RangedAttack) && !behemoth.CanDoTask(UnitTasks.Attack));
             Assert.Equal("R", swapLetter.text);
             player.food += 25; // (not AddFood: food gathered would complete the objective)

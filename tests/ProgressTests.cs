@@ -223,7 +223,7 @@ namespace Tests
         /// <summary>An item as a picked-up drop is put in the inventory.</summary>
         static ItemStats PickUp()
         {
-            var item = (ItemStats)UnityEngine.Object.Instantiate(Resources.Load<ItemStats>("Prefabs/ItemDrops/RustySword"), new Vector3(0, -100, 0), Quaternion.identity);
+            var item = UnityEngine.Object.Instantiate(Resources.Load<ItemStats>("Prefabs/ItemDrops/RustySword"), new Vector3(0, -100, 0), Quaternion.identity);
             item.name = "RustySword";
             EquipsInventory.instance.AddItem(item);
             return item;
