@@ -110,29 +110,27 @@ public class ResourcePickUpTask : UnitTask
                 //Find Closest Hive to go to
                 if (stateChanged)
                 {
-                    // The variable names are swapped against the building types they hold, but the
-                    // closer of the two is picked either way, so the result is the same.
-                    Building workerDen = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Hive, unit.Position, BuildingLocationMarker.Center);
-                    Building hive = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Worker_Den, unit.Position, BuildingLocationMarker.Center);
+                    Building hive = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Hive, unit.Position, BuildingLocationMarker.Center);
+                    Building workerDen = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Worker_Den, unit.Position, BuildingLocationMarker.Center);
 
-                    if (hive != null && workerDen != null)
+                    if (workerDen != null && hive != null)
                     {
-                        if (Vector3.Distance(hive.transform.position, unit.Position) < Vector3.Distance(workerDen.transform.position, unit.Position))
-                        {
-                            closest = hive;
-                        }
-                        else
+                        if (Vector3.Distance(workerDen.transform.position, unit.Position) < Vector3.Distance(hive.transform.position, unit.Position))
                         {
                             closest = workerDen;
                         }
-                    }
-                    else if (hive != null && workerDen == null)
-                    {
-                        closest = hive;
+                        else
+                        {
+                            closest = hive;
+                        }
                     }
                     else if (workerDen != null && hive == null)
                     {
                         closest = workerDen;
+                    }
+                    else if (hive != null && workerDen == null)
+                    {
+                        closest = hive;
                     }
 
                     if (closest != null)
@@ -255,27 +253,27 @@ public class ResourcePickUpTask : UnitTask
 
                 if(stateChanged)
                 {
-                    Building workerDen = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Hive, unit.Position, BuildingLocationMarker.SpawningPoint);
-                    Building hive = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Worker_Den, unit.Position, BuildingLocationMarker.SpawningPoint);
+                    Building hive = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Hive, unit.Position, BuildingLocationMarker.SpawningPoint);
+                    Building workerDen = GameData.players[unit.Player].GetClosestBuilding(BuildingTypes.Worker_Den, unit.Position, BuildingLocationMarker.SpawningPoint);
 
-                    if (hive != null && workerDen != null)
+                    if (workerDen != null && hive != null)
                     {
-                        if (Vector3.Distance(hive.transform.position, unit.Position) < Vector3.Distance(workerDen.transform.position, unit.Position))
-                        {
-                            closest = hive;
-                        }
-                        else
+                        if (Vector3.Distance(workerDen.transform.position, unit.Position) < Vector3.Distance(hive.transform.position, unit.Position))
                         {
                             closest = workerDen;
                         }
-                    }
-                    else if (hive != null && workerDen == null)
-                    {
-                        closest = hive;
+                        else
+                        {
+                            closest = hive;
+                        }
                     }
                     else if (workerDen != null && hive == null)
                     {
                         closest = workerDen;
+                    }
+                    else if (hive != null && workerDen == null)
+                    {
+                        closest = hive;
                     }
 
                     // closest was set in MoveToHive, so it is still not null here even if both
