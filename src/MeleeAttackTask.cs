@@ -460,8 +460,8 @@ public class MeleeAttackTask : AttackTask
 
     void Rotate(Vector3 rotateTo)
     {
-        float hackAngle = rotateTo.z - unit.Body.position.z;
-        float angle = Mathf.Atan2(rotateTo.x - unit.Body.position.x, hackAngle) * 57.29578f - unit.Angle;
+        float offsetZ = rotateTo.z - unit.Body.position.z;
+        float angle = Mathf.Atan2(rotateTo.x - unit.Body.position.x, offsetZ) * 57.29578f - unit.Angle;
 
         angle = angle.CorrectRotation();
 
