@@ -114,13 +114,13 @@ public class RangedAttackTask : AttackTask
                     // the countdown restarts at 2 seconds.
                     if (GetTargetsInRange(unit.PerceptionDistance).Count > 1)
 					{
-						float mtmD = float.MaxValue;
+						float closestDistance = float.MaxValue;
 						foreach (var target in GetTargetsInRange(unit.PerceptionDistance))
 						{
 							if(target == null) continue;
-							var rD = Vector3.Distance(target.transform.position, unit.Position);
+							var distance = Vector3.Distance(target.transform.position, unit.Position);
                             if (target.Life > 0 && !target.neutral && target.killable &&
-                                rD < unit.PerceptionDistance && rD < mtmD)
+                                distance < unit.PerceptionDistance && distance < closestDistance)
                             {
                                 // Enemies already attacking are preferred and the nearest of them
                                 // wins; others are taken only while no attacking enemy has been
@@ -128,7 +128,7 @@ public class RangedAttackTask : AttackTask
                                 if (target.CurrentTask is AttackTask)
                                 {
                                     newEnemy = target;
-                                    mtmD = rD;
+                                    closestDistance = distance;
                                 }
                                 else if (target.CurrentTask is MoveTask || newEnemy == null ||
                                          newEnemy.CurrentTask is AttackTask == false)
@@ -275,26 +275,26 @@ public class RangedAttackTask : AttackTask
 							// shared timer in AudioDatabase; the counters feed that limiting.
 							if (unit.UnitType == UnitTypes.Legionnaire && AudioDatabase.Instance.legoTimer < Time.time && !unit.fogOfWardisabled)
 							{
-								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, 2, (int)unit.UnitType);
+								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, (int)ADUnitTaskType.Attack, (int)unit.UnitType);
 								AudioDatabase.Instance.legoAttackCount++;
 							}
 							else if (unit.UnitType == UnitTypes.Hunter && AudioDatabase.Instance.hunterTimer < Time.time && !unit.fogOfWardisabled)
 							{
-								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, 2, (int)unit.UnitType);
+								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, (int)ADUnitTaskType.Attack, (int)unit.UnitType);
 								AudioDatabase.Instance.hunterAttackCount++;
 							}
 							else if (unit.Player != 0 && AudioDatabase.Instance.enemyTimer < Time.time && !unit.fogOfWardisabled)
 							{
-								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, 2, (int)unit.UnitType);
+								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, (int)ADUnitTaskType.Attack, (int)unit.UnitType);
 								AudioDatabase.Instance.enemyAttackCount++;
 							}
 							else if (unit.UnitType == UnitTypes.Infestor && unit.Player == 0 && !unit.fogOfWardisabled)
 							{
-								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, 2, 39);
+								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, (int)ADUnitTaskType.Attack, 39);
 							}
 							else if (unit.UnitType != UnitTypes.Legionnaire && unit.UnitType != UnitTypes.Hunter && unit.Player == 0 && !unit.fogOfWardisabled)
 							{
-								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, 2, (int)unit.UnitType);
+								AudioDatabase.Instance.PlayAudio(ref audioS, ADBaseListType.Unit, (int)ADUnitTaskType.Attack, (int)unit.UnitType);
 							}
 						}
 					}
@@ -393,7 +393,7 @@ public class RangedAttackTask : AttackTask
 		}
 
 		Vector3 newPos = unit.ProjectileDefaultPosition.position;
-		GameObject go = (GameObject) UnityEngine.Object.Instantiate(unit.goProjectile, newPos, unit.ProjectileDefaultPosition.rotation);
+		GameObject go = UnityEngine.Object.Instantiate(unit.goProjectile, newPos, unit.ProjectileDefaultPosition.rotation);
 		ProjectileScript projScript = go.GetComponent<ProjectileScript> ();
 		// The projectile stays inactive until all its fields are set, so its scripts never run
 		// with no unit, enemy or damage.
@@ -420,12 +420,12 @@ public class RangedAttackTask : AttackTask
 			_dmg *= 0.7f;
 		}
 		projScript.damage = _dmg;
-		float animationDistance = unit.animationHandler.CurrentAnimationLength + unit.RangedAttackSpeed;
+		float attackCycleTime = unit.animationHandler.CurrentAnimationLength + unit.RangedAttackSpeed;
 		// Projectile speed only goes up, so the shot arrives within the attack cycle. The boost is
 		// applied when the ratio of travel time, measured in fixed steps, to the cycle length is
 		// above 1.
 		float calcMoveSpeed = Vector3.Distance(enemy.position, unit.Position) / projScript.speed * Time.fixedDeltaTime /
-		                      animationDistance;
+		                      attackCycleTime;
 		projScript.speed = calcMoveSpeed > 1 ? 
 			projScript.speed * calcMoveSpeed : 
 			projScript.speed;
@@ -440,17 +440,17 @@ public class RangedAttackTask : AttackTask
 		
 	void Rotate(Vector3 rotateTo)
 	{	
-		float dy = (rotateTo.z - unit.Body.position.z);
+		float dz = (rotateTo.z - unit.Body.position.z);
 	
 		float newAngle;
 		float angle = unit.Angle;
 		float dx = (rotateTo.x - unit.Body.position.x);
 
-		// The constant converts radians to degrees. Atan2(dx, dy) measures from +z, which matches
+		// The constant converts radians to degrees. Atan2(dx, dz) measures from +z, which matches
 		// Unity's yaw.
-		float mtm = Mathf.Atan2(dx, dy) * 57.295780181884766f;
+		float targetAngle = Mathf.Atan2(dx, dz) * 57.295780181884766f;
 
-		newAngle = mtm - angle;
+		newAngle = targetAngle - angle;
 
 		newAngle = ExtensionMethods.CorrectRotation(newAngle);
 
