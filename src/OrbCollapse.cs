@@ -13,16 +13,16 @@ public class OrbCollapse : MonoBehaviour {
     public float desiredScale;
     public float startDelay;
 
-    float value;
-    float value2;
-    float tehDeelei;
+    float shrinkRate;
+    float currentScale;
+    float rampEndTime;
     float startPoint;
 
     // Use this for initialization
     void Start () {
         // Converts the relative delay into an absolute time.
         startDelay = startDelay + Time.time;
-        value2 = transform.localScale.x;
+        currentScale = transform.localScale.x;
     }
 
     // Update is called once per frame
@@ -34,7 +34,7 @@ public class OrbCollapse : MonoBehaviour {
             // after the delay, and the shrink rate then ramps up over 1 second.
             if (startPoint == 0 ) {
                 startPoint = Time.time;
-                tehDeelei = startPoint + 1;
+                rampEndTime = startPoint + 1;
             }
 
             if (mainOrb)
@@ -43,9 +43,9 @@ public class OrbCollapse : MonoBehaviour {
                 {
                     // The main orb's rate ramps from 0 to 0.1 over that second. At the full rate
                     // it loses 0.3 scale per second.
-                    value = Mathf.InverseLerp(startPoint, tehDeelei, Time.time) * 0.1f;
-                    value2 = (value2 - value * Time.deltaTime * 3);
-                    Vector3 newScale = new Vector3(value2, value2, value2);
+                    shrinkRate = Mathf.InverseLerp(startPoint, rampEndTime, Time.time) * 0.1f;
+                    currentScale = (currentScale - shrinkRate * Time.deltaTime * 3);
+                    Vector3 newScale = new Vector3(currentScale, currentScale, currentScale);
                     transform.localScale = newScale;
                 }
             }
@@ -55,11 +55,11 @@ public class OrbCollapse : MonoBehaviour {
 
                 if (transform.localScale.x > desiredScale && Vector3.Distance(transform.position, mainOrbPos.position) < 1)
                 {
-                    value = Mathf.InverseLerp(startPoint, tehDeelei, Time.time);
+                    shrinkRate = Mathf.InverseLerp(startPoint, rampEndTime, Time.time);
                     // A non-main orb's rate ramps from 0 to 1, so at the full rate it loses 0.1
                     // scale per second.
-                    value2 = (value2 - (value * 1) * Time.deltaTime / 10);
-                    Vector3 newScale = new Vector3(value2, value2, value2);
+                    currentScale = (currentScale - shrinkRate * Time.deltaTime / 10);
+                    Vector3 newScale = new Vector3(currentScale, currentScale, currentScale);
                     transform.localScale = newScale;
                 }
 
