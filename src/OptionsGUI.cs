@@ -142,7 +142,7 @@ public class OptionsGUI : MonoBehaviour {
         SetActiveGraphics();
 
         InterfaceObject optionObject = null;
-        InterfaceObject book = null;
+        InterfaceObject rowBackground = null;
         Resolution[] resolutions = Screen.resolutions;
         for(int i = 0; i < resolutions.Length; i++)
         {
@@ -150,10 +150,10 @@ public class OptionsGUI : MonoBehaviour {
             resolutionDropDownOptions.AddANewGroup();
             InterfaceGroup group = resolutionDropDownOptions.groups[resolutionDropDownOptions.groups.Count-1];
             optionObject = group.interfaceObjectsByName["optionLabel"];
-            book = group.interfaceObjectsByName["optionBG"];
+            rowBackground = group.interfaceObjectsByName["optionBG"];
 
-            book.pressedWithParameter = SelectResolution;
-            book.delegateParameter = i;
+            rowBackground.pressedWithParameter = SelectResolution;
+            rowBackground.delegateParameter = i;
 
 
             optionObject.Text = resolution.width.ToString() + "x" + resolution.height.ToString();
@@ -182,10 +182,10 @@ public class OptionsGUI : MonoBehaviour {
 
         // The first row is reset to local zero before measuring, so the start position does not
         // carry over a scroll offset.
-        book = resolutionDropDownOptions.groups[0].interfaceObjectsByName["optionBG"];
-        book.transform.localPosition = Vector3.zero;
-        resolutionOptionStart = book.transform.position.y;
-        resolutionOptionDistance = book.ScaledSize.y * resolutionOptionScale;
+        rowBackground = resolutionDropDownOptions.groups[0].interfaceObjectsByName["optionBG"];
+        rowBackground.transform.localPosition = Vector3.zero;
+        resolutionOptionStart = rowBackground.transform.position.y;
+        resolutionOptionDistance = rowBackground.ScaledSize.y * resolutionOptionScale;
         // The list shows four rows at a time, so the scroll range is the row height times (count -
         // 4). For example, with 10 resolutions and a row height of 20 (23 after the 1.15 scale),
         // the list can move 138 units.
@@ -208,15 +208,15 @@ public class OptionsGUI : MonoBehaviour {
 
         displayDropDownOptions.AddANewGroup();
         optionObject = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionLabel"];
-        book = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionBG"];
-        book.pressedWithParameter = SetDisplayMode;
-        book.delegateParameter = true;
+        rowBackground = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionBG"];
+        rowBackground.pressedWithParameter = SetDisplayMode;
+        rowBackground.delegateParameter = true;
         optionObject.Text = "FULLSCREEN";
         displayDropDownOptions.AddANewGroup();
         optionObject = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionLabel"];
-        book = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionBG"];
-        book.pressedWithParameter = SetDisplayMode;
-        book.delegateParameter = false;
+        rowBackground = displayDropDownOptions.groups[displayDropDownOptions.groups.Count-1].interfaceObjectsByName["optionBG"];
+        rowBackground.pressedWithParameter = SetDisplayMode;
+        rowBackground.delegateParameter = false;
         optionObject.Text = "WINDOWED";
 
 
@@ -601,22 +601,22 @@ public class OptionsGUI : MonoBehaviour {
         {
             for(int i = 0; i < resolutionDropDownOptions.groups.Count; i++)
             {
-                InterfaceObject book = resolutionDropDownOptions.groups[i].interfaceObjectsByName["optionBG"];
-                Vector3 pos = book.transform.position;
+                InterfaceObject rowBackground = resolutionDropDownOptions.groups[i].interfaceObjectsByName["optionBG"];
+                Vector3 pos = rowBackground.transform.position;
                 // As perc goes from 0 to 1, every row moves up by the full scroll range (start -
                 // end).
                 pos.y = resolutionOptionStart - (resolutionOptionDistance * i) + ((resolutionOptionStart - resolutionOptionEnd) * perc);
-                book.transform.position = pos;
+                rowBackground.transform.position = pos;
 
                 // Rows scrolled above the first visible slot, or below the fourth, are hidden.
                 if(pos.y > resolutionOptionStart + resolutionOptionDistance)
-                    book.group.SetActive(false, true);
+                    rowBackground.group.SetActive(false, true);
                 else if(pos.y < resolutionOptionHiddenStart)
-                    book.group.SetActive(false, true);
+                    rowBackground.group.SetActive(false, true);
                 else
-                    book.group.SetActive(true, true);
+                    rowBackground.group.SetActive(true, true);
 
-                book.ReDraw(true);
+                rowBackground.ReDraw(true);
             }
         }
         else
@@ -627,14 +627,14 @@ public class OptionsGUI : MonoBehaviour {
             {
                 InterfaceGroup group = saves.groups[i];
 
-                InterfaceObject book = group.interfaceObjectsByName["saveBG"];
+                InterfaceObject rowBackground = group.interfaceObjectsByName["saveBG"];
 
 
-                Vector3 pos = book.transform.position;
+                Vector3 pos = rowBackground.transform.position;
 
                 // Save rows are spaced at 1.025 times the row height, leaving a small gap between
                 // them.
-                float distance = book.ScaledSize.y * 1.025f;
+                float distance = rowBackground.ScaledSize.y * 1.025f;
 
                 float distanceY = distance * saves.groups.Count;
                 // This is the visible height, from the list top down to the bottom border, minus
@@ -647,7 +647,7 @@ public class OptionsGUI : MonoBehaviour {
                 distanceY = distanceY > bottomBorder ? distanceY - bottomBorder : 0;
 
                 pos.y = startPos - (distance * i) + (distanceY * perc);
-                book.transform.position = pos;
+                rowBackground.transform.position = pos;
 
 
 
@@ -655,15 +655,15 @@ public class OptionsGUI : MonoBehaviour {
                 // through on other tabs.
                 if(!saveMenu.Active)
                 {
-                    book.group.SetActive(false, true);
+                    rowBackground.group.SetActive(false, true);
                 }
                 else if(pos.y > startPos + distance)
-                    book.group.SetActive(false, true);
+                    rowBackground.group.SetActive(false, true);
                 else if(pos.y < savesBorderBottom.transform.position.y)
-                    book.group.SetActive(false, true);
+                    rowBackground.group.SetActive(false, true);
                 else if(saving == true && i == 0)
                 {
-                    book.group.SetActive(true, true);
+                    rowBackground.group.SetActive(true, true);
                     group.interfaceObjectsByName["saveRemoveButton"].SetActive(false, true);
                     group.interfaceObjectsByName["saveRemoveText"].SetActive(false, true);
                     group.interfaceObjectsByName["saveIcon"].SetActive(false, true);
@@ -679,7 +679,7 @@ public class OptionsGUI : MonoBehaviour {
                     }
                 }
                 else
-                    book.group.SetActive(true, true);
+                    rowBackground.group.SetActive(true, true);
             }
 
             saves.ReDraw(true);
@@ -704,10 +704,10 @@ public class OptionsGUI : MonoBehaviour {
         {
             resolutionDropDownOptions.mInterface.LateUpdate();
         }
-        InterfaceObject book = resolutionDropDownOptions.groups[0].interfaceObjectsByName["optionBG"];
-        book.transform.localPosition = Vector3.zero;
-        resolutionOptionStart = book.transform.position.y;
-        resolutionOptionDistance = book.ScaledSize.y * resolutionOptionScale;
+        InterfaceObject rowBackground = resolutionDropDownOptions.groups[0].interfaceObjectsByName["optionBG"];
+        rowBackground.transform.localPosition = Vector3.zero;
+        resolutionOptionStart = rowBackground.transform.position.y;
+        resolutionOptionDistance = rowBackground.ScaledSize.y * resolutionOptionScale;
         resolutionOptionEnd = resolutionOptionStart - (resolutionOptionDistance * (resolutionDropDownOptions.groups.Count - 4));
         resolutionOptionHiddenStart = resolutionOptionStart - (resolutionOptionDistance * 4);
 
@@ -953,18 +953,18 @@ public class OptionsGUI : MonoBehaviour {
         // each pass removes at least one entry.
         while(saves.Count > 0)
         {
-            int k = -1;
-            long bigger = 0;
+            int newestIndex = -1;
+            long newestDate = 0;
 
             for(int i = 0; i < saves.Count; i++)
             {
                 SaveDataStructures.PSave loadedSave = null;
                 if(WIPSaveGame.Instance.LoadGame(out loadedSave, Path.GetFileName(saves[i])) == true)
                 {
-                    if(k == -1 || loadedSave.date > bigger)
+                    if(newestIndex == -1 || loadedSave.date > newestDate)
                     {
-                        bigger = loadedSave.date;
-                        k = i;
+                        newestDate = loadedSave.date;
+                        newestIndex = i;
                     }
                 }
                 else
@@ -975,12 +975,12 @@ public class OptionsGUI : MonoBehaviour {
                     i--;
                 }    
             }
-            if(k != -1)
+            if(newestIndex != -1)
             {
                 SaveDataStructures.PSave loadedSave = null;
-                WIPSaveGame.Instance.LoadGame(out loadedSave, Path.GetFileName(saves[k]));
-                sortedSaves.Add(saves[k]);
-                saves.RemoveAt(k);
+                WIPSaveGame.Instance.LoadGame(out loadedSave, Path.GetFileName(saves[newestIndex]));
+                sortedSaves.Add(saves[newestIndex]);
+                saves.RemoveAt(newestIndex);
             }
         }
         
