@@ -150,12 +150,12 @@ public class OptionsKeybindSetter : MonoBehaviour
 
     void SetCorrectDisplayText()
     {
-		string remove = ((KeyCode)keybindOnThis).ToString();
+		string keyName = ((KeyCode)keybindOnThis).ToString();
 		if (bindText != null)
         {
 			// Removes "Alpha" from number-row key names, so Alpha1 shows as "1".
-			remove = remove.Replace("Alpha", "");
-			bindText.text = remove;
+			keyName = keyName.Replace("Alpha", "");
+			bindText.text = keyName;
         }
     }
 
