@@ -202,11 +202,11 @@ public class MainMenuButtonFunctions : MonoBehaviour
     /// Hides the object given as the parameter, which is the panel set in OnEnable, not the button
     /// itself.
     /// </summary>
-    private void Close(object button)
+    private void Close(object panelObject)
     {
-        InterfaceObject closeButton = button as InterfaceObject;
+        InterfaceObject panel = panelObject as InterfaceObject;
 
-        closeButton.SetActive(false, true);
+        panel.SetActive(false, true);
     }
 
     /// <summary>
