@@ -438,7 +438,7 @@ public class MiddleInformationGUI : MonoBehaviour
                     {
                         InterfaceGroup group = constructionQueue.groups[i];
                         InterfaceObject groupImage = group.interfaceObjectsByName["ConstructionIcon"];
-                        InterfaceObject attackValue = group.interfaceObjectsByName["Value"];
+                        InterfaceObject statValue = group.interfaceObjectsByName["Value"];
                         if (i == 0)
                         {
                             groupImage.SpriteName = "ActionIcon_Attack_AlphaSmall";
@@ -449,12 +449,12 @@ public class MiddleInformationGUI : MonoBehaviour
                                 // is the default and the leader's is shown in brackets, for
                                 // example "10 (14)".
                                 groupImage.tooltip = firstUnitInSquad.Damage > firstUnitInSquad.defaultDamage ? "Squad's Attack " + firstUnitInSquad.defaultDamage + "\nLeader's Attack " + firstUnitInSquad.Damage : "Squad's Attack " + firstUnitInSquad.Damage;
-                                attackValue.Text = firstUnitInSquad.Damage > firstUnitInSquad.defaultDamage ? firstUnitInSquad.defaultDamage + " (" + firstUnitInSquad.Damage + ")" : "" + firstUnitInSquad.Damage;
+                                statValue.Text = firstUnitInSquad.Damage > firstUnitInSquad.defaultDamage ? firstUnitInSquad.defaultDamage + " (" + firstUnitInSquad.Damage + ")" : "" + firstUnitInSquad.Damage;
                             }
                             else
                             {
                                 groupImage.tooltip = "Attack " + firstUnitInSquad.Damage;
-                                attackValue.Text = "" + firstUnitInSquad.Damage;
+                                statValue.Text = "" + firstUnitInSquad.Damage;
                             }
                         }
                         else if (i == 1)
@@ -464,12 +464,12 @@ public class MiddleInformationGUI : MonoBehaviour
                             {
 
                                 groupImage.tooltip = firstUnitInSquad.defense > firstUnitInSquad.defaultDefense ? "Squad's Defense " + firstUnitInSquad.defaultDefense + "\nLeader's Defense " + firstUnitInSquad.defense : "Squad's Defense " + firstUnitInSquad.defense;
-                                attackValue.Text = firstUnitInSquad.defense > firstUnitInSquad.defaultDefense ? firstUnitInSquad.defaultDefense + " (" + firstUnitInSquad.defense + ")" : "" + firstUnitInSquad.defense;
+                                statValue.Text = firstUnitInSquad.defense > firstUnitInSquad.defaultDefense ? firstUnitInSquad.defaultDefense + " (" + firstUnitInSquad.defense + ")" : "" + firstUnitInSquad.defense;
                             }
                             else
                             {
                                 groupImage.tooltip = "Defense " + firstUnitInSquad.defense;
-                                attackValue.Text = "" + firstUnitInSquad.defense;
+                                statValue.Text = "" + firstUnitInSquad.defense;
                             }
                         }
                     }
@@ -564,18 +564,18 @@ public class MiddleInformationGUI : MonoBehaviour
                     {
                         InterfaceGroup group = enemyStats.groups[i];
                         InterfaceObject groupImage = group.interfaceObjectsByName["StatIcon"];
-                        InterfaceObject attackValue = group.interfaceObjectsByName["Value"];
+                        InterfaceObject statValue = group.interfaceObjectsByName["Value"];
                         if (i == 0)
                         {
                             groupImage.SpriteName = "ActionIcon_Attack_AlphaSmall";
-                            attackValue.Text = "" + firstUnitInSquad.Damage;
+                            statValue.Text = "" + firstUnitInSquad.Damage;
                             groupImage.tooltip = "Attack: " + firstUnitInSquad.Damage;
 
                         }
                         else if (i == 1)
                         {
                             groupImage.SpriteName = "ActionIcon_Defence_AlphaSmall";
-                            attackValue.Text = "" + firstUnitInSquad.defense;
+                            statValue.Text = "" + firstUnitInSquad.defense;
                             groupImage.tooltip = "Defense: " + firstUnitInSquad.defense;
 
                         }
