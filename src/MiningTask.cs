@@ -49,28 +49,28 @@ public class MiningTask : UnitTask
                 switch (i)
                 {
                     case 0:
-                        offset = new Vector3((float)(range), 0, (float)(0));
+                        offset = new Vector3(range, 0, 0);
                         break;
                     case 1:
-                        offset = new Vector3((float)(range), 0, (float)(range));
+                        offset = new Vector3(range, 0, range);
                         break;
                     case 2:
-                        offset = new Vector3((float)(0), 0, (float)(range));
+                        offset = new Vector3(0, 0, range);
                         break;
                     case 3:
-                        offset = new Vector3((float)(-range), 0, (float)(range));
+                        offset = new Vector3(-range, 0, range);
                         break;
                     case 4:
-                        offset = new Vector3((float)(-range), 0, (float)(0));
+                        offset = new Vector3(-range, 0, 0);
                         break;
                     case 5:
-                        offset = new Vector3((float)(-range), 0, (float)(-range));
+                        offset = new Vector3(-range, 0, -range);
                         break;
                     case 6:
-                        offset = new Vector3((float)(0), 0, (float)(-range));
+                        offset = new Vector3(0, 0, -range);
                         break;
                     case 7:
-                        offset = new Vector3((float)(range), 0, (float)(-range));
+                        offset = new Vector3(range, 0, -range);
                         break;
                 }
                 points[i] = wall.position + offset;
@@ -79,8 +79,8 @@ public class MiningTask : UnitTask
             List<Vector3> walkables = new List<Vector3>();
             foreach(Vector3 p in points)
             {
-                int earlierNode = AStarMapGenerator.GetNodeByVector(p);
-                AStarNode n = AStarMapGenerator.Nodes[earlierNode];
+                int nodeIndex = AStarMapGenerator.GetNodeByVector(p);
+                AStarNode n = AStarMapGenerator.Nodes[nodeIndex];
                 if(n.walkable)
                 {
                     walkables.Add(n.landPosition);
