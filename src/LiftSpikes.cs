@@ -8,8 +8,8 @@ public class LiftSpikes : MonoBehaviour {
 	public Vector3 targetPos;
 	public Vector3 startPos;
 	public float liftTime; // time it takes to get to target
-	private bool started = false;
-	private bool start2 = false;
+	private bool rising = false;
+	private bool lowering = false;
 	private bool first = false;
 	private float startTime;
 	private float travelTime;
@@ -26,33 +26,33 @@ public class LiftSpikes : MonoBehaviour {
 	void Update () {
 
 		// Movement stops once y reaches the target, even if time is left.
-		if (transform.localPosition.y < targetPos.y && started) {
+		if (transform.localPosition.y < targetPos.y && rising) {
 			// InverseLerp clamps to 0..1, so late frames cannot overshoot the target height.
 			transform.localPosition = new Vector3(myX, startPos.y + Mathf.InverseLerp(startTime, travelTime, Time.time) * (targetPos.y - startPos.y), startPos.z);
 		}
 
-		if (started && Time.time >= travelTime) {
-			started = false;
-			start2 = true;
+		if (rising && Time.time >= travelTime) {
+			rising = false;
+			lowering = true;
 			startTime = Time.time;
 			// The sinking phase takes twice as long as the rise.
 			travelTime = Time.time + liftTime * 2;
 		}
 
-		if (transform.localPosition.y > startPos.y && start2) {
+		if (transform.localPosition.y > startPos.y && lowering) {
 			transform.localPosition = new Vector3(myX, targetPos.y + Mathf.InverseLerp(startTime, travelTime, Time.time) * (startPos.y - targetPos.y), startPos.z);
 		}
 
-		if (start2 && Time.time >= travelTime) {
-			start2 = false;
+		if (lowering && Time.time >= travelTime) {
+			lowering = false;
 		}
 	}
 
 	public void Lift(){
 		startTime = Time.time;
 		travelTime = Time.time + liftTime;
-		started = true;
-		start2 = false;
+		rising = true;
+		lowering = false;
 		first = true;
 	}
 }
