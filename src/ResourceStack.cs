@@ -46,9 +46,9 @@ public class ResourceStack : MonoBehaviour {
 	/// </summary>
 	public int ClearStack()
 	{
-        int temp = ((int)1f * ResourceCount);
+        int count = ResourceCount;
         ResourceCount = 0;
-		return temp;
+		return count;
 	}
 
 	/// <summary>
@@ -62,7 +62,7 @@ public class ResourceStack : MonoBehaviour {
         if (!noReceivedAnimation)
         {
             if (player == 0) {
-                GameObject receivedAnim = Instantiate(ReceivedAnimation) as GameObject;
+                GameObject receivedAnim = Instantiate(ReceivedAnimation);
                 receivedAnim.transform.position = transform.position;
                 Destroy(receivedAnim, 3f);
             }
@@ -155,7 +155,7 @@ public class ResourceStack : MonoBehaviour {
 		if  (building != null && building.CanSpawnUnits())
         {
             
-            Transform clone =  Instantiate(player == 0 ? UnitSelection.Instance.salvageUnit : UnitSelection.Instance.shadowSalvageUnit, building.GetSpawningPoint(), Quaternion.identity) as Transform;
+            Transform clone =  Instantiate(player == 0 ? UnitSelection.Instance.salvageUnit : UnitSelection.Instance.shadowSalvageUnit, building.GetSpawningPoint(), Quaternion.identity);
             Unit newUnit = clone.GetComponent<Unit>();
             newUnit.Player = player;
             salvageUnit = newUnit;
