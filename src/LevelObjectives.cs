@@ -213,7 +213,7 @@ public class ObjectiveGUI : MonoBehaviour {
 				if (o.timer != null && o.timer.timeWhenStartedTimer != 0)
 				{
 					int seconds = (int)(o.timer.timeWhenStartedTimer + o.timer.TimeRequiredToTrigger - o.timer.loadedTime - Time.timeSinceLevelLoad);
-					int minutes = (int)(seconds / 60);
+					int minutes = seconds / 60;
 					// Once the time has run out, the seconds show as 0. For example, 125 s gives
 					// minutes 2 and secondsLeft 5, shown as "02:05".
 					int secondsLeft = (seconds > 0) ? seconds - 60 * minutes : 0;
