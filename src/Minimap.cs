@@ -366,9 +366,6 @@ public class Minimap : MonoBehaviour
 				}
 				else
 				{
-					// b is fetched but not read here.
-					Building b = t.GetComponent<Building>();
-
 					InterfaceObject obj = minimapBuilding.groups[i].interfaceObjects[0];
 					obj.FixedPosition = true;
 
@@ -387,7 +384,7 @@ public class Minimap : MonoBehaviour
 
 			// Degrees to radians; the 90 degree offset lines the camera icon up with the minimap's
 			// swapped axes.
-			minimapCamera.angle = 0.0174532924f * (90.0f - Camera.main.transform.eulerAngles.y);
+			minimapCamera.angle = Mathf.Deg2Rad * (90.0f - Camera.main.transform.eulerAngles.y);
 
 			minimapCamera.ReDraw(false);
 		}
