@@ -108,8 +108,8 @@ public class NestlingStatus : MonoBehaviour
     {
         Vector3 newPos = firstWaypoint - transform.position;
         newPos = newPos.normalized;
-        Quaternion lookOnLook = Quaternion.LookRotation(newPos, Vector3.up);
-        unit.Body.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, Time.deltaTime * 3f);
+        Quaternion targetRotation = Quaternion.LookRotation(newPos, Vector3.up);
+        unit.Body.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 3f);
         unit.Body.position += unit.Body.forward * unit.Speed;
         // The next leg starts within ReturnDistance of the waypoint.
         if (Vector3.Distance(transform.position, firstWaypoint) <= ReturnDistance)
@@ -124,8 +124,8 @@ public class NestlingStatus : MonoBehaviour
         // Aims beside the behemoth, twice ReturnDistance to the left or right.
         Vector3 newPos = (OriginBehemoth.Body.position + (right ? OriginBehemoth.Body.right : -OriginBehemoth.Body.right) * ReturnDistance * 2) - transform.position;
         newPos = newPos.normalized;
-        Quaternion lookOnLook = Quaternion.LookRotation(newPos, Vector3.up);
-        unit.Body.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, Time.deltaTime * 3f);
+        Quaternion targetRotation = Quaternion.LookRotation(newPos, Vector3.up);
+        unit.Body.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 3f);
         unit.Body.position += unit.Body.forward * unit.Speed;
         if (Vector3.Distance(transform.position, OriginBehemoth.Body.position + (right ? OriginBehemoth.Body.right : -OriginBehemoth.Body.right) * ReturnDistance * 2) <= ReturnDistance)
         {
@@ -142,8 +142,8 @@ public class NestlingStatus : MonoBehaviour
     {
         Vector3 newPos = (OriginBehemoth.Body.position + (-OriginBehemoth.Body.forward) * ReturnDistance) - transform.position;
         newPos = newPos.normalized;
-        Quaternion lookOnLook = Quaternion.LookRotation(newPos, Vector3.up);
-        unit.Body.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, Time.deltaTime * 4f);
+        Quaternion targetRotation = Quaternion.LookRotation(newPos, Vector3.up);
+        unit.Body.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 4f);
         unit.Body.position += unit.Body.forward * unit.Speed;
     }
 }
