@@ -294,16 +294,16 @@ public class Options : MonoBehaviour
 
         // Finds an object named FPS; GameObject.Find sees only active objects, so once hidden it
         // cannot be found again to show it.
-        GameObject shower = GameObject.Find("FPS");
-        if (shower != null)
+        GameObject fpsDisplay = GameObject.Find("FPS");
+        if (fpsDisplay != null)
         {
-            if (fps && !shower.activeInHierarchy)
+            if (fps && !fpsDisplay.activeInHierarchy)
             {
-                shower.SetActive(true);
+                fpsDisplay.SetActive(true);
             }
-            else if (!fps && shower.activeInHierarchy)
+            else if (!fps && fpsDisplay.activeInHierarchy)
             {
-                shower.SetActive(false);
+                fpsDisplay.SetActive(false);
             }
         }
 
