@@ -116,7 +116,7 @@ public class MainMenu : MonoBehaviour
         float fontHeight = fontManager.rowHeight;
         // Shifts the whole column down by three and a half rows. With rowHeight 20 that is 70, so
         // "Continue" sits at ystart + 120 - 70 = ystart + 50.
-        float constant = 7 * fontHeight / 2;
+        float columnOffset = 7 * fontHeight / 2;
         float xstart;
         float ystart;
 
@@ -129,49 +129,49 @@ public class MainMenu : MonoBehaviour
         texts.Add(new TextElement());
         TextElement text = texts[texts.Count - 1];
         text.text = "Continue";
-        text.position = new Vector2(xstart, ystart + fontHeight * 6 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 6 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "New Game";
-        text.position = new Vector2(xstart, ystart + fontHeight * 5 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 5 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "Multiplayer";
-        text.position = new Vector2(xstart, ystart + fontHeight * 4 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 4 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "Load Game";
-        text.position = new Vector2(xstart, ystart + fontHeight * 3 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 3 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "Options";
-        text.position = new Vector2(xstart, ystart + fontHeight * 2 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 2 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "Credits";
-        text.position = new Vector2(xstart, ystart + fontHeight * 1 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 1 - columnOffset);
 
         fontManager.AddUIElement(text);
 
         texts.Add(new TextElement());
         text = texts[texts.Count - 1];
         text.text = "Exit Game";
-        text.position = new Vector2(xstart, ystart + fontHeight * 0 - constant);
+        text.position = new Vector2(xstart, ystart + fontHeight * 0 - columnOffset);
 
         fontManager.AddUIElement(text);
     }
