@@ -1601,7 +1601,7 @@ public class Unit : HiveObject
                 fogOfWarVisibleForever = true;
                 break;
             }
-            bool disableComponents = false;
+            bool inSight = false;
 
             List<Unit> units = GameData.players[0].GetUnitsInReference();
 
@@ -1614,21 +1614,21 @@ public class Unit : HiveObject
                     continue;
                 }
 
-                float dingDong = (float)(u.Position.x - Position.x);
-                float ting = (float)(u.Position.z - Position.z);
-                float shing = (dingDong * dingDong) + (ting * ting);
-                float dingXA = u.fogOfWarSize * u.fogOfWarSize;
+                float dx = u.Position.x - Position.x;
+                float dz = u.Position.z - Position.z;
+                float sqrDistance = (dx * dx) + (dz * dz);
+                float sightReach = u.fogOfWarSize * u.fogOfWarSize;
                 // Example: fogOfWarSize 10 reveals within a squared distance of 110, about 10.5
                 // units.
-                dingXA = dingXA * 1.1f;
+                sightReach = sightReach * 1.1f;
 
-                if (shing <= dingXA)
+                if (sqrDistance <= sightReach)
                 {
-                    disableComponents = true;
+                    inSight = true;
                     break;
                 }
             }
-            if (!disableComponents)
+            if (!inSight)
             {
                 List<Building> buildings = GameData.players[0].GetBuildingsInReference();
                 for (int i = 0; i < buildings.Count; i++)
@@ -1636,20 +1636,20 @@ public class Unit : HiveObject
                     Building b = buildings[i];
                     if (b.FullyConstructed == false)
                         continue;
-                    float dingDong = (float)(b.transform.position.x - Position.x);
-                    float ting = (float)(b.transform.position.z - Position.z);
-                    float shing = (dingDong * dingDong) + (ting * ting);
-                    float dingXA = b.fogOfWarSize * b.fogOfWarSize;
-                    dingXA = dingXA * 1.1f;
+                    float dx = b.transform.position.x - Position.x;
+                    float dz = b.transform.position.z - Position.z;
+                    float sqrDistance = (dx * dx) + (dz * dz);
+                    float sightReach = b.fogOfWarSize * b.fogOfWarSize;
+                    sightReach = sightReach * 1.1f;
                     
-                    if (shing <= dingXA)
+                    if (sqrDistance <= sightReach)
                     {
-                        disableComponents = true;
+                        inSight = true;
                         break;
                     }
                 }
             }
-            if (!disableComponents)
+            if (!inSight)
             {
                 List<FogOfWarLight> lights = FogOfWarGenerator.Instance.lights;
 
@@ -1665,20 +1665,20 @@ public class Unit : HiveObject
                     }
                     if (l.gameObject.activeInHierarchy == false)
                         continue;
-                    float dingDong = (float)(l.body.position.x - Position.x);
-                    float ting = (float)(l.body.position.z - Position.z);
-                    float shing = (dingDong * dingDong) + (ting * ting);
-                    float dingXA = l.fogOfWarSize * l.fogOfWarSize;
-                    dingXA = dingXA * 1.1f;
+                    float dx = l.body.position.x - Position.x;
+                    float dz = l.body.position.z - Position.z;
+                    float sqrDistance = (dx * dx) + (dz * dz);
+                    float sightReach = l.fogOfWarSize * l.fogOfWarSize;
+                    sightReach = sightReach * 1.1f;
 
-                    if (shing <= dingXA)
+                    if (sqrDistance <= sightReach)
                     {
-                        disableComponents = true;
+                        inSight = true;
                         break;
                     }
                 }
             }
-            if (disableComponents)
+            if (inSight)
             {
                 for (int i = 0; i < fogOfWarComponentsToDisable.Count; i++)
                 {
