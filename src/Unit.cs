@@ -1276,10 +1276,10 @@ public class Unit : HiveObject
 
     }
 
-    private IEnumerator Burning(float taim)
+    private IEnumerator Burning(float delay)
     {
         waitingBurn = true;
-        yield return new WaitForSeconds(taim);
+        yield return new WaitForSeconds(delay);
 
         Life -= BurnDmgPerSec;
         waitingBurn = false;
@@ -1901,19 +1901,19 @@ public class Unit : HiveObject
         if (split.Length == 1)
         {
 
-            Transform[] trs = GameObject.FindObjectsOfType<Transform>();
+            Transform[] allTransforms = GameObject.FindObjectsOfType<Transform>();
 
-            List<Transform> trss = new List<Transform>();
+            List<Transform> rootTransforms = new List<Transform>();
 
-            foreach (Transform t in trs)
+            foreach (Transform t in allTransforms)
             {
                 if (t.parent == null)
-                    trss.Add(t);
+                    rootTransforms.Add(t);
             }
 
-            for (int i = 0; i < trss.Count; i++)
+            for (int i = 0; i < rootTransforms.Count; i++)
             {
-                res = trss[i];
+                res = rootTransforms[i];
 
                 if (res != null)
                 {
@@ -1938,7 +1938,7 @@ public class Unit : HiveObject
 
                 }
 
-                if (i == trss.Count - 1)
+                if (i == rootTransforms.Count - 1)
                 {
                     Debug.Log("meh?");
                 }
