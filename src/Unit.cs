@@ -528,13 +528,13 @@ public class Unit : HiveObject
 
         if (Bone)
         {
-            bonedustSpatter = Instantiate(UnitSelection.Instance.bonedustSpatter, hitPos, UnitSelection.Instance.bonedustSpatter.rotation) as Transform;
+            bonedustSpatter = Instantiate(UnitSelection.Instance.bonedustSpatter, hitPos, UnitSelection.Instance.bonedustSpatter.rotation);
             bonedustSpatter.transform.position = transform.position;
             Destroy(bonedustSpatter.gameObject, 1.2f);
         }
         else if(!noBlood)
         {
-            bloodSpatter = Instantiate(UnitSelection.Instance.bloodSpatter, hitPos, UnitSelection.Instance.bloodSpatter.rotation) as Transform;
+            bloodSpatter = Instantiate(UnitSelection.Instance.bloodSpatter, hitPos, UnitSelection.Instance.bloodSpatter.rotation);
             bloodSpatter.transform.position = transform.position;
             if (RangedHitPosition != null)
             {
@@ -876,7 +876,7 @@ public class Unit : HiveObject
 
         if (UnitSelection.Instance.healingEffect != null)
         {
-            Healing = Instantiate(UnitSelection.Instance.healingEffect, Position, UnitSelection.Instance.healingEffect.rotation) as Transform;
+            Healing = Instantiate(UnitSelection.Instance.healingEffect, Position, UnitSelection.Instance.healingEffect.rotation);
             healingParticles = Healing.GetComponentsInChildren<ParticleSystem>();
             hasHealingParticles = true;
             foreach (var particle in healingParticles)
@@ -1823,7 +1823,7 @@ public class Unit : HiveObject
     public void LevelUp(Unit unit)
     {
         Transform levelEffect = Instantiate(UnitSelection.Instance.levelUpEffect, unit.transform.position,
-            UnitSelection.Instance.levelUpEffect.rotation) as Transform;
+            UnitSelection.Instance.levelUpEffect.rotation);
 
         Destroy(levelEffect.gameObject, 5);
 
@@ -2075,7 +2075,7 @@ public class Unit : HiveObject
                     Destroy(gameObject);
                     if (fogOfWardisabled == false)
                     {
-                        skelDeath = Instantiate(UnitSelection.Instance.boneDeath, Position, UnitSelection.Instance.boneDeath.rotation) as Transform;
+                        skelDeath = Instantiate(UnitSelection.Instance.boneDeath, Position, UnitSelection.Instance.boneDeath.rotation);
                         Destroy(skelDeath.gameObject, 3f);
                     }
                 }
@@ -2092,7 +2092,7 @@ public class Unit : HiveObject
                     if (UnitType != UnitTypes.Drowned_God && fogOfWardisabled == false)
                     {
                         //bloodPool
-                        bloodPool = Instantiate(UnitSelection.Instance.bloodPool, Position, UnitSelection.Instance.bloodPool.rotation) as Transform;
+                        bloodPool = Instantiate(UnitSelection.Instance.bloodPool, Position, UnitSelection.Instance.bloodPool.rotation);
 
                         bloodPool.GetComponent<ParticleSystem>().Stop();
                         // The pool size scales with the unit: UnitSize 1 gives startSize 2.

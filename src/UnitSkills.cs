@@ -513,7 +513,7 @@ public class UnitSkills : MonoBehaviour
 
                 Transform newUnit = Instantiate(UnitConstructionManager
                     .Instance.UnitPrefabsByType[UnitGroupTypes.Worker],
-                    hitPos, Quaternion.identity) as Transform;
+                    hitPos, Quaternion.identity);
 
                 newUnit.GetComponent<UnitGroup>().createdByScript = true;
                 newUnit.GetComponent<UnitGroup>().Player = 0;
