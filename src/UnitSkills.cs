@@ -79,7 +79,7 @@ public class UnitSkills : MonoBehaviour
 
     GameObject workerDigUpParticle;
 
-    private Unit daUnitus;
+    private Unit spawnedWorker;
 
     private void Start()
     {
@@ -685,28 +685,28 @@ public class UnitSkills : MonoBehaviour
             Destroy(buildingDigHole);
         }
         // Ends the frozen state set in SpawnWorker once the dig-up animation finishes.
-        daUnitus.Frozen = false;
-        daUnitus.AllowAnimationOverride = false;
+        spawnedWorker.Frozen = false;
+        spawnedWorker.AllowAnimationOverride = false;
     }
     IEnumerator SpawnWorker(Transform unit)
     {
         yield return new WaitForSeconds(1f);
         // Reveals the hidden worker and freezes it so the dig-up animation plays undisturbed.
         // DigUpEnd unfreezes it.
-        daUnitus = unit.GetComponent<UnitGroup>().GetAliveUnit();
-        daUnitus.gameObject.SetActive(true);
+        spawnedWorker = unit.GetComponent<UnitGroup>().GetAliveUnit();
+        spawnedWorker.gameObject.SetActive(true);
 
-        daUnitus.Frozen = true;
-        daUnitus.AllowAnimationOverride = true;
+        spawnedWorker.Frozen = true;
+        spawnedWorker.AllowAnimationOverride = true;
 
         buildingDigHole = Instantiate(BuildingPlacement.Instance.buildingDigHole);
-        buildingDigHole.transform.position = daUnitus.transform.position + Vector3.up * 0.2f;
+        buildingDigHole.transform.position = spawnedWorker.transform.position + Vector3.up * 0.2f;
 
         workerDigUpParticle = Instantiate(BuildingPlacement.Instance.workerDigUpParticle);
         // The particle is placed at the top of the worker's collider.
-        workerDigUpParticle.transform.position = daUnitus.transform.position + Vector3.up * daUnitus.GetComponent<Collider>().bounds.size.y;
+        workerDigUpParticle.transform.position = spawnedWorker.transform.position + Vector3.up * spawnedWorker.GetComponent<Collider>().bounds.size.y;
 
-        daUnitus.animationHandler.PlayAnimation(AnimationTypes.DigUp, AnimationStates.Once, DigUpEnd);
+        spawnedWorker.animationHandler.PlayAnimation(AnimationTypes.DigUp, AnimationStates.Once, DigUpEnd);
 
     }
 
