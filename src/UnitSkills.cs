@@ -542,9 +542,9 @@ public class UnitSkills : MonoBehaviour
             {
                 GameData.players[0].RemoveFood(50);
                 GameData.players[0].population += 5;
-                // Index 6 is the queue counter that line 550 adds to the LegionnaireSquad count,
-                // and index 2 pairs with HunterSquad in the same way.
-                GameData.players[0].unitQueue[6] += 1;
+                // The queued squad counts with the existing LegionnaireSquad groups toward the
+                // squad caps checked here and in UnitSkillsGUI.
+                GameData.players[0].unitQueue[(int)UnitGroupTypes.LegionnaireSquad] += 1;
 
                 var vfx = Instantiate(effect, hitPos, Quaternion.identity);
                 vfx.transform.rotation = Quaternion.Euler(270, 0, 0);
@@ -562,9 +562,9 @@ public class UnitSkills : MonoBehaviour
                 skill2CdTime = Time.time + skill2Cooldown;
 
                 // After a squad spawn, skill3 is locked for 10 s while hunter squads plus queued
-                // ones (unitQueue[2]) number fewer than 3. For example, 1 existing and 1 queued
+                // ones number fewer than 3. For example, 1 existing and 1 queued
                 // gives 2, so the lock applies.
-                if ((GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[2] < 3) && skill3Ready)
+                if ((GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.HunterSquad] < 3) && skill3Ready)
                 {
                     skill3CdTime = Time.time + 10f;
                     skill3Ready = false;
@@ -585,7 +585,7 @@ public class UnitSkills : MonoBehaviour
             {
                 GameData.players[0].RemoveFood(50);
                 GameData.players[0].population += 3;
-                GameData.players[0].unitQueue[2] += 1;
+                GameData.players[0].unitQueue[(int)UnitGroupTypes.HunterSquad] += 1;
 
                 var vfx = Instantiate(effect, hitPos, Quaternion.identity);
                 vfx.transform.rotation = Quaternion.Euler(270, 0, 0);
@@ -600,9 +600,9 @@ public class UnitSkills : MonoBehaviour
                 skill3Ready = false;
                 skill3CdTime = Time.time + skill3Cooldown;
 
-                // The mirror rule: legionnaire squads plus queued ones (unitQueue[6]) below 5 put
+                // The mirror rule: legionnaire squads plus queued ones below 5 put
                 // a 10 s lock on skill2 if it was ready.
-                if ((GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[6]) < 5 && skill2Ready)
+                if ((GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.LegionnaireSquad]) < 5 && skill2Ready)
                 {
                     skill2CdTime = Time.time + 10f;
                     skill2Ready = false;

@@ -191,7 +191,7 @@ public class UnitSkillsGUI : MonoBehaviour
                     // Legionnaire production is hidden once existing squads plus queued ones reach
                     // 5, but only while the skill is ready; during its cooldown it stays visible
                     // so the timer shows.
-                    if (GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[6] >= 5 && uSkills.skill2Ready)
+                    if (GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.LegionnaireSquad] >= 5 && uSkills.skill2Ready)
                     {
                         skill2.SetActive(false);
                     }
@@ -205,7 +205,7 @@ public class UnitSkillsGUI : MonoBehaviour
                     }
 
                     // Same rule for Hunters with a cap of 3 squads.
-                    if (GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[2] >= 3 && uSkills.skill3Ready)
+                    if (GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.HunterSquad] >= 3 && uSkills.skill3Ready)
                     {
                         skill3.SetActive(false);
                     }
