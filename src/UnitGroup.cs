@@ -237,7 +237,7 @@ public class UnitGroup : HiveObject
 		}
 		else
 		{
-			int xGroup = (int) 3;
+			int xGroup = 3;
 
 			// Rows of three: x is the row index (yIndex / 3), y the column (0..2). yOffset centres
 			// the rows, e.g. 9 units give yOffset 3, so rows sit at x = -1.5+0.75, -0.5+0.75,
@@ -543,15 +543,15 @@ public class UnitGroup : HiveObject
 		float additionalDmg = 0;
 		float additionalDef = 0;
 
-		int dodgeC = 0;
+		int dodgeChance = 0;
 		int blockAmount = 0;
-		int crtlucky = 0;
-		int poissonOnHit = 0;
-		int maimingStrike = 0;
+		int critChance = 0;
+		int poisonChance = 0;
+		int maimChance = 0;
 		int lifeLeech = 0;
 		
 		int armorPierce = 0;
-		int reflect = 0;
+		int thornsAmount = 0;
 
 
 		foreach (ItemStats item in items)
@@ -561,14 +561,14 @@ public class UnitGroup : HiveObject
 				additionalHP += item.hpplus;
 				additionalDmg += item.attackplus;
 				additionalDef += item.defplus;
-				dodgeC += item.dodgeChance;
+				dodgeChance += item.dodgeChance;
 				blockAmount += item.blockAmount;
-				crtlucky += item.critChance;
-				poissonOnHit += item.poisonChance;
-				maimingStrike += item.maimChance;
+				critChance += item.critChance;
+				poisonChance += item.poisonChance;
+				maimChance += item.maimChance;
 				lifeLeech += item.lifeLeech;
 				armorPierce += item.armorPierce;
-				reflect += item.thornsAmount;
+				thornsAmount += item.thornsAmount;
 			}
 		}
 		
@@ -592,16 +592,16 @@ public class UnitGroup : HiveObject
 			_units[0].Life = _units[0].maxLife;
 		}
 
-		_units[0].dodgeChance = dodgeC;
+		_units[0].dodgeChance = dodgeChance;
 		_units[0].blockAmount = blockAmount;
-		_units[0].critChance = crtlucky;
-		_units[0].poisonChance = poissonOnHit;
-		_units[0].maimChance = maimingStrike;
+		_units[0].critChance = critChance;
+		_units[0].poisonChance = poisonChance;
+		_units[0].maimChance = maimChance;
 		_units[0].lifeLeech = lifeLeech;
 		// Armor pierce keeps the unit's own base, unlike the other chance values which are taken
 		// only from items.
 		_units[0].armorPierce = _units[0].defaultPierce + armorPierce;
-		_units[0].thornsAmount = reflect;
+		_units[0].thornsAmount = thornsAmount;
 		HUDManager.Instance.UpdateItems();
 	}
 	//Stats
@@ -1378,16 +1378,15 @@ public class UnitGroup : HiveObject
 		var count = 0;
 		int finalIndex = 0;
 
-		float bestSqrDist = float.PositiveInfinity;
+		float bestDist = float.PositiveInfinity;
 
 		foreach (var position in positions)
 		{
-			// This is the plain distance, not squared; the ranking is the same either way.
-			float sqrDist = Vector3.Distance(pos, position);
-			if (sqrDist < bestSqrDist)
+			float dist = Vector3.Distance(pos, position);
+			if (dist < bestDist)
 			{
 				finalIndex = count;
-				bestSqrDist = sqrDist;
+				bestDist = dist;
 			}
 			count++;
 		}
@@ -1401,7 +1400,7 @@ public class UnitGroup : HiveObject
 	private List<Unit> SortTheUnitList(Vector3 position)
 	{
 		var returnValue = new List<Unit>();
-		var copytList = new List<Unit>(_units);
+		var remainingUnits = new List<Unit>(_units);
 
 		var distList = new List<float>();
 		for(int i = 0; i < _units.Count; i++)
@@ -1413,12 +1412,12 @@ public class UnitGroup : HiveObject
 			distList.Add(Mathf.Sqrt(dx1 * dx1 + dy1 * dy1));
 		}
 
-		while (copytList.Count > 0)
+		while (remainingUnits.Count > 0)
 		{
 			float highestDist = float.NegativeInfinity;
 			int highestIndex = 0;
 
-			for (int j = 0; j < copytList.Count; j++)
+			for (int j = 0; j < remainingUnits.Count; j++)
 			{
 				if (distList[j] >= highestDist)
 				{
@@ -1427,8 +1426,8 @@ public class UnitGroup : HiveObject
 				}
 			}
 
-			returnValue.Add(copytList[highestIndex]);
-			copytList.RemoveAt(highestIndex);
+			returnValue.Add(remainingUnits[highestIndex]);
+			remainingUnits.RemoveAt(highestIndex);
 			distList.RemoveAt(highestIndex);
 		}
 
