@@ -358,9 +358,9 @@ public class UnitSelection : MonoBehaviour
 										break;	
 									
 									case UnitTasks.GatherMeat:
-										Transform hive = hitObject.transform;
+										Transform meatT = hitObject.transform;
 										foreach (UnitGroup group in activeGroups) {
-											group.AddGatherMeatTask(hive, pileOfMeat);
+											group.AddGatherMeatTask(meatT, pileOfMeat);
 										}
 										break;
 
@@ -571,31 +571,30 @@ public class UnitSelection : MonoBehaviour
 	private List<Unit> SortTheUnitList(Vector3 position, List<Unit> Units)
 	{
 		List<Unit> Units_sorted = new List<Unit>();
-		List<Unit> Units_wo = new List<Unit>(Units); //units wo = units without
-		List<float> actualList = new List<float>();
+		List<Unit> remainingUnits = new List<Unit>(Units);
+		List<float> distances = new List<float>();
 		
 		foreach (Unit unit in Units)
 		{
-			Component unitC = unit as Component;
-			float x = unitC.transform.position.x - position.x;
-			float z = unitC.transform.position.z - position.z;
-			actualList.Add(Mathf.Sqrt((x * x) + (z * z)));
+			float x = unit.transform.position.x - position.x;
+			float z = unit.transform.position.z - position.z;
+			distances.Add(Mathf.Sqrt((x * x) + (z * z)));
 		}
-		for (int j = 0; j < Units_wo.Count; j--, j++)
+		for (int j = 0; j < remainingUnits.Count; j--, j++)
 		{
 			float largestFound = Mathf.NegativeInfinity;
 			int index = 0;
-			for (int k = 0; k < Units_wo.Count; k++)
+			for (int k = 0; k < remainingUnits.Count; k++)
 			{
-				if (actualList[k] >= largestFound)
+				if (distances[k] >= largestFound)
 				{
-					largestFound = actualList[k];
+					largestFound = distances[k];
 					index = k;
 				}
 			}
-			Units_sorted.Add(Units_wo[index]);
-			Units_wo.RemoveAt(index);
-			actualList.RemoveAt(index);
+			Units_sorted.Add(remainingUnits[index]);
+			remainingUnits.RemoveAt(index);
+			distances.RemoveAt(index);
 		}
 		return Units_sorted;
 	}
@@ -841,7 +840,7 @@ public class UnitSelection : MonoBehaviour
 			if(!hiveObject){
 				return false;
 			}
-			// turtles are selected as the target targetable object type. Fix here
+			// turtles are selected as the target targetable object type.
 			if (hiveObject is Unit && (hiveObject as Unit).UnitType == UnitTypes.Turtle && (hiveObject as Unit).Life <= 0){
 				hiveObject = hiveObject.GetComponent<Targetable>();
 			}
@@ -1005,8 +1004,8 @@ public class UnitSelection : MonoBehaviour
 			DeselectAllUnits();
 			CameraMovement.Instance.MoveCameraToTarget (idleWorker.transform);
 			idleWorker.Select ();
-			if (!selectedUnits.Contains ((HiveObject)idleWorker)) {
-				selectedUnits.Add ((HiveObject)idleWorker);
+			if (!selectedUnits.Contains (idleWorker)) {
+				selectedUnits.Add (idleWorker);
 			}
 		}
 	}
