@@ -353,7 +353,7 @@ public class UpgradeButtons : MonoBehaviour
         List<HiveObject> selUnits = UnitSelection.selectedUnits;
         if (selUnits.Count == 1)
         {
-            if ((HiveObject)selUnits[0] is Building)
+            if (selUnits[0] is Building)
             {
                 Building selBuilding = (Building)selUnits[0];
                 if (selBuilding != null && selBuilding.FullyConstructed == true)
