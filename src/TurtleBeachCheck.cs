@@ -16,22 +16,22 @@ public class TurtleBeachCheck : MonoBehaviour
     public void CheckTurtles()
     {
         // Counts turtles that are dead or destroyed, not living ones.
-        int turtlesMax = 0;
+        int lostTurtles = 0;
         foreach (var t in turtles)
         {
             if(t == null)
             {
-                turtlesMax++;
+                lostTurtles++;
                 continue;
             }
             if (t.Life <= 0f)
             {
-                turtlesMax++;
+                lostTurtles++;
             }
         }
 
         // Ten or more lost turtles unlock the achievement, only when Steam is running.
-        if (turtlesMax >= 10)
+        if (lostTurtles >= 10)
         {
             if (SteamManager.Initialized && SteamStatsAndAchievements.instance != null)
             {
