@@ -22,8 +22,6 @@ public class UnitEffects : MonoBehaviour {
 	}
 	
 	void Update () {
-        EffectType aha = effectType;
-
         // Ends on the first frame after the time reaches zero or below, so a duration of 0 ends on
         // the first Update.
         if (durationRemaining > 0) {
