@@ -61,18 +61,18 @@ public class TextElement : UIElement
         width = 0;
         int j = 0;
 
-        for (int page = 0; page < tempLines.Count; page++)
+        for (int line = 0; line < tempLines.Count; line++)
         {
             // Latin-1 gives one byte per character, so bytes match characters by index.
-            byte[] tempEncoded = Encoding.GetEncoding("iso-8859-1").GetBytes(tempLines[page]);
+            byte[] tempEncoded = Encoding.GetEncoding("iso-8859-1").GetBytes(tempLines[line]);
             float rowIndex = 0;
-            for (int i = 0; i < tempLines[page].Length; i++)
+            for (int i = 0; i < tempLines[line].Length; i++)
             {
                 if (tempEncoded[i] != 32)
                 {
                     guiElements.Add(new HGUIElement());
                     // j counts only visible glyphs, keeping guiElements and letters in step.
-                    HGUIElement han = guiElements[j];
+                    HGUIElement glyph = guiElements[j];
 
                     letters.Add(uiManager.sprites[uiManager.letters[tempEncoded[i]]].spriteInfo);
                     SpriteInfo spriteInfo = letters[j];
@@ -81,11 +81,11 @@ public class TextElement : UIElement
                     // Width adds the centring correction on top of the advance for each glyph.
                     // Across lines this is a running total, not the widest line.
                     width += spriteInfo.xAdvance + xCorrection;
-                    han.position.x = position.x + rowIndex + xCorrection;
-                    han.position.y = position.y + columnIndex - spriteInfo.offSet.y - spriteInfo.size.y / 2f;
+                    glyph.position.x = position.x + rowIndex + xCorrection;
+                    glyph.position.y = position.y + columnIndex - spriteInfo.offSet.y - spriteInfo.size.y / 2f;
 
-                    han.color = Color.white;
-                    han.sprite = uiManager.letters[tempEncoded[i]];
+                    glyph.color = Color.white;
+                    glyph.sprite = uiManager.letters[tempEncoded[i]];
                     rowIndex += spriteInfo.xAdvance;
                     j++;
                 }
