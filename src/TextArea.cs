@@ -85,13 +85,13 @@ public class TextArea : MonoBehaviour
         List<String> tempLines = new List<string>(text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None));
         letterList.Clear();
         float columnIndex = 0;
-        for (int page = 0; page < tempLines.Count; page++)
+        for (int line = 0; line < tempLines.Count; line++)
         {
             // Each character is encoded to one Latin-1 byte, so a byte index lines up with a
             // character index. Byte 32 is the space, which only moves the pen forward.
-            byte[] tempEncoded = Encoding.GetEncoding("iso-8859-1").GetBytes(tempLines[page]);
+            byte[] tempEncoded = Encoding.GetEncoding("iso-8859-1").GetBytes(tempLines[line]);
             float rowIndex = 0;
-            for (int i = 0; i < tempLines[page].Length; i++)
+            for (int i = 0; i < tempLines[line].Length; i++)
             {
                 if (tempEncoded[i] != 32)
                 {
@@ -125,21 +125,21 @@ public class TextArea : MonoBehaviour
     /// </summary>
     private void NewCreateMesh()
     {
-        int letters = letterList.Count;
+        int letterCount = letterList.Count;
 
         // Arrays are sized exactly to the visible glyph count. Spaces take no quad.
-        Vector3[] vertices = new Vector3[4 * letters];
-        Vector2[] uv = new Vector2[4 * letters];
-        int[] triangles = new int[6 * letters];
-        Color[] meshColors = new Color[4 * letters];
+        Vector3[] vertices = new Vector3[4 * letterCount];
+        Vector2[] uv = new Vector2[4 * letterCount];
+        int[] triangles = new int[6 * letterCount];
+        Color[] meshColors = new Color[4 * letterCount];
 
-        for (int i = 0; i < letters; i++)
+        for (int i = 0; i < letterCount; i++)
         {
-            var idd = letterList[i];
+            var letter = letterList[i];
             int vc0 = 4 * i;
             int tc = 6 * i;
 
-            MeshCalculation.CalculateMesh(idd.worldPosition, idd.spriteInfo.size, ref vertices, ref uv, ref triangles, ref meshColors, vc0, tc, ref idd.spriteInfo, ref meshColor, 0);
+            MeshCalculation.CalculateMesh(letter.worldPosition, letter.spriteInfo.size, ref vertices, ref uv, ref triangles, ref meshColors, vc0, tc, ref letter.spriteInfo, ref meshColor, 0);
         }
 
         mesh.Clear();
