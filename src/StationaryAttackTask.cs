@@ -14,7 +14,7 @@ public class StationaryAttackTask : UnitTask
 	private float nextAttack = 0;
 
 	/// <summary>
-	/// hackDistance and hackDistanceD are not read by the code shown here.
+	/// hackDistance and hackDistanceD are not read.
 	/// </summary>
 	float hackDistance = 2.25f;
 	float hackDistanceD = 4.5f;
@@ -125,7 +125,7 @@ public class StationaryAttackTask : UnitTask
 		if(enemy == null || enemyUnit == null || unit.goProjectile == null) return;
 		
 		Vector3 newPos = unit.ProjectileDefaultPosition.position;
-		GameObject go = (GameObject) UnityEngine.Object.Instantiate(unit.goProjectile, newPos, unit.ProjectileDefaultPosition.rotation);
+		GameObject go = UnityEngine.Object.Instantiate(unit.goProjectile, newPos, unit.ProjectileDefaultPosition.rotation);
 		ProjectileScript projScript = go.GetComponent<ProjectileScript> ();
 		go.SetActive(false);
 		projScript.unit = unit;
@@ -135,13 +135,13 @@ public class StationaryAttackTask : UnitTask
 		projScript.position = unit.ProjectileDefaultPosition.position;
 		projScript.transform.position = projScript.position;
 
-		float animationDistance = unit.animationHandler.CurrentAnimationLength + unit.RangedAttackSpeed;
+		float animationTime = unit.animationHandler.CurrentAnimationLength + unit.RangedAttackSpeed;
 		// Distance is taken from Body here, and the speed is raised only when travel would be
 		// longer than the attack cycle.
-		float calcMoveSpeed =
+		float speedCoefficient =
 			Vector3.Distance(enemy.position, unit.Body.position) / 
-				projScript.speed * Time.fixedDeltaTime / animationDistance;
-		projScript.speed = calcMoveSpeed > 1 ? projScript.speed * calcMoveSpeed : projScript.speed;
+				projScript.speed * Time.fixedDeltaTime / animationTime;
+		projScript.speed = speedCoefficient > 1 ? projScript.speed * speedCoefficient : projScript.speed;
 
 		projScript.gameObject.SetActive(true);
 		
@@ -185,9 +185,9 @@ public class StationaryAttackTask : UnitTask
 		float angle = unit.Angle;
 		float dx = (rotateTo.x - unit.Body.position.x);
 
-		float mtm = Mathf.Atan2(dx, dy) * 57.295780181884766f;
+		float targetAngle = Mathf.Atan2(dx, dy) * 57.295780181884766f;
 
-		newAngle = mtm - angle;
+		newAngle = targetAngle - angle;
 
 		newAngle = ExtensionMethods.CorrectRotation(newAngle);
 
