@@ -24,7 +24,7 @@ public class UnitConstructionGUI : MonoBehaviour {
 	private InterfaceObject cancelBuildButton;
 
 	/// <summary>
-	/// Assigned in Awake but not read by the shown code. Update uses the manager's set directly.
+	/// Assigned in Awake but not read. Update uses the manager's set directly.
 	/// </summary>
 	HashSet<UnitGroupTypes> currentlyBuildableUnits;
 
