@@ -21,7 +21,7 @@ public class UnitCollision : MonoBehaviour
 			this.unitMass = ((this.unit.mass <= 0f) ? 1f : this.unit.mass);
 			this.taskMass = (this.unit.HasTasks() ? 4f : 1f);
 			this.statusCheck = this.unit.CheckStatus();
-			this.status = (!this.statusCheck || this.unit.Frozen || Time.timeScale <= 0f || this.unit.boss);
+			this.ignoreCollision = (!this.statusCheck || this.unit.Frozen || Time.timeScale <= 0f || this.unit.boss);
 			this.frameCount = Time.frameCount;
 		}
 		return this.statusCheck;
@@ -30,32 +30,32 @@ public class UnitCollision : MonoBehaviour
 	private void OnCollisionStay(Collision info)
 	{
 		this.StatusCheck();
-		if (this.status)
+		if (this.ignoreCollision)
 		{
 			return;
 		}
 		if (info.gameObject.layer == this.layer)
 		{
-			UnitCollision component = info.gameObject.GetComponent<UnitCollision>();
-			if (!component.StatusCheck())
+			UnitCollision other = info.gameObject.GetComponent<UnitCollision>();
+			if (!other.StatusCheck())
 			{
 				return;
 			}
-			Vector3 position = component.unit.Body.position;
-			Vector3 position2 = this.unit.Body.position;
-			float num = component.unitMass / this.unitMass;
+			Vector3 otherPosition = other.unit.Body.position;
+			Vector3 ownPosition = this.unit.Body.position;
+			float massRatio = other.unitMass / this.unitMass;
 			// Mass ratio is capped at 1, so a heavier other unit never pushes more than full size;
 			// having tasks divides the push by 4.
-			float num2 = (component.unit.UnitSize + this.unit.UnitSize) / this.taskMass * ((num > 1f) ? 1f : num);
+			float pushDistance = (other.unit.UnitSize + this.unit.UnitSize) / this.taskMass * ((massRatio > 1f) ? 1f : massRatio);
 			// Tiny random jitter keeps the direction nonzero when positions coincide.
-			Vector3 b = position2 - position + new Vector3(UnityEngine.Random.Range(-0.00001f, 0.00001f), 0f, UnityEngine.Random.Range(-0.00001f, 0.00001f));
-			b.y = 0f;
-			b = b.normalized * num2;
-			b += position2;
+			Vector3 pushTarget = ownPosition - otherPosition + new Vector3(UnityEngine.Random.Range(-0.00001f, 0.00001f), 0f, UnityEngine.Random.Range(-0.00001f, 0.00001f));
+			pushTarget.y = 0f;
+			pushTarget = pushTarget.normalized * pushDistance;
+			pushTarget += ownPosition;
 			// Only moves onto walkable nodes.
-			if (AStarMapGenerator.Nodes[AStarMapGenerator.GetNodeByVector(b)].walkable)
+			if (AStarMapGenerator.Nodes[AStarMapGenerator.GetNodeByVector(pushTarget)].walkable)
 			{
-				this.unit.Body.position = Vector3.Lerp(position2, b, Time.fixedDeltaTime * 1.5f);
+				this.unit.Body.position = Vector3.Lerp(ownPosition, pushTarget, Time.fixedDeltaTime * 1.5f);
 			}
 		}
 	}
@@ -70,7 +70,7 @@ public class UnitCollision : MonoBehaviour
 
 	private float taskMass;
 
-	private bool status;
+	private bool ignoreCollision;
 
 	private int layer;
 }
