@@ -50,69 +50,69 @@ public class SkipCutscene : MonoBehaviour
         base.Invoke("EndIt", 1.5f);
         // Index into targetPositions and targetRotations; it advances only for non-null subjects,
         // so null entries shift later subjects onto earlier targets.
-        int num = 0;
-        foreach (Transform transform in this.subjectsToMove)
+        int targetIndex = 0;
+        foreach (Transform subject in this.subjectsToMove)
         {
-            if (!(transform == null))
+            if (!(subject == null))
             {
                 // Subjects with a SpawnGO are resolved to the spawned object, which also gets the
                 // target rotation.
-                if (transform.GetComponent<SpawnGO>() != null)
+                if (subject.GetComponent<SpawnGO>() != null)
                 {
-                    GameObject orSpawn = transform.GetComponent<SpawnGO>().GetOrSpawn();
-                    orSpawn.transform.position = this.targetPositions[num].position;
-                    orSpawn.transform.eulerAngles = this.targetRotations[num];
-                    if (orSpawn.gameObject.GetComponent<Unit>() != null)
+                    GameObject spawned = subject.GetComponent<SpawnGO>().GetOrSpawn();
+                    spawned.transform.position = this.targetPositions[targetIndex].position;
+                    spawned.transform.eulerAngles = this.targetRotations[targetIndex];
+                    if (spawned.gameObject.GetComponent<Unit>() != null)
                     {
-                        orSpawn.gameObject.GetComponent<Unit>().ClearTasks();
+                        spawned.gameObject.GetComponent<Unit>().ClearTasks();
                     }
                 }
                 else
                 {
                     // Plain subjects are moved but not rotated, and their unit speed is restored
                     // from SpeedCopy.
-                    transform.position = this.targetPositions[num].position;
-                    if (transform.gameObject.GetComponent<Unit>() != null)
+                    subject.position = this.targetPositions[targetIndex].position;
+                    if (subject.gameObject.GetComponent<Unit>() != null)
                     {
-                        transform.gameObject.GetComponent<Unit>().ClearTasks();
-                        transform.gameObject.GetComponent<Unit>().Speed = transform.gameObject.GetComponent<Unit>().SpeedCopy;
+                        subject.gameObject.GetComponent<Unit>().ClearTasks();
+                        subject.gameObject.GetComponent<Unit>().Speed = subject.gameObject.GetComponent<Unit>().SpeedCopy;
                     }
                 }
-                num++;
+                targetIndex++;
             }
         }
-        foreach (GameObject gameObject in this.toDisable)
+        foreach (GameObject obj in this.toDisable)
         {
-            if (gameObject != null)
+            if (obj != null)
             {
-                gameObject.SetActive(false);
+                obj.SetActive(false);
             }
         }
-        foreach (GameObject gameObject2 in this.toEnable)
+        foreach (GameObject obj in this.toEnable)
         {
-            if (gameObject2 != null)
+            if (obj != null)
             {
-                gameObject2.SetActive(true);
+                obj.SetActive(true);
             }
         }
-        foreach (GameObject gameObject3 in this.toDestroy)
+        foreach (GameObject obj in this.toDestroy)
         {
-            if (gameObject3 != null)
+            if (obj != null)
             {
-                UnityEngine.Object.Destroy(gameObject3);
+                UnityEngine.Object.Destroy(obj);
             }
         }
-        // Index into animationTypes; unlike num it advances for null entries too, keeping both
-        // lists aligned.
-        int num2 = 0;
-        foreach (GameObject gameObject4 in this.toAnimate)
+        // Index into animationTypes; unlike targetIndex it advances for null entries too, keeping
+        // both lists aligned.
+        int animationIndex = 0;
+        foreach (GameObject obj in this.toAnimate)
         {
-            if (gameObject4 != null)
+            if (obj != null)
             {
                 // Each animated object must carry an Animation component.
-                gameObject4.GetComponent<Animation>().Play(this.animationTypes[num2]);
+                obj.GetComponent<Animation>().Play(this.animationTypes[animationIndex]);
             }
-            num2++;
+            animationIndex++;
         }
     }
 
