@@ -495,23 +495,23 @@ public class SceneProgressLoader : MonoBehaviour
         if (buildingPrefabPaths.ContainsKey((BuildingTypes)building.buildingType))
         {
             // Load building prefab from path specified in the saved data
-            GameObject u = Instantiate(Resources.Load(buildingPrefabPaths[(BuildingTypes)building.buildingType], typeof(GameObject)), go.transform.position, go.transform.rotation) as GameObject;
+            GameObject buildingObject = Instantiate(Resources.Load(buildingPrefabPaths[(BuildingTypes)building.buildingType], typeof(GameObject)), go.transform.position, go.transform.rotation) as GameObject;
 
             // set disabled while configuring
-            u.SetActive(false);
+            buildingObject.SetActive(false);
 
-            u.isStatic = go.isStatic;
-            u.layer = go.layer;
-            u.name = go.name;
-            u.tag = go.tag;
-            u.transform.localPosition = go.transform.localPosition;
-            u.transform.localRotation = go.transform.localRotation;
-            u.transform.localScale = go.transform.localScale;
-            u.transform.position = go.transform.position;
-            u.transform.rotation = go.transform.rotation;
+            buildingObject.isStatic = go.isStatic;
+            buildingObject.layer = go.layer;
+            buildingObject.name = go.name;
+            buildingObject.tag = go.tag;
+            buildingObject.transform.localPosition = go.transform.localPosition;
+            buildingObject.transform.localRotation = go.transform.localRotation;
+            buildingObject.transform.localScale = go.transform.localScale;
+            buildingObject.transform.position = go.transform.position;
+            buildingObject.transform.rotation = go.transform.rotation;
 
             // Load data
-            Building b = u.GetComponent<Building>();
+            Building b = buildingObject.GetComponent<Building>();
 
             b.active = building.active;
             b.BuildingType = (BuildingTypes)building.buildingType;
@@ -538,7 +538,7 @@ public class SceneProgressLoader : MonoBehaviour
             GameData.players[b.Player].AddBuilding(b, BuildingCountIncreaseReason.Created);
 
             // Enable
-            u.SetActive(go.activeSelf);
+            buildingObject.SetActive(go.activeSelf);
 
             return;
         }
