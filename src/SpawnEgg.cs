@@ -31,7 +31,7 @@ public class SpawnEgg : MonoBehaviour
 		// completes.
 		if (unitToBuild.FullyConstructed && !done) {
 			//Hatch
-			GameObject myEffect = (GameObject)Instantiate (effect1, transform.position, Quaternion.identity);
+			GameObject myEffect = Instantiate (effect1, transform.position, Quaternion.identity);
 			myEffect.transform.rotation = Quaternion.Euler (270, 0, 0);
 			hatch.Play (true);
 			StartCoroutine (Despawn ());
@@ -43,7 +43,7 @@ public class SpawnEgg : MonoBehaviour
 	{
 		// The group appears 2 seconds after hatching and the egg is removed 1 second after that.
 		yield return new WaitForSeconds (2); 
-		Transform scratchTransform = (Transform)Instantiate (
+		Transform scratchTransform = Instantiate (
 		                                 UnitConstructionManager.Instance.UnitPrefabsByType [unitType],
 		                                 transform.position,
 		                                 Quaternion.identity);
