@@ -44,8 +44,8 @@ public class SpawnMultipleWavesEvent : EventBase {
 	    {
             // Unit i of a wave goes to spawn position i, so each set needs at least as many
             // positions as units.
-            var @unitcomponent = Instantiate(unit, ListOfSpawnspots[Triggered].SpawnPositions[counter].transform.position, transform.rotation) as GameObject;
-            var instantiatedUnit = unitcomponent.GetComponent<Unit>();
+            var spawnedObject = Instantiate(unit, ListOfSpawnspots[Triggered].SpawnPositions[counter].transform.position, transform.rotation);
+            var instantiatedUnit = spawnedObject.GetComponent<Unit>();
             // Marks units as script spawned so other code can tell them apart.
             instantiatedUnit.createdByScript = true;
             units.Add(instantiatedUnit);
