@@ -16,8 +16,8 @@ public static class Texture2DHelper
         int tx = (int)(targetPosition.x - (sourceRect.width / 2.0f) + 0.5f);
         int ty = (int)(targetPosition.y - (sourceRect.height / 2.0f) + 0.5f);
 
-        int tgw = target.width;
-        int tgh = target.height;
+        int targetWidth = target.width;
+        int targetHeight = target.height;
 
 		int maxWidth = (int)(sourceRect.width + sourceRect.x + 0.5f);
 		int maxHeight = (int)(sourceRect.height + sourceRect.y + 0.5f);
@@ -45,7 +45,7 @@ public static class Texture2DHelper
                     }
                     // Pixels falling outside the target are dropped, so sprites may overhang the
                     // edges.
-                    if (tgw > x && tgh > y && x >= 0 && y >= 0)
+                    if (targetWidth > x && targetHeight > y && x >= 0 && y >= 0)
                     {
                         target.SetPixel(x, y, blend);
                     }
