@@ -24,7 +24,7 @@ public class AdvisorAudio : MonoBehaviour {
     /// True once at least the delay has passed since the start time, meaning the advisor is free to
     /// speak again.
     /// </summary>
-    public bool isPlaying(float startTime, float playDelay)
+    public bool IsDelayOver(float startTime, float playDelay)
     {
         if ((Time.time - startTime) >= playDelay)
         {
@@ -35,7 +35,7 @@ public class AdvisorAudio : MonoBehaviour {
 
     public void PlayUnableToBuild()
     {
-        if (AdvisorAudioPlayer != null && UnableToBuild != null && isPlaying(startTime, playDelay))
+        if (AdvisorAudioPlayer != null && UnableToBuild != null && IsDelayOver(startTime, playDelay))
         {
             startTime = Time.time;
             // An empty list yields a null clip, and reading its length then throws.
@@ -51,7 +51,7 @@ public class AdvisorAudio : MonoBehaviour {
 
     public void PlayPopulationCapReached()
     {
-        if (AdvisorAudioPlayer != null && PopulationCapReached != null && isPlaying(startTime, playDelay))
+        if (AdvisorAudioPlayer != null && PopulationCapReached != null && IsDelayOver(startTime, playDelay))
         {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(PopulationCapReached);
@@ -63,7 +63,7 @@ public class AdvisorAudio : MonoBehaviour {
 
     public void PlayNotEnoughFood()
     {
-        if (AdvisorAudioPlayer != null && NotEnoughFood != null && isPlaying(startTime, playDelay))
+        if (AdvisorAudioPlayer != null && NotEnoughFood != null && IsDelayOver(startTime, playDelay))
         {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(NotEnoughFood);
@@ -75,7 +75,7 @@ public class AdvisorAudio : MonoBehaviour {
 
     public void PlayNotEnoughMaterials()
     {
-        if (AdvisorAudioPlayer != null && NotEnoughMaterials != null && isPlaying(startTime, playDelay))
+        if (AdvisorAudioPlayer != null && NotEnoughMaterials != null && IsDelayOver(startTime, playDelay))
         {
             startTime = Time.time;
             AudioClip clip = GetRandomClip(NotEnoughMaterials);
@@ -89,7 +89,7 @@ public class AdvisorAudio : MonoBehaviour {
     {
         // Attack warnings need both the shared gap and a separate 30 second gap, and stay silent
         // during cutscenes.
-        if (AdvisorAudioPlayer != null && YourForcesAreUnderAttack != null && isPlaying(startTime, playDelay) && isPlaying(startTime2, playDelay2) && !GameData.CutSceneIsPlaying())
+        if (AdvisorAudioPlayer != null && YourForcesAreUnderAttack != null && IsDelayOver(startTime, playDelay) && IsDelayOver(startTime2, playDelay2) && !GameData.CutSceneIsPlaying())
         {
             startTime = Time.time;
             startTime2 = Time.time;
