@@ -249,18 +249,17 @@ public class AIAttackTask : AITaskBase
 
         if (finishedBuildingUnits)
         {
-            // The name is inverted: it ends up true when any group is still alive, so the block
-            // below runs only when every group is dead. An empty list also counts as all dead.
-            bool allUnitsDead = false;
+            // The block below runs only when every group is dead. An empty list also counts as all dead.
+            bool anyGroupAlive = false;
             foreach (UnitGroup group in units)
             {
                 if (!group.CheckAllDied())
                 {
-                    allUnitsDead = true;
+                    anyGroupAlive = true;
                     break;
                 }
             }
-            if(!allUnitsDead)
+            if(!anyGroupAlive)
             {
                 Debug.Log("Restart");
                 if (!reDoThisTaskAfterUnitsDead)
