@@ -45,7 +45,7 @@ public class AStarMapGenerator : MonoBehaviour
 	[System.NonSerialized] public bool canClick;
 	[System.NonSerialized] public bool clicked;
 	[System.NonSerialized] public bool clickRemove = true;
-	[System.NonSerialized] public byte one = (byte) 1;
+	[System.NonSerialized] public byte one = 1;
 	[HideInInspector] public int drawingSize = 1;
 	protected Transform body;
 	protected bool initialized = false;    public static AStarNode[] Nodes = new AStarNode[0];    public static List<AStarLayer> Layers = new();    public static Vector2Int publicSize = Vector2Int.zero;    public static float half = 0;    public static AStarMapGenerator Instance;    public static Vector2 leftDownCorner = new Vector2(float.PositiveInfinity,float.PositiveInfinity);    private void Awake()
@@ -282,8 +282,8 @@ public class AStarMapGenerator : MonoBehaviour
 							int layerIndex = -1;
 							for (int l = 0; l < Layers.Count; l++)
 							{
-								var dtn = Layers[l].position - layer;
-								var newDis = dtn.sqrMagnitude;
+								var offset = Layers[l].position - layer;
+								var newDis = offset.sqrMagnitude;
 
 								if (newDis < distance)
 								{
@@ -302,8 +302,8 @@ public class AStarMapGenerator : MonoBehaviour
 							int layerIndex = -1;
 							for (int l = 0; l < Layers.Count; l++)
 							{
-								var dtn = Layers[l].position - layer;
-								var newDis = dtn.sqrMagnitude;
+								var offset = Layers[l].position - layer;
+								var newDis = offset.sqrMagnitude;
 
 								if (newDis < distance)
 								{
@@ -347,8 +347,8 @@ public class AStarMapGenerator : MonoBehaviour
 			{
 				for (int j = 0; j < Layers.Count; j++)
 				{
-					var dtn = Layers[j].position - position;
-					var sq = dtn.sqrMagnitude;
+					var offset = Layers[j].position - position;
+					var sq = offset.sqrMagnitude;
 					if (sq < distance)
 					{
 						closestIndex = j;
@@ -362,8 +362,8 @@ public class AStarMapGenerator : MonoBehaviour
 			{
 				for (int j = 0; j < Layers.Count; j++)
 				{
-					var dtn = Layers[j].position - position;
-					var sq = dtn.sqrMagnitude;
+					var offset = Layers[j].position - position;
+					var sq = offset.sqrMagnitude;
 					if (sq < distance)
 					{
 						closestIndex = j;
@@ -544,8 +544,8 @@ public class AStarMapGenerator : MonoBehaviour
 	/// </summary>
 	private int FindClosestWayToRoom(List<int> rooms, int room, int toRoom)
 	{
-		List<int> copyDiagonal = new List<int>(rooms);
-		copyDiagonal.Add(room);
+		List<int> visitedRooms = new List<int>(rooms);
+		visitedRooms.Add(room);
 		
 		AStarRoom roomClass = Rooms[room - 1];
 
@@ -555,12 +555,12 @@ public class AStarMapGenerator : MonoBehaviour
 		{
 			if (roomClass.waypoints[i].closestWaypoint.room.room == toRoom)
 			{
-				return copyDiagonal.Count;
+				return visitedRooms.Count;
 			}
 
-			if (!copyDiagonal.Contains(roomClass.waypoints[i].closestWaypoint.room.room))
+			if (!visitedRooms.Contains(roomClass.waypoints[i].closestWaypoint.room.room))
 			{
-				int other = FindClosestWayToRoom(copyDiagonal, roomClass.waypoints[i].closestWaypoint.room.room, toRoom);
+				int other = FindClosestWayToRoom(visitedRooms, roomClass.waypoints[i].closestWaypoint.room.room, toRoom);
 				if (other < min)
 				{
 					min = other;
@@ -584,11 +584,11 @@ public class AStarMapGenerator : MonoBehaviour
 		// These are cheap rejects on height and on the straight distance to the cell centre.
 		// Because of the second test, the corner checks below can only pass when the centre
 		// already lies within range.
-		bool cubeYTest = (diff.y < 0f ? -diff.y : diff.y) > waypoint.range;
-		if (cubeYTest) return -1;
+		bool heightOutOfRange = (diff.y < 0f ? -diff.y : diff.y) > waypoint.range;
+		if (heightOutOfRange) return -1;
 		
-		bool isCenter = diff.sqrMagnitude > waypoint.range * waypoint.range;
-		if (isCenter) return -1;
+		bool outOfRange = diff.sqrMagnitude > waypoint.range * waypoint.range;
+		if (outOfRange) return -1;
 
 		if (Vector3.Distance(node, other) <= waypoint.range)
 		{
@@ -705,12 +705,12 @@ public class AStarMapGenerator : MonoBehaviour
 		checkedForNeighbors[0] = node;
 		while (i < maxRange - 1 && j <= i)
 		{
-			var get = checkedForNeighbors[j];
-			for (int k = 0; k < get.neighbors.Length; k++)
+			var current = checkedForNeighbors[j];
+			for (int k = 0; k < current.neighbors.Length; k++)
 			{
-				if (i >= maxRange - 1 || get.neighbors[k] == -1)
+				if (i >= maxRange - 1 || current.neighbors[k] == -1)
 					continue;
-				AStarNode n = Nodes[get.neighbors[k]];
+				AStarNode n = Nodes[current.neighbors[k]];
 				if (dijkstraArray[n.index] == one)
 					continue;
 				if (n.walkable || n.walkableImportant)
@@ -736,11 +736,11 @@ public class AStarMapGenerator : MonoBehaviour
 			heading.x = n.landPosition.x - node.landPosition.x;
 			heading.y = n.landPosition.y - node.landPosition.y;
 			heading.z = n.landPosition.z - node.landPosition.z;
-			var gabeLen = heading.sqrMagnitude;
+			var sqrDistance = heading.sqrMagnitude;
 
-			if (gabeLen < currentDist)
+			if (sqrDistance < currentDist)
 			{
-				currentDist = gabeLen;
+				currentDist = sqrDistance;
 				finalIndex = n.index;
 			}
 		}
@@ -955,8 +955,8 @@ public class AStarMapGenerator : MonoBehaviour
 
 	    // This is the squared brush radius. The test uses the distance of the node being expanded,
 	    // not of the neighbour, so the fill can spill one cell beyond the radius.
-	    var pow = drawingSize - 1;
-	    pow *= pow;
+	    var radiusSqr = drawingSize - 1;
+	    radiusSqr *= radiusSqr;
 
 	    var diff = Vector2.zero;
 	    while (toCheckNodes.Count != 0)
@@ -979,7 +979,7 @@ public class AStarMapGenerator : MonoBehaviour
 			    var neighborNode = Nodes[neighborIndex];
 			    diff.x = currentNode.landPosition.x - node.landPosition.x;
 			    diff.y = currentNode.landPosition.z - node.landPosition.z;
-			    if (dijkstra[neighborNode.index] != one && !(Vector2.SqrMagnitude(diff) > pow))
+			    if (dijkstra[neighborNode.index] != one && !(Vector2.SqrMagnitude(diff) > radiusSqr))
 			    {
 				    toCheckNodes.Add(neighborNode);
 			    }
@@ -999,8 +999,8 @@ public class AStarMapGenerator : MonoBehaviour
 	    List<AStarNode> toCheckNodes = new();
 	    toCheckNodes.Add(node);
 	    
-	    var pow = drawingSize - 1;
-	    pow *= pow;
+	    var radiusSqr = drawingSize - 1;
+	    radiusSqr *= radiusSqr;
 	    
 	    var diff = Vector2.zero;
 	    while (toCheckNodes.Count != 0)
@@ -1023,7 +1023,7 @@ public class AStarMapGenerator : MonoBehaviour
 			    var neighborNode = Nodes[neighborIndex];
 			    diff.x = currentNode.landPosition.x - node.landPosition.x;
 			    diff.y = currentNode.landPosition.z - node.landPosition.z;
-			    if (dijkstra[neighborNode.index] != one && !(Vector2.SqrMagnitude(diff) > pow))
+			    if (dijkstra[neighborNode.index] != one && !(Vector2.SqrMagnitude(diff) > radiusSqr))
 			    {
 				    toCheckNodes.Add(neighborNode);
 			    }
