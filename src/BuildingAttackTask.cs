@@ -91,10 +91,10 @@ public class BuildingAttackTask : AttackTask
         {
             if (subTask != null) subTask.Run();
 
-            float enemySize = unit.UnitSize / 2f;
+            float unitHalfSize = unit.UnitSize / 2f;
             // Only the attacker's half size is subtracted; the building's extent is already
             // covered by aiming at its nearest walkable cell.
-            float distance = Vector3.Distance(enemyPosition, unit.Position) - enemySize;
+            float distance = Vector3.Distance(enemyPosition, unit.Position) - unitHalfSize;
             float attackDistance = unit.AttackDistance;
 
             // Non-zero players switch to any enemy unit in perception range, unless the building
@@ -257,8 +257,8 @@ public class BuildingAttackTask : AttackTask
     {
         // Yaw comes from Atan2(dx, dz) in degrees, measured from +Z. Each call turns by at most
         // MaxAngleSpeed, so a full turn takes several frames.
-        float hackAngle = rotateTo.z - unit.Body.position.z;
-        float angle = Mathf.Atan2(rotateTo.x - unit.Body.position.x, hackAngle) * 57.29578f - unit.Angle;
+        float dz = rotateTo.z - unit.Body.position.z;
+        float angle = Mathf.Atan2(rotateTo.x - unit.Body.position.x, dz) * 57.29578f - unit.Angle;
 
         angle = angle.CorrectRotation();
 
