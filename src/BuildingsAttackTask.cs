@@ -96,12 +96,12 @@ public class BuildingsAttackTask : BuildingTask
         }
 
         Vector3 defaultPos = building.ProjectileDefaultPosition.position;
-        GameObject goo = (GameObject)GameObject.Instantiate(building.goProjectile, defaultPos, building.ProjectileDefaultPosition.rotation);
-        ProjectileScript ps = goo.GetComponent<ProjectileScript>();
+        GameObject projectile = GameObject.Instantiate(building.goProjectile, defaultPos, building.ProjectileDefaultPosition.rotation);
+        ProjectileScript ps = projectile.GetComponent<ProjectileScript>();
 
         // The object is kept inactive while its fields are set, so its scripts do not run with
         // partial data.
-        goo.SetActive(false);
+        projectile.SetActive(false);
 
         ps.thisBuilding = building;
         ps.enemy = enemy;
@@ -118,7 +118,7 @@ public class BuildingsAttackTask : BuildingTask
         float animationModifier = (Vector3.Distance(enemy.position, building.buildingBody.position) / ps.speed * Time.fixedDeltaTime) / animationTime;
         ps.speed = animationModifier <= 1 ? ps.speed : ps.speed * animationModifier;
 
-        goo.SetActive(true);
+        projectile.SetActive(true);
 
         if(building.GetComponent<AudioSource>() != null)
         {
@@ -150,11 +150,11 @@ public class BuildingsAttackTask : BuildingTask
 
     void Rotate(Vector3 rotateTo)
     {
-        float zz = rotateTo.z - building.buildingBody.position.z;
-        float zx = rotateTo.x - building.buildingBody.position.x;
+        float dz = rotateTo.z - building.buildingBody.position.z;
+        float dx = rotateTo.x - building.buildingBody.position.x;
 
         // Find SIGNED angle from +z axis
-        float angle = Mathf.Atan2(zx, zz) * Mathf.Rad2Deg - building.Angle;
+        float angle = Mathf.Atan2(dx, dz) * Mathf.Rad2Deg - building.Angle;
 
         // keep in [-180, 180]. 
         angle = angle.CorrectRotation();
