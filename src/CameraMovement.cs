@@ -388,14 +388,14 @@ public class CameraMovement : MonoBehaviour
                     clockAngle = angleToBeY;
                 }
 
-                float degToRad = clockAngle * Mathf.Deg2Rad;
+                float headingRad = clockAngle * Mathf.Deg2Rad;
 
                 // Uses the same fov scaling as rotation, so panning slows when zoomed in.
                 float speedBvector = vectorSpeed - (vectorSpeed - (vectorSpeed * (fovToBe / fovStart)));
 
                 // Sin for x and cos for z make a heading of 0° move along +Z.
-                float xx = speedBvector * Mathf.Sin(degToRad);
-                float zz = speedBvector * Mathf.Cos(degToRad);
+                float xx = speedBvector * Mathf.Sin(headingRad);
+                float zz = speedBvector * Mathf.Cos(headingRad);
 
                 // No panning while the left mouse button is held.
                 if (!Controls.mouseLeftDown)
@@ -448,9 +448,9 @@ public class CameraMovement : MonoBehaviour
                     angleAround -= rotationSpeed;
                 }
 
-                float degToRad = angleAround * Mathf.Deg2Rad;
-                float xx = rotatingAroundDistance * Mathf.Sin(degToRad);
-                float zz = rotatingAroundDistance * Mathf.Cos(degToRad);
+                float orbitRad = angleAround * Mathf.Deg2Rad;
+                float xx = rotatingAroundDistance * Mathf.Sin(orbitRad);
+                float zz = rotatingAroundDistance * Mathf.Cos(orbitRad);
 
                 position = rotatingAroundPosition + new Vector3(xx, 0, zz);
             }
