@@ -285,17 +285,17 @@ public class CanvasMainMenuManager : MonoBehaviour
     {
         //since index starts from 0 and we have 10 maps, i cant say mapIndex > 5, because that would put 10 used maps through
         //this system goes like this: 1-5, then 6-10 etc (there isn't 6 for acts, it's just a visual element that needs a spot somewhere)
-        int maps_per_page = mapIndex > 4 ? mapIndex - 5 : mapIndex;
-        maps[maps_per_page].GetComponent<Image>().sprite = mapIcons[mapIndex];
-        maps[maps_per_page].GetComponent<Button>().interactable = !locked;
+        int slotOnPage = mapIndex > 4 ? mapIndex - 5 : mapIndex;
+        maps[slotOnPage].GetComponent<Image>().sprite = mapIcons[mapIndex];
+        maps[slotOnPage].GetComponent<Button>().interactable = !locked;
 
         //random sprite for the vines :-)
-        maps[maps_per_page].transform.GetChild(0).GetComponent<Image>().sprite = mapVineBorders[Random.Range(0, mapVineBorders.Length)];
-        maps[maps_per_page].transform.GetChild(1).GetComponent<Image>().sprite = mapVineLock[Random.Range(0, mapVineLock.Length)];
+        maps[slotOnPage].transform.GetChild(0).GetComponent<Image>().sprite = mapVineBorders[Random.Range(0, mapVineBorders.Length)];
+        maps[slotOnPage].transform.GetChild(1).GetComponent<Image>().sprite = mapVineLock[Random.Range(0, mapVineLock.Length)];
 
         //toggle the vine locker to match if the "map" can be loaded or not
-        maps[maps_per_page].transform.GetChild(1).GetComponent<Image>().enabled = locked;
-        maps[maps_per_page].GetComponentInChildren<TextMeshProUGUI>().text = mapName;
+        maps[slotOnPage].transform.GetChild(1).GetComponent<Image>().enabled = locked;
+        maps[slotOnPage].GetComponentInChildren<TextMeshProUGUI>().text = mapName;
     }
 
     private void SetMiddleScreenActive(bool wantedState)
