@@ -319,11 +319,11 @@ public class CanvasOptions : MonoBehaviour
         areYouSureBox.SetActive(true);
         actionToDo = SaveAction.saving;
         interactingSaveIndex = index;
-        string textColor = string.Format("<color={0}>save</color>?", loadColor); 
+        string coloredVerb = string.Format("<color={0}>save</color>?", loadColor); 
         areYouSureSureText.text = areYouSureDefaultText;
         // The default dialog text contains an "X" placeholder, which is replaced with the coloured
         // verb. The text is reset first so earlier replacements do not stack.
-        areYouSureSureText.text = areYouSureSureText.text.Replace("X", textColor);
+        areYouSureSureText.text = areYouSureSureText.text.Replace("X", coloredVerb);
         // A single space is used because a new save has no existing entry to describe.
         areYouSureSelectedText.text = " ";
     }
@@ -336,9 +336,9 @@ public class CanvasOptions : MonoBehaviour
         areYouSureBox.SetActive(true);
         actionToDo = SaveAction.load;
         interactingSaveIndex = index;
-        string textColor = string.Format("<color={0}>load</color>?", loadColor);
+        string coloredVerb = string.Format("<color={0}>load</color>?", loadColor);
         areYouSureSureText.text = areYouSureDefaultText;
-        areYouSureSureText.text = areYouSureSureText.text.Replace("X", textColor);
+        areYouSureSureText.text = areYouSureSureText.text.Replace("X", coloredVerb);
         TextMeshProUGUI leveltext = loadedSavesObjects[index].transform.GetChild(1).GetComponent<TextMeshProUGUI>();
         TextMeshProUGUI datetext = loadedSavesObjects[index].transform.GetChild(2).GetComponent<TextMeshProUGUI>();
         // Children 1 and 2 of a save button are the level name and the date, as described above
@@ -354,9 +354,9 @@ public class CanvasOptions : MonoBehaviour
         areYouSureBox.SetActive(true);
         actionToDo = SaveAction.remove;
         interactingSaveIndex = index;
-        string textColor = string.Format("<color={0}>delete</color>?", deleteColor);
+        string coloredVerb = string.Format("<color={0}>delete</color>?", deleteColor);
         areYouSureSureText.text = areYouSureDefaultText;
-        areYouSureSureText.text = areYouSureSureText.text.Replace("X", textColor);
+        areYouSureSureText.text = areYouSureSureText.text.Replace("X", coloredVerb);
         TextMeshProUGUI leveltext = loadedSavesObjects[index].transform.GetChild(1).GetComponent<TextMeshProUGUI>();
         TextMeshProUGUI datetext = loadedSavesObjects[index].transform.GetChild(2).GetComponent<TextMeshProUGUI>();
         areYouSureSelectedText.text = leveltext.text + "  " + datetext.text;
@@ -370,9 +370,9 @@ public class CanvasOptions : MonoBehaviour
         areYouSureBox.SetActive(true);
         actionToDo = SaveAction.overwrite;
         interactingSaveIndex = index;
-        string textColor = string.Format("<color={0}>overwrite</color>?", deleteColor);
+        string coloredVerb = string.Format("<color={0}>overwrite</color>?", deleteColor);
         areYouSureSureText.text = areYouSureDefaultText;
-        areYouSureSureText.text = areYouSureSureText.text.Replace("X", textColor);
+        areYouSureSureText.text = areYouSureSureText.text.Replace("X", coloredVerb);
         TextMeshProUGUI leveltext = loadedSavesObjects[index].transform.GetChild(1).GetComponent<TextMeshProUGUI>();
         TextMeshProUGUI datetext = loadedSavesObjects[index].transform.GetChild(2).GetComponent<TextMeshProUGUI>();
         areYouSureSelectedText.text = leveltext.text + "  " + datetext.text;
