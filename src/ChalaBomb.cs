@@ -122,10 +122,10 @@ public class ChalaBomb : MonoBehaviour
 		projectileScript.position = thisUnit.ProjectileDefaultPosition.position;
 		projectileScript.transform.position = projectileScript.position;
 		
-		var fixedTime = 5f; // delta time fix value
+		var speedDivisor = 5f; // delta time fix value
 		// Speed is scaled only when distance over speed, times fixedDeltaTime over 5, exceeds 1;
 		// closer shots keep their base speed.
-		var adjustSpeed = (Vector3.Distance (thisTarget.transform.position, thisUnit.Position) / projectileScript.speed) * Time.fixedDeltaTime / fixedTime;
+		var adjustSpeed = (Vector3.Distance (thisTarget.transform.position, thisUnit.Position) / projectileScript.speed) * Time.fixedDeltaTime / speedDivisor;
 		
 		projectileScript.speed = (adjustSpeed > 1) ? (projectileScript.speed*adjustSpeed) : projectileScript.speed;
 		projectileScript.gameObject.SetActive (true);
