@@ -10,7 +10,7 @@ using UnityEngine;
 public class AStarPathfinding : MonoBehaviour {
 	private Unit unit;
 
-	private int thisPosition = -1;
+	private int startNodeIndex = -1;
 	public List<PathPoint> path = new List<PathPoint>();
 	public List<AStarNode> nodePath = new List<AStarNode>();
 	public List<Vector3> drawPath = new List<Vector3>();
@@ -27,7 +27,7 @@ public class AStarPathfinding : MonoBehaviour {
 
 	public int pathId = 0;
 	private float timeBeforeNextPath = 0f;
-	private float timeUsed = 0;
+	private float reconstructDeadline = 0;
 
 	[HideInInspector]
 	public bool findingPath;
@@ -48,7 +48,7 @@ public class AStarPathfinding : MonoBehaviour {
 
 	private void Start(){
 		unit = GetComponent<Unit>();
-		thisPosition = AStarMapGenerator.GetNodeByVector(transform.position);
+		startNodeIndex = AStarMapGenerator.GetNodeByVector(transform.position);
 	}
 
 	private void Update(){
@@ -97,7 +97,7 @@ public class AStarPathfinding : MonoBehaviour {
 		StartCoroutine(NewGetPath(transform.position, position, useSquaredMagnitudes, useWaypoints, false));
 	}
 
-	public void Asd(){
+	public void ApplyFoundPath(){
 		if(AStarMapGenerator.Instance.Smoothing){
 			StartCoroutine(SmoothenPath());
 		}
@@ -142,13 +142,13 @@ public class AStarPathfinding : MonoBehaviour {
 
 		int thisPathId = pathId;
 		Vector3 temp = Vector3.zero;
-		thisPosition = AStarMapGenerator.GetNodeByVector(currentPosition);
-		AStarNode start = AStarMapGenerator.Nodes[thisPosition];
+		startNodeIndex = AStarMapGenerator.GetNodeByVector(currentPosition);
+		AStarNode start = AStarMapGenerator.Nodes[startNodeIndex];
 		// An unwalkable start is replaced with the nearest walkable node within 40, but startRoom
 		// is still read from the start node's room.
 		if(!start.walkable){
-			thisPosition = AStarMapGenerator.GetNearestNodeByVector(start, 40);
-			start = AStarMapGenerator.Nodes[thisPosition];
+			startNodeIndex = AStarMapGenerator.GetNearestNodeByVector(start, 40);
+			start = AStarMapGenerator.Nodes[startNodeIndex];
 		}
 
 		int nextNode = AStarMapGenerator.GetNodeByVector(position);
@@ -250,7 +250,7 @@ public class AStarPathfinding : MonoBehaviour {
 		AddNodeList3(node, ref nodesToBeChecked2);
 
 		float timeStarted = Time.fixedTime;
-		int waitForSeconds = 0;
+		int stepsSinceYield = 0;
 		float straight = start.size;
 		float diagonal = start.size * Mathf.Sqrt(2);
 		AStarNode current = null;
@@ -259,10 +259,10 @@ public class AStarPathfinding : MonoBehaviour {
 		while(nodesToBeChecked.Count != 0 && pathId == thisPathId){
 			current = AStarMapGenerator.Nodes[nodesToBeChecked[nodesToBeChecked.Count - 1].node.index];
 			if(current.Equals(end)){
-				timeUsed = Time.fixedTime + 5f;
+				reconstructDeadline = Time.fixedTime + 5f;
 				nodePath.Clear();
 				ReconstructPath(possiblePath, current, ref nodePath);
-				Asd();
+				ApplyFoundPath();
 				startedSmoothing = true;
 				break;
 			}
@@ -380,12 +380,12 @@ public class AStarPathfinding : MonoBehaviour {
 
 			// Pauses briefly every 201 expansions so that a long search spreads over several
 			// frames.
-			if(waitForSeconds == 200){
-				waitForSeconds = 0;
+			if(stepsSinceYield == 200){
+				stepsSinceYield = 0;
 				yield return new WaitForSeconds(0.005f);
 			}
 			else{
-				waitForSeconds++;
+				stepsSinceYield++;
 			}
 		}
 		
@@ -396,7 +396,7 @@ public class AStarPathfinding : MonoBehaviour {
 	private IEnumerator SmoothenPath(){
 		smoothen = true;
 		bool clear = true;
-		int waitForSeconds = 0;
+		int stepsSinceYield = 0;
 		int thisPathId = pathId;
 		path.Clear();
 		drawPath.Clear();
@@ -465,13 +465,13 @@ public class AStarPathfinding : MonoBehaviour {
 			}
 
 			// Yields on every second point added.
-			if(waitForSeconds == 1){
-				waitForSeconds = 0;
+			if(stepsSinceYield == 1){
+				stepsSinceYield = 0;
 				yield return new WaitForSeconds(0.01f);
 				continue;
 			}
 			else{
-				waitForSeconds++;
+				stepsSinceYield++;
 			}
 		}
 
@@ -843,10 +843,10 @@ public class AStarPathfinding : MonoBehaviour {
 	}
 	
 	private void ReconstructPath(Dictionary<AStarNode, AStarNode> possiblePath, AStarNode currentNode, ref List<AStarNode> result){
-		// ReconstructPath recurses once per node of the path; when fixed time is past timeUsed (5
+		// ReconstructPath recurses once per node of the path; when fixed time is past reconstructDeadline (5
 		// seconds after the goal was found) it stops adding nodes, which cuts off the start of the
 		// path.
-		if(Time.fixedTime > timeUsed) {
+		if(Time.fixedTime > reconstructDeadline) {
 			Debug.Log("bloody hell");
 			return;		
 		}
