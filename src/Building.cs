@@ -331,8 +331,7 @@ public class Building : HiveObject
 
                 // Seeds ConstructionPerc so the first Update adds only the life gained since now,
                 // not all of it again. It is negative while more than ConstructionTime remains.
-                float perc2 = 1 - ((ConstructionReadyTime - Time.time) / ConstructionTime);
-                ConstructionPerc = perc2;
+                ConstructionPerc = 1 - ((ConstructionReadyTime - Time.time) / ConstructionTime);
             }
             else
             {
@@ -1355,7 +1354,7 @@ public class Building : HiveObject
             }
             else
             {
-                Vector3 compareTransform = transform.position;
+                Vector3 buildingPosition = transform.position;
 
                 bool hasComponentsActivated = false;
                 List<Unit> allUnits = GameData.players[0].GetUnitsInReference();
@@ -1366,8 +1365,8 @@ public class Building : HiveObject
                     Unit u = allUnits[i];
                     //Skip salvage units, they dont count for the fog of war
                     if (u.UnitType == UnitTypes.Salvage_unit) { continue; }
-                    float actorX = System.Convert.ToSingle(u.Position.x - compareTransform.x);
-                    float actorZ = System.Convert.ToSingle(u.Position.z - compareTransform.z);
+                    float actorX = u.Position.x - buildingPosition.x;
+                    float actorZ = u.Position.z - buildingPosition.z;
                     // Compares squared distances on the XZ plane, so no square root is needed.
                     // Height is ignored.
                     float actorDistance = actorX * actorX + actorZ * actorZ;
@@ -1393,8 +1392,8 @@ public class Building : HiveObject
                         Building b = allBuildings[i];
                         // Buildings that are still under construction give no sight.
                         if (!b.FullyConstructed) { continue; }
-                        float actorX = System.Convert.ToSingle(b.transform.position.x - compareTransform.x);
-                        float actorZ = System.Convert.ToSingle(b.transform.position.z - compareTransform.z);
+                        float actorX = b.transform.position.x - buildingPosition.x;
+                        float actorZ = b.transform.position.z - buildingPosition.z;
                         float actorDistance = actorX * actorX + actorZ * actorZ;
 
                         float sightReach = b.fogOfWarSize * b.fogOfWarSize;  // Allow a little more distance for sight.
@@ -1413,13 +1412,13 @@ public class Building : HiveObject
                     List<FogOfWarLight> allLights = FogOfWarGenerator.Instance.lights;
                     for (int i = 0; i < allLights.Count; i++)
                     {
-                        FogOfWarLight shifter = allLights[i];
-                        if (!shifter.gameObject.activeInHierarchy) { continue; }
-                        float actorX = System.Convert.ToSingle(shifter.body.position.x - compareTransform.x);
-                        float actorZ = System.Convert.ToSingle(shifter.body.position.z - compareTransform.z);
+                        FogOfWarLight fogLight = allLights[i];
+                        if (!fogLight.gameObject.activeInHierarchy) { continue; }
+                        float actorX = fogLight.body.position.x - buildingPosition.x;
+                        float actorZ = fogLight.body.position.z - buildingPosition.z;
                         float actorDistance = actorX * actorX + actorZ * actorZ;
 
-                        float sightReach = shifter.fogOfWarSize * shifter.fogOfWarSize;  // Allow a little more distance for sight.
+                        float sightReach = fogLight.fogOfWarSize * fogLight.fogOfWarSize;  // Allow a little more distance for sight.
                         sightReach *= 1.1f;
 
                         if (actorDistance <= sightReach)
@@ -1528,13 +1527,13 @@ public class Building : HiveObject
 
                 if (debris != null)
                 {
-                    GameObject obj = (GameObject)Instantiate(debris, transform.position, Quaternion.identity);
+                    GameObject obj = Instantiate(debris, transform.position, Quaternion.identity);
                     // Debris and explosion prefabs are rotated -90 degrees on X to stand upright.
                     obj.transform.rotation = Quaternion.Euler(270, 0, 0);
                     obj.GetComponent<DestroyDebris>().playerIndex = Player;
                     if (explosion != null)
                     {
-                        GameObject obj2 = (GameObject)Instantiate(explosion.gameObject, transform.position, Quaternion.identity);
+                        GameObject obj2 = Instantiate(explosion.gameObject, transform.position, Quaternion.identity);
                         obj2.transform.rotation = Quaternion.Euler(270, 0, 0);
                     }
                 }
