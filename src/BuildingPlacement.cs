@@ -120,16 +120,16 @@ public class BuildingPlacement : MonoBehaviour
             if (Physics.Raycast(Camera.main.ScreenPointToRay(mousePos), out RaycastHit hit, 300.0f, 1<< groundLayer))
             {
                 currentBuilding.transform.position = hit.point;
-                Building bulding = currentBuilding as Building;
-                if (!CheckBuildingGridOnAStar(bulding.buildingGrid, rotation))
+                Building building = currentBuilding as Building;
+                if (!CheckBuildingGridOnAStar(building.buildingGrid, rotation))
                 {
-                    bulding.buildingHighlightRed.gameObject.SetActive(true);
-                    bulding.buildingHighlightGreen.gameObject.SetActive(false);
+                    building.buildingHighlightRed.gameObject.SetActive(true);
+                    building.buildingHighlightGreen.gameObject.SetActive(false);
                 }
                 else
                 {
-                    bulding.buildingHighlightRed.gameObject.SetActive(false);
-                    bulding.buildingHighlightGreen.gameObject.SetActive(true);
+                    building.buildingHighlightRed.gameObject.SetActive(false);
+                    building.buildingHighlightGreen.gameObject.SetActive(true);
                 }
             }
             lastMousePos = mousePos;
@@ -246,9 +246,9 @@ public class BuildingPlacement : MonoBehaviour
             p += buildingGrid.OffSet;
         }
 
-        float xPos = p.z * Mathf.Cos(angle) - p.x * Mathf.Sin(angle);
-        float zPos = p.z * Mathf.Sin(angle) + p.x * Mathf.Cos(angle);
-        return orig + new Vector3(zPos, 0, xPos);
+        float zPos = p.z * Mathf.Cos(angle) - p.x * Mathf.Sin(angle);
+        float xPos = p.z * Mathf.Sin(angle) + p.x * Mathf.Cos(angle);
+        return orig + new Vector3(xPos, 0, zPos);
     }
 
     /// <summary>
