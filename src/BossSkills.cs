@@ -755,11 +755,11 @@ public class BossSkills : MonoBehaviour
         }
 
 
-        int alreadyHit = 0;
+        int spotsPlaced = 0;
         int failSafe = 0;
-        while (alreadyHit < hitAmount)
+        while (spotsPlaced < hitAmount)
         {
-            int ii = 0;
+            int spotsChecked = 0;
             failSafe++;
             // Stops after 1000 tries when the spacing rule can no longer be met. In that case no
             // area is spawned at all, because the spawning comes after the loop.
@@ -772,23 +772,23 @@ public class BossSkills : MonoBehaviour
             if (spots.Count == 0)
             {
                 spots.Add(newSpot);
-                alreadyHit++;
-                Debug.Log("Eka possu " + alreadyHit);
+                spotsPlaced++;
+                Debug.Log("Eka possu " + spotsPlaced);
             }
             else
             {
                 foreach (Vector3 toCheck in spots)
                 {
-                    ii++;
+                    spotsChecked++;
                     if (Vector3.Distance(newSpot, toCheck) <= (hitRadius * 2f) + hitGap)
                     {
                         break;
                     }
-                    else if (ii == spots.Count)
+                    else if (spotsChecked == spots.Count)
                     {
                         spots.Add(newSpot);
-                        alreadyHit++;
-                        Debug.Log("Possuja lissee " + alreadyHit);
+                        spotsPlaced++;
+                        Debug.Log("Possuja lissee " + spotsPlaced);
                         break;
                     }
                 }
@@ -854,11 +854,11 @@ public class BossSkills : MonoBehaviour
             spots.Add(middleSpot);
         }
 
-        int alreadyHit = 0;
+        int spotsPlaced = 0;
         int failSafe = 0;
-        while (alreadyHit < hitAmount)
+        while (spotsPlaced < hitAmount)
         {
-            int ii = 0;
+            int spotsChecked = 0;
             failSafe++;
             if (failSafe >= 1000)
             {
@@ -870,23 +870,23 @@ public class BossSkills : MonoBehaviour
             if (spots.Count == 0)
             {
                 spots.Add(newSpot);
-                alreadyHit++;
-                Debug.Log("Eka possu " + alreadyHit);
+                spotsPlaced++;
+                Debug.Log("Eka possu " + spotsPlaced);
             }
             else
             {
                 foreach (Vector3 toCheck in spots)
                 {
-                    ii++;
+                    spotsChecked++;
                     if (Vector3.Distance(newSpot, toCheck) <= (hitRadius * 2f) + hitGap)
                     {
                         break;
                     }
-                    else if (ii == spots.Count)
+                    else if (spotsChecked == spots.Count)
                     {
                         spots.Add(newSpot);
-                        alreadyHit++;
-                        Debug.Log("Possuja lissee " + alreadyHit);
+                        spotsPlaced++;
+                        Debug.Log("Possuja lissee " + spotsPlaced);
                         break;
                     }
                 }
