@@ -48,21 +48,21 @@ public class Cheats : MonoBehaviour
     /// </summary>
     bool StringContainsChar(string str, char c, out int[] indexes)
     {
-        bool[] bi = new bool[str.Length];
+        bool[] isMatch = new bool[str.Length];
         int num = 0;
         for (int i = 0; i < str.Length; i++)
         {
             if (str[i] == c)
             {
                 num++;
-                bi[i] = true;
+                isMatch[i] = true;
             }
         }
         indexes = new int[num];
         int o = 0;
-        for (int i = 0; i < bi.Length; i++)
+        for (int i = 0; i < isMatch.Length; i++)
         {
-            if (bi[i])
+            if (isMatch[i])
             {
                 indexes[o] = i;
                 o++;
@@ -136,31 +136,31 @@ public class Cheats : MonoBehaviour
                 // whose earlier positions are all pressed. For "abca", the last a sets index 3
                 // because index 0 is already set. A character not in a code leaves that code's
                 // progress as is.
-                bool completedP = false;
-                for (int j = 0; j < cheatCodes[i].pressed.Length && !completedP; j++)
+                bool markedOne = false;
+                for (int j = 0; j < cheatCodes[i].pressed.Length && !markedOne; j++)
                 {
                     //carries on through cheat string
-                    for (int k = 0; k < indexes.Length && !completedP; k++)
+                    for (int k = 0; k < indexes.Length && !markedOne; k++)
                     {
                         if (indexes[k] == 0 && !cheatCodes[i].pressed[0])
                         {
                             cheatCodes[i].pressed[0] = true;
-                            completedP = true;
+                            markedOne = true;
                         }
                         else
                         {
-                            bool lastPressed = true;
+                            bool earlierPressed = true;
                             for (int l = 0; l < indexes[k]; l++)
                             {
                                 if (!cheatCodes[i].pressed[l])
                                 {
-                                    lastPressed = false;
+                                    earlierPressed = false;
                                 }
                             }
 
-                            if (lastPressed && !cheatCodes[i].pressed[indexes[k]])
+                            if (earlierPressed && !cheatCodes[i].pressed[indexes[k]])
                             {
-                                completedP = true;
+                                markedOne = true;
                                 cheatCodes[i].pressed[indexes[k]] = true;
                             }
                         }
