@@ -30,14 +30,14 @@ public class BuffIconGUI : MonoBehaviour
 
         foreach(var g in buffIcons.groups)
         {
-            var ob = g.interfaceObjectsByName["FillTimer"];
-            var qe = ob.gameObject.AddComponent<MeshFilter>();
-            var te = ob.gameObject.AddComponent<MeshRenderer>();
-            qe.mesh = Resources.Load("Quad", typeof(Mesh)) as Mesh;
+            var fillTimer = g.interfaceObjectsByName["FillTimer"];
+            var meshFilter = fillTimer.gameObject.AddComponent<MeshFilter>();
+            var meshRenderer = fillTimer.gameObject.AddComponent<MeshRenderer>();
+            meshFilter.mesh = Resources.Load("Quad", typeof(Mesh)) as Mesh;
             // Reading .material gives each renderer its own material instance, so each slot's
             // cutoff is set on its own.
-            te.material = Resources.Load("LifeBar") as Material;
-            te.material.SetFloat("_CutOff", 1f);
+            meshRenderer.material = Resources.Load("LifeBar") as Material;
+            meshRenderer.material.SetFloat("_CutOff", 1f);
         }
     }
 
@@ -46,8 +46,8 @@ public class BuffIconGUI : MonoBehaviour
         CheckBuffs();
         if (Input.GetKeyDown(KeyCode.M) && selectedUnit != null)
         {
-            var hi = Instantiate(Resources.Load("Prefabs/UnitEffect")) as GameObject;
-            hi.GetComponent<UnitEffects>().Initialize(EffectType.poison, 10, 2, null, selectedUnit);;
+            var effectObject = Instantiate(Resources.Load("Prefabs/UnitEffect")) as GameObject;
+            effectObject.GetComponent<UnitEffects>().Initialize(EffectType.poison, 10, 2, null, selectedUnit);;
             Debug.Log("GETINHERE");
         }
     }
