@@ -26,23 +26,23 @@ public class ChangeStatsEvent : EventBase
     public override void FireEvent()
     {
         // Acts on the Unit on this same GameObject.
-        Unit unitidd = gameObject.GetComponent<Unit>();
-        unitidd.Speed += cSpeed;
-        unitidd.Life += cLife;
-        unitidd.maxLife += cmaxLife;
-        unitidd.Damage += cDamage;
-        unitidd.AttackSpeed += cAttackSpeed;
-        unitidd.AttackDistance += cAttackDistance;
-        unitidd.RangedAttackSpeed += cRangedAttackSpeed;
-        unitidd.RangedAttackDistance += cRangedAttackDistance;
-        unitidd.PerceptionDistance += cPerceptionDistance;
-        unitidd.HealAmount += cHealAmount;
-        unitidd.HealingSpeed += cHealingSpeed;
-        unitidd.HealDistance += cHealDistance;
-        unitidd.Invulnerable = cInvulnerable;
-        unitidd.BurnDmgPerSec = cBurnDmgPerSec;
-        unitidd.BurnCondition = cBurnCondition;
-        Debug.Log("StatChangeEventTriggered" + unitidd);
+        Unit unit = gameObject.GetComponent<Unit>();
+        unit.Speed += cSpeed;
+        unit.Life += cLife;
+        unit.maxLife += cmaxLife;
+        unit.Damage += cDamage;
+        unit.AttackSpeed += cAttackSpeed;
+        unit.AttackDistance += cAttackDistance;
+        unit.RangedAttackSpeed += cRangedAttackSpeed;
+        unit.RangedAttackDistance += cRangedAttackDistance;
+        unit.PerceptionDistance += cPerceptionDistance;
+        unit.HealAmount += cHealAmount;
+        unit.HealingSpeed += cHealingSpeed;
+        unit.HealDistance += cHealDistance;
+        unit.Invulnerable = cInvulnerable;
+        unit.BurnDmgPerSec = cBurnDmgPerSec;
+        unit.BurnCondition = cBurnCondition;
+        Debug.Log("StatChangeEventTriggered" + unit);
     }
 
 }
