@@ -68,8 +68,8 @@ public class BuildingGrid : MonoBehaviour
                 int column = i - row * (int)tempGridSize.x;
                 // A half turn mirrors both axes, so the size is kept and row and column are each
                 // counted from the far end.
-                int roww = (int)GridSize.y - 1 - row;
-                col = (int)GridSize.x - 1 - column + roww * (int)GridSize.x;
+                int mirroredRow = (int)GridSize.y - 1 - row;
+                col = (int)GridSize.x - 1 - column + mirroredRow * (int)GridSize.x;
                 tempwalkable.Add(walkable[col]);
             }
             else if (rotation == 3)
@@ -79,8 +79,8 @@ public class BuildingGrid : MonoBehaviour
                 int row = i / (int)tempGridSize.x;
                 int column = i - row * (int)tempGridSize.x;
                 // Three quarter turns count source rows from the far end of the source depth.
-                int columnn = (int)GridSize.y - 1 - column;
-                col = row + columnn * (int)GridSize.x;
+                int sourceRow = (int)GridSize.y - 1 - column;
+                col = row + sourceRow * (int)GridSize.x;
                 tempwalkable.Add(walkable[col]);
             }
             else
@@ -95,7 +95,7 @@ public class BuildingGrid : MonoBehaviour
     {
         // Is computed before tempGridSize is defaulted below, so it relies on the current rotation
         // and GridSize only.
-        Vector3 OrellipseCenter = GetFirstRotationPositionInOriginal();
+        Vector3 firstCellPosition = GetFirstRotationPositionInOriginal();
 
         // A zero width means RotateGrid has not run yet; falling back to GridSize avoids dividing
         // by zero.
@@ -108,7 +108,7 @@ public class BuildingGrid : MonoBehaviour
         int column = index - row * (int)tempGridSize.x;
         Vector3 p = new Vector3(column * Size.z, 0, row * Size.x);
 
-        return OrellipseCenter + p;
+        return firstCellPosition + p;
     }
 
     /// <summary>
