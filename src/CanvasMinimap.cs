@@ -149,7 +149,7 @@ public class CanvasMinimap : MonoBehaviour
         
 		// Cleanup and position updates alternate frame by frame, so each runs at half the frame
 		// rate.
-		if (flickr)
+		if (cleanUpThisFrame)
 		{
 			CleanUpMinimap();
 		}
@@ -157,7 +157,7 @@ public class CanvasMinimap : MonoBehaviour
 		{
 			UpdateMinimap();
 		}
-		flickr = !flickr;
+		cleanUpThisFrame = !cleanUpThisFrame;
 		if(!GameData.CutSceneIsPlaying())
 		{
 			UpdateMarkers();
@@ -193,11 +193,11 @@ public class CanvasMinimap : MonoBehaviour
 				visibleObjects.Add(building);
 			}
 		}
-		foreach (var nara in UnitSelection.Targetables)
+		foreach (var targetable in UnitSelection.Targetables)
 		{
-			if (nara is Targetable)
+			if (targetable is Targetable)
 			{
-				var t = nara as Targetable;
+				var t = targetable as Targetable;
 				if (t.TargetableType == TargetableTypes.Dead_turtle || t.TargetableType == TargetableTypes.Mineral_Vein ||
 					t.TargetableType == TargetableTypes.Fishingspot)
 				{
@@ -213,8 +213,8 @@ public class CanvasMinimap : MonoBehaviour
 		}
 		lastListCheckCount = visibleObjects.Count;
 
-		List<Transform> unitsP = new List<Transform>();
-		List<Transform> captured = new List<Transform>();
+		List<Transform> playerUnits = new List<Transform>();
+		List<Transform> playerBuildings = new List<Transform>();
 		List<Transform> enemies = new List<Transform>();
 		List<Transform> neutrals = new List<Transform>();
 		List<Transform> targetables = new List<Transform>();
@@ -226,11 +226,11 @@ public class CanvasMinimap : MonoBehaviour
 			// Branch order matters: neutral groups fall through to the later neutral check only
 			// because the enemy branch excludes them.
 			if (obj is UnitGroup && obj.Player == 0)
-				unitsP.Add(obj.transform);
+				playerUnits.Add(obj.transform);
 			else if (obj is UnitGroup && obj.Player != 0 && !(obj as UnitGroup).Units[0].neutral)
 				enemies.Add(obj.transform);
 			else if (obj is Building && obj.Player == 0)
-				captured.Add(obj.transform);
+				playerBuildings.Add(obj.transform);
 			else if (obj is Building && obj.Player != 0)
 				enemies.Add(obj.transform);
 			else if (obj is UnitGroup && (obj as UnitGroup).Units[0].neutral)
@@ -242,10 +242,10 @@ public class CanvasMinimap : MonoBehaviour
 
 		// List contents are compared ignoring order, so a list is replaced only when its members
 		// differ.
-		if (!CheckListEquality(unitsP, nPlayerUnits))
-			nPlayerUnits = unitsP;
-		if (!CheckListEquality(captured, nBuildings))
-			nBuildings = captured;
+		if (!CheckListEquality(playerUnits, nPlayerUnits))
+			nPlayerUnits = playerUnits;
+		if (!CheckListEquality(playerBuildings, nBuildings))
+			nBuildings = playerBuildings;
 		if (!CheckListEquality(enemies, nEnemies))
 			nEnemies = enemies;
 		if (!CheckListEquality(neutrals, nNeutrals))
@@ -515,7 +515,7 @@ public class CanvasMinimap : MonoBehaviour
 		}
 	}
 
-	bool flickr;
+	bool cleanUpThisFrame;
 
 	public void AddEventMarker(MinimapEventMarkerType type, Vector3 position)
 	{
@@ -567,35 +567,35 @@ public class CanvasMinimap : MonoBehaviour
 		// one per pass.
 		if (BattleEventMarkerCount > 5)
 		{
-			bool orSomeOtherClever = true;
-			while (orSomeOtherClever)
+			bool removedOne = true;
+			while (removedOne)
 			{
-				int goodOldCount = 0;
-				List<int> oldIndexes = new List<int>();
+				int battleCount = 0;
+				List<int> battleIndexes = new List<int>();
 				for (int i = 0; i < eventMarkers.Count; i++)
 				{
 					if (eventMarkers[i].Type == MinimapEventMarkerType.Battle)
 					{
-						goodOldCount++;
-						oldIndexes.Add(i);
+						battleCount++;
+						battleIndexes.Add(i);
 					}
 				}
-				if (goodOldCount > 5)
+				if (battleCount > 5)
 				{
-					for (int i = 0; i < goodOldCount - 5; i++)
+					for (int i = 0; i < battleCount - 5; i++)
 					{
 						// Only one removal per pass, because removing shifts the indexes collected
-						// in oldIndexes.
-						Destroy(eventMarkerImages[oldIndexes[i]].gameObject);
-						eventMarkerImages.Remove(eventMarkerImages[oldIndexes[i]]);
-						eventMarkers.Remove(eventMarkers[oldIndexes[i]]);
-						orSomeOtherClever = true;
+						// in battleIndexes.
+						Destroy(eventMarkerImages[battleIndexes[i]].gameObject);
+						eventMarkerImages.Remove(eventMarkerImages[battleIndexes[i]]);
+						eventMarkers.Remove(eventMarkers[battleIndexes[i]]);
+						removedOne = true;
 						break;
 					}
 				}
 				else
 				{
-					orSomeOtherClever = false;
+					removedOne = false;
 				}
 			}
 		}
@@ -604,20 +604,20 @@ public class CanvasMinimap : MonoBehaviour
 	float GetClosestRangeFromOtherMarkers(Transform markerToCompare)
 	{
 		// With no other markers this returns float.MaxValue, so the first marker is always kept.
-		float originalValue = float.MaxValue;
+		float closestDistance = float.MaxValue;
 		foreach (Image img in eventMarkerImages)
 		{
-			if (Vector2.Distance(markerToCompare.transform.position, img.transform.position) < originalValue)
+			if (Vector2.Distance(markerToCompare.transform.position, img.transform.position) < closestDistance)
 			{
-				originalValue = Vector2.Distance(markerToCompare.transform.position, img.transform.position);
+				closestDistance = Vector2.Distance(markerToCompare.transform.position, img.transform.position);
 			}
 		}
-		return originalValue;
+		return closestDistance;
 	}
 
 	public void UpdateMarkers()
 	{
-		bool foo = false;
+		bool removedAny = false;
 		if (eventMarkers.Count > 0)
 		{
 			int battleMarkers = 0;
@@ -631,7 +631,7 @@ public class CanvasMinimap : MonoBehaviour
 					Destroy(eventMarkerImages[i].gameObject);
 					eventMarkerImages.Remove(eventMarkerImages[i]);
 					eventMarkers.Remove(eventMarkers[i]);
-					foo = true;
+					removedAny = true;
 					break;
 				}
 				else
@@ -651,11 +651,11 @@ public class CanvasMinimap : MonoBehaviour
 					Destroy(eventMarkerImages[indexes[i]].gameObject);
 					eventMarkerImages.Remove(eventMarkerImages[indexes[i]]);
 					eventMarkers.Remove(eventMarkers[indexes[i]]);
-					foo = true;
+					removedAny = true;
 				}
 			}
 			// Frames advance only in a call that removed nothing, so the lists line up.
-			if (foo == false)
+			if (removedAny == false)
 			{
 				for (int i = 0; i < eventMarkers.Count; i++)
 				{
@@ -668,25 +668,25 @@ public class CanvasMinimap : MonoBehaviour
 		}
 
 		// The recursion repeats until a pass finds nothing to remove.
-		if (foo)
+		if (removedAny)
 			UpdateMarkers();
 	}
 
 	public void KillAllEventMarkers()
 	{
-		bool foo;
+		bool removedAny;
 		do
 		{
-			foo = false;
+			removedAny = false;
 			for (int i = 0; i < eventMarkers.Count; i++)
 			{
 			    Destroy(eventMarkerImages[i].gameObject);
 			    eventMarkerImages.Remove(eventMarkerImages[i]);
 			    eventMarkers.Remove(eventMarkers[i]);
-			    foo = true;
+			    removedAny = true;
 			}
 		}
-		while (foo);
+		while (removedAny);
 	}
 	/// <summary>
 	/// World X maps onto height-scaled screen Y and world Z, inverted, onto screen X; the origin is
