@@ -52,7 +52,7 @@ public class BuildingSkills : MonoBehaviour
         // Behemoth on 1), so a building is expected to list at most one type per slot or the later
         // one overwrites the earlier. Avatar is absent from the locked switch, so it has no locked
         // text.
-        Dictionary<UnitGroupTypes, int> dic = new Dictionary<UnitGroupTypes, int>() {
+        Dictionary<UnitGroupTypes, int> buttonIndexByType = new Dictionary<UnitGroupTypes, int>() {
                 { UnitGroupTypes.Worker, 0},
                 { UnitGroupTypes.HiveQueen, 1},
                 { UnitGroupTypes.LegionnaireSquad, 0},
@@ -76,7 +76,7 @@ public class BuildingSkills : MonoBehaviour
         {
             if (!currentUnits.Contains(u))
             {
-                // A type with no case here, or missing from dic, is skipped without touching any
+                // A type with no case here, or missing from buttonIndexByType, is skipped without touching any
                 // button.
                 switch (u)
                 {
@@ -84,65 +84,65 @@ public class BuildingSkills : MonoBehaviour
                         Transform workerGroupPrefab = HUDManager.Instance.WorkerGroupPrefab;
                         // Tooltip ends with "food<sprite=1> population<sprite=0>", read from the
                         // group prefab, so changing the prefab costs updates the text.
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Worker\n\n<color=red>Unlock</color> from Worker den\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Worker\n\n<color=red>Unlock</color> from Worker den\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
                             workerGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + workerGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMiner");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.HunterSquad:
                         Transform hunterGroupPrefab = HUDManager.Instance.HunterGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hunter\n\nUnlock from Worker den\nLight ranged unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hunter\n\nUnlock from Worker den\nLight ranged unit.\n\n" +
                             hunterGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + hunterGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHunter");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.Medic:
                         Transform medicGroupPrefab = HUDManager.Instance.MedicGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Medic\n\n<color=red>Unlock</color> from Worker den\nUnit healing wounded units.\nDefensive unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Medic\n\n<color=red>Unlock</color> from Worker den\nUnit healing wounded units.\nDefensive unit.\n\n" +
                             medicGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + medicGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMedic");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.LegionnaireSquad:
                         Transform legionaireGroupPrefab = HUDManager.Instance.LegionaireGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Legionnaire\n\n<color=red>Unlock</color> from Worker den\nLight melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Legionnaire\n\n<color=red>Unlock</color> from Worker den\nLight melee unit.\n\n" +
                             legionaireGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + legionaireGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandLegionnaire");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.HiveQueen:
                         Transform queenGroupPrefab = HUDManager.Instance.QueenGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hive Queen\n\nYou can only have one Queen\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hive Queen\n\nYou can only have one Queen\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
                             queenGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + queenGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHiveQueen");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.Rhino:
                         Transform rhinoGroupPrefab = HUDManager.Instance.RhinoGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Rhino\n\n<color=red>Unlock</color> from Worker den\nDefensive melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Rhino\n\n<color=red>Unlock</color> from Worker den\nDefensive melee unit.\n\n" +
                             rhinoGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + rhinoGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandRhino+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.Wasp:
                         Transform waspGroupPrefab = HUDManager.Instance.WaspGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Wasp\n\n<color=red>Unlock</color> from Worker den\nMedium flying unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Wasp\n\n<color=red>Unlock</color> from Worker den\nMedium flying unit.\n\n" +
                             waspGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + waspGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandWasp+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                     case UnitGroupTypes.Behemoth:
                         Transform behemothGroupPrefab = HUDManager.Instance.BehemothGroupPrefab;
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Behemoth\n\n<color=red>Unlock</color> from Worker den\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Behemoth\n\n<color=red>Unlock</color> from Worker den\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
                             behemothGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + behemothGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandBehemoth");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                         break;
                 }
             }
         }
 
         // Second pass walks the currently buildable types, which GetCurrentlyBuildableUnits takes
-        // from this same building's BuildableUnits; dic decides which get a button.
+        // from this same building's BuildableUnits; buttonIndexByType decides which get a button.
         foreach (var u in currentUnits)
         {
             if (building == null)
                 continue;
             // Types without a button slot are ignored, which also prevents a KeyNotFoundException
-            // on dic[u].
-            if (!dic.ContainsKey(u))
+            // on buttonIndexByType[u].
+            if (!buttonIndexByType.ContainsKey(u))
                 continue;
             switch (u)
             {
@@ -152,59 +152,59 @@ public class BuildingSkills : MonoBehaviour
                     // greyed and the text explains why.
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Worker\n\nBasic worker unit.\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Worker\n\nBasic worker unit.\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
                             workerGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + workerGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMiner");
                         // AddListener only adds; if the panel is refreshed without clearing the
                         // button's listeners, each refresh adds another call and one click would
                         // breed several units.
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildWorker();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Worker\nUpgrades and units can't be built at the same time\nBasic worker unit.\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Worker\nUpgrades and units can't be built at the same time\nBasic worker unit.\nUsed to gather resources,\nbuild buildings and clear debris.\n\n" +
                             workerGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + workerGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMiner");
                         // Greyed buttons get no listener, so a click cannot queue a unit during
                         // research.
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.HunterSquad:
                     Transform hunterGroupPrefab = HUDManager.Instance.HunterGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hunter\n\nLight ranged unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hunter\n\nLight ranged unit.\n\n" +
                             hunterGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + hunterGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHunter");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildHunter();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hunter\nUpgrades and units can't be built at the same time\nLight ranged unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hunter\nUpgrades and units can't be built at the same time\nLight ranged unit.\n\n" +
                             hunterGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + hunterGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHunter");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.Medic:
                     Transform medicGroupPrefab = HUDManager.Instance.MedicGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Medic\n\nUnit healing wounded units.\nDefensive unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Medic\n\nUnit healing wounded units.\nDefensive unit.\n\n" +
                             medicGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + medicGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMedic");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildMedic();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Medic\nUpgrades and units can't be built at the same time\nUnit healing wounded units.\nDefensive unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Medic\nUpgrades and units can't be built at the same time\nUnit healing wounded units.\nDefensive unit.\n\n" +
                             medicGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + medicGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandMedic");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.LegionnaireSquad:
@@ -212,108 +212,108 @@ public class BuildingSkills : MonoBehaviour
 
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Legionnaire\n\nLight melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Legionnaire\n\nLight melee unit.\n\n" +
                             legionaireGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + legionaireGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandLegionnaire");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildLegionnaire();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Legionnaire\nUpgrades and units can't be built at the same time\nLight melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Legionnaire\nUpgrades and units can't be built at the same time\nLight melee unit.\n\n" +
                             legionaireGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + legionaireGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandLegionnaire");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.HiveQueen:
                     Transform queenGroupPrefab = HUDManager.Instance.QueenGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hive Queen\n\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hive Queen\n\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
                             queenGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + queenGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHiveQueen");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildHiveQueen();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Hive Queen\nUpgrades and units can't be built at the same time\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Hive Queen\nUpgrades and units can't be built at the same time\nHeavy support unit.\nUsed to enhance friendly creatures\ndurability and attack damage.\n\n" +
                             queenGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + queenGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandHiveQueen");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.Rhino:
                     Transform rhinoGroupPrefab = HUDManager.Instance.RhinoGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Rhino\n\nDefensive melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Rhino\n\nDefensive melee unit.\n\n" +
                             rhinoGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + rhinoGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandRhino+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildRhino();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Rhino\nUpgrades and units can't be built at the same time\nDefensive melee unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Rhino\nUpgrades and units can't be built at the same time\nDefensive melee unit.\n\n" +
                             rhinoGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + rhinoGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandRhino+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.Wasp:
                     Transform waspGroupPrefab = HUDManager.Instance.WaspGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Wasp\n\nMedium flying unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Wasp\n\nMedium flying unit.\n\n" +
                             waspGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + waspGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandWasp+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildWasp();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Wasp\nUpgrades and units can't be built at the same time\nMedium flying unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Wasp\nUpgrades and units can't be built at the same time\nMedium flying unit.\n\n" +
                             waspGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + waspGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandWasp+");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.Avatar:
                     Transform avatarGroupPrefab = HUDManager.Instance.AvatarGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Avatar\n\nHeavy assault unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Avatar\n\nHeavy assault unit.\n\n" +
                             avatarGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + avatarGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesAvatar");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildAvatar();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Avatar\nUpgrades and units can't be built at the same time\nHeavy assault unit.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Avatar\nUpgrades and units can't be built at the same time\nHeavy assault unit.\n\n" +
                             avatarGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + avatarGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesAvatar");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
                 case UnitGroupTypes.Behemoth:
                     Transform behemothGroupPrefab = HUDManager.Instance.BehemothGroupPrefab;
                     if (building.UpgradesUnderResearch.Count == 0)
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Behemoth\n\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Behemoth\n\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
                             behemothGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + behemothGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandBehemoth");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].onClick.AddListener(() =>
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].onClick.AddListener(() =>
                         {
                             BuildBehemoth();
                         });
                     }
                     else
                     {
-                        HUDSkillButtons.SetButtonInfo(dic[u], "Behemoth\nUpgrades and units can't be built at the same time\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
+                        HUDSkillButtons.SetButtonInfo(buttonIndexByType[u], "Behemoth\nUpgrades and units can't be built at the same time\nHeavy special unit.\nUses Nestlings to attack from afar.\n\n" +
                             behemothGroupPrefab.GetComponent<UnitGroup>().CostInFood + "<sprite=1> " + behemothGroupPrefab.GetComponent<UnitGroup>().PopulationAmount + "<sprite=0>", "scalesCommandBehemoth");
-                        HUDManager.Instance.ButtonGridButtons[dic[u]].interactable = false;
+                        HUDManager.Instance.ButtonGridButtons[buttonIndexByType[u]].interactable = false;
                     }
                     break;
             }
