@@ -10,9 +10,9 @@ public class BuildingsReadyAICondition : CampaignAIConditionBase
 
     public override bool IsOk()
     {
-        foreach (Building buildng in BuildingsList)
+        foreach (Building building in BuildingsList)
         {
-            if (!buildng.FullyConstructed)
+            if (!building.FullyConstructed)
             {
                 return false;
             }
@@ -22,9 +22,9 @@ public class BuildingsReadyAICondition : CampaignAIConditionBase
 
     public override void GiveTaskToCompleteCondition()
     {
-        foreach (Building buildng in BuildingsList)
+        foreach (Building building in BuildingsList)
         {
-            if (!buildng.FullyConstructed)
+            if (!building.FullyConstructed)
             {
 
             }
