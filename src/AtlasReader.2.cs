@@ -55,23 +55,23 @@ public class AtlasReader
     {
         // Uses the last dot, so "a.b.png" gives ".png"; with no dot the whole path is returned
         // after an error is logged.
-        int lastPointSlash = path.LastIndexOf('.');
-        if (lastPointSlash == -1)
+        int lastDotIndex = path.LastIndexOf('.');
+        if (lastDotIndex == -1)
         {
             Debug.LogError("No filetype for " + path);
             return path;
         }
-        return path.Substring(lastPointSlash);
+        return path.Substring(lastDotIndex);
     }
     public static string GetFileNameWithoutType(string path)
     {
-        int lastPointSlash = path.LastIndexOf('.');
-        if (lastPointSlash == -1)
+        int lastDotIndex = path.LastIndexOf('.');
+        if (lastDotIndex == -1)
         {
             Debug.LogWarning("No filetype for " + path);
             return path;
         }
-        return path.Substring(0, lastPointSlash);
+        return path.Substring(0, lastDotIndex);
     }
     public static void AddAtlasToList(string name, AtlasType type = AtlasType.SpriteAtlas)
     {
@@ -79,7 +79,7 @@ public class AtlasReader
         if (!dataList.CheckIfAtlasExists(name))
         {
             dataList.AddAtlasToList(name, type);
-            SaveAtlastList(dataList);
+            SaveAtlasList(dataList);
         }
     }
     public static void RemoveAtlasFromList(string name)
@@ -94,7 +94,7 @@ public class AtlasReader
         if (dataList.CheckIfAtlasExists(name))
         {
             dataList.RemoveAtlasFromList(name);
-            SaveAtlastList(dataList);
+            SaveAtlasList(dataList);
         }
     }
     public static AtlasData GetAtlasList()
@@ -107,7 +107,7 @@ public class AtlasReader
         }
         return (AtlasData)DeserializeObject(LoadXML(atlasData), typeof(AtlasData));
     }
-    public static void SaveAtlastList(AtlasData data)
+    public static void SaveAtlasList(AtlasData data)
     {
         CreateXML(atlasData, data, typeof(AtlasData));
     }
@@ -165,14 +165,12 @@ public class AtlasReader
     private static string UTF8ByteArrayToString(byte[] characters)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        string constructedString = encoding.GetString(characters);
-        return (constructedString);
+        return encoding.GetString(characters);
     }
     private static byte[] StringToUTF8ByteArray(string pXmlString)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
     static string SerializeObject(object pObject, System.Type type)
     {
