@@ -45,12 +45,11 @@ public class BuildingConstructionGUI : MonoBehaviour
         instance = this;
 
         // Cached so Update can detect a rebound key and refresh the tooltip only when it changes.
-        KeyCode buildKey = (KeyCode)Options.instance.buildKey;
-        build = buildKey;
+        build = (KeyCode)Options.instance.buildKey;
 
         // Handlers are added here and never removed, so each button calls this object for its
         // whole lifetime.
-        barracksButton.pressed += BarracsPressed;
+        barracksButton.pressed += BarracksPressed;
         hiveButton.pressed += HivePressed;
         workerdenButton.pressed += WorkerdenPressed;
         buildButton.pressed += BuildPressed;
@@ -85,8 +84,7 @@ public class BuildingConstructionGUI : MonoBehaviour
         if(build != (KeyCode)Options.instance.buildKey)
         {
             buildButton.tooltip = "Build (" + (KeyCode)Options.instance.buildKey + ") \n \nOpens menu with Buildings";
-            KeyCode buildKey = (KeyCode)Options.instance.buildKey;
-            build = buildKey;
+            build = (KeyCode)Options.instance.buildKey;
         }
         
 
@@ -195,7 +193,7 @@ public class BuildingConstructionGUI : MonoBehaviour
 
     }
 
-    private void BarracsPressed()
+    private void BarracksPressed()
     {
         Debug.Log("BarracsPressed");
         
