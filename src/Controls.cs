@@ -160,21 +160,21 @@ public class Controls : MonoBehaviour
 
 		rotateBuilding = Input.GetKey((KeyCode)Options.instance.rotateBuildingKey);
 
-		rkey = Input.GetKey((KeyCode)KeyCode.R);
-		fkey = Input.GetKey((KeyCode)KeyCode.F);
+		rkey = Input.GetKey(KeyCode.R);
+		fkey = Input.GetKey(KeyCode.F);
 
 		menuKey = Input.GetButtonDown("Menu");
 
 
-		F1 = Input.GetKey((KeyCode)KeyCode.F1);
-		F2 = Input.GetKey((KeyCode)KeyCode.F2);
-		F3 = Input.GetKey((KeyCode)KeyCode.F3);
-		F4 = Input.GetKey((KeyCode)KeyCode.F4);
-		F5 = Input.GetKey((KeyCode)KeyCode.F5);
-		F6 = Input.GetKey((KeyCode)KeyCode.F6);
+		F1 = Input.GetKey(KeyCode.F1);
+		F2 = Input.GetKey(KeyCode.F2);
+		F3 = Input.GetKey(KeyCode.F3);
+		F4 = Input.GetKey(KeyCode.F4);
+		F5 = Input.GetKey(KeyCode.F5);
+		F6 = Input.GetKey(KeyCode.F6);
 
-		controlkey = Input.GetKey((KeyCode)KeyCode.LeftControl) || Input.GetKey((KeyCode)KeyCode.RightControl);
-		shiftkey = Input.GetKey((KeyCode)KeyCode.LeftShift) || Input.GetKey((KeyCode)KeyCode.RightShift);
+		controlkey = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+		shiftkey = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 
 
 		for (int i = 0; i < 10; i++)
