@@ -100,8 +100,7 @@ public class CurvedPath : MonoBehaviour {
 				// middle point.
 				p3 = p2;
 			}
-			Vector3 p4 = Vector3.zero;
-			p4 = p3;
+			Vector3 p4 = p3;
 
 			
 			// Float accumulation can make the last step stop just short of t = 1, so the end point
