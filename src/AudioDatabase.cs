@@ -117,11 +117,11 @@ public class AudioDatabase : MonoBehaviour
 
 	public void PlayAudio(ref AudioSource audioPlayer, ADBaseListType baseListType = ADBaseListType.Unit, int subType = -1, int type = -1, float volume = 1, ADAudioPlayType audioPlayType = ADAudioPlayType.Random, int specificAudio = 0, bool force = false)
 	{
-		int bltid = (int)baseListType;
+		int baseListIndex = (int)baseListType;
 		// A base-list index past the array silently plays nothing; the enum value is used directly
 		// as the array index.
-		if (audioPlayer != null && bltid < baseLists.Length) {
-			ADBaseList bl = baseLists [bltid];
+		if (audioPlayer != null && baseListIndex < baseLists.Length) {
+			ADBaseList bl = baseLists [baseListIndex];
 			if (bl != null) {
 				// Unless forced, a source that is still playing is never interrupted.
 				if (((!force && !audioPlayer.isPlaying) || force)) {
