@@ -80,10 +80,10 @@ public class JPSTest : MonoBehaviour
                 {
                     // When grids are shown apart, each node moves by its column and row times the
                     // gap. With width 10, index 23 is row 2, column 3: 3 gaps on x and 2 on z.
-                    int x = node.index / AStarMapGenerator.publicSize.x;
-                    int z = node.index - AStarMapGenerator.publicSize.x * x;
-                    position.x += multiplePerNode.x * z;
-                    position.z += multiplePerNode.z * x;
+                    int row = node.index / AStarMapGenerator.publicSize.x;
+                    int column = node.index - AStarMapGenerator.publicSize.x * row;
+                    position.x += multiplePerNode.x * column;
+                    position.z += multiplePerNode.z * row;
                 }
                 position.y = 0;
                 // Squared distance is compared with half the node size. The first node that
