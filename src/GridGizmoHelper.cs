@@ -23,12 +23,12 @@ public class GridGizmoHelper : MonoBehaviour
 
         for (int i = 0; i < building.buildingGrid.tempwalkable.Count; i++)
         {
-            // Cells are row-major with Gridsize.x per row. With width 4, i = 9 gives x = 2 and z =
-            // 1, and z steps along world x.
-            int x = i / (int)Gridsize.x;
-            int z = i - x * (int)Gridsize.x;
+            // Cells are row-major with Gridsize.x per row. With width 4, i = 9 gives row = 2 and
+            // column = 1, and the column steps along world x.
+            int row = i / (int)Gridsize.x;
+            int column = i - row * (int)Gridsize.x;
 
-            Vector3 point = origin + new Vector3(z * Nodesize.z, 0, x * Nodesize.x);
+            Vector3 point = origin + new Vector3(column * Nodesize.z, 0, row * Nodesize.x);
 
             if (building.buildingGrid.tempwalkable[i] == BuildingGridTypes.WALKABLE)
             {
