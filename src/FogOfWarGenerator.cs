@@ -149,10 +149,10 @@ public class FogOfWarGenerator : MonoBehaviour
 					float	fogSize			=unit.fogOfWarSize*((float)textureSize/worldSize);
 					float	fogHalfSize		=fogSize/2f;
 					float   fogSquared	=fogHalfSize * fogHalfSize;
-					int teleportX	=(int)(textureSize*(unit.Body.position.x/(worldSize*2)));
-					int teleportY	=(int)(textureSize*(unit.Body.position.z/(worldSize*2)));
-					int forStartX	=(int)(teleportX-fogHalfSize);
-					int forStartY	=(int)(teleportY-fogHalfSize);
+					int centerX	=(int)(textureSize*(unit.Body.position.x/(worldSize*2)));
+					int centerY	=(int)(textureSize*(unit.Body.position.z/(worldSize*2)));
+					int forStartX	=(int)(centerX-fogHalfSize);
+					int forStartY	=(int)(centerY-fogHalfSize);
 
 					for (int y=forStartY;y<forStartY+fogSize;y++)
 					{
@@ -166,8 +166,8 @@ public class FogOfWarGenerator : MonoBehaviour
 							{
 								continue;
 							}
-							float valueX	=x-teleportX;
-							float valueY	=y-teleportY;
+							float valueX	=x-centerX;
+							float valueY	=y-centerY;
 							float dist		=valueX*valueX+valueY*valueY;
 							if(dist<=fogSquared)
 							{
@@ -194,10 +194,10 @@ public class FogOfWarGenerator : MonoBehaviour
 					float	fogSize			=building.fogOfWarSize*((float)textureSize/worldSize);
 					float	fogHalfSize		=fogSize/2f;
 					float   fogSquared		=fogHalfSize * fogHalfSize;
-					int teleportX	=(int)(textureSize*(building.transform.position.x/(worldSize*2)));
-					int teleportY	=(int)(textureSize*(building.transform.position.z/(worldSize*2)));
-					int forStartX	=(int)(teleportX-fogHalfSize);
-					int forStartY	=(int)(teleportY-fogHalfSize);
+					int centerX	=(int)(textureSize*(building.transform.position.x/(worldSize*2)));
+					int centerY	=(int)(textureSize*(building.transform.position.z/(worldSize*2)));
+					int forStartX	=(int)(centerX-fogHalfSize);
+					int forStartY	=(int)(centerY-fogHalfSize);
 					
 					for (int y=forStartY;y<forStartY+fogSize;y++)
 					{
@@ -211,8 +211,8 @@ public class FogOfWarGenerator : MonoBehaviour
 							{
 								continue;
 							}
-							float valueX	=x-teleportX;
-							float valueY	=y-teleportY;
+							float valueX	=x-centerX;
+							float valueY	=y-centerY;
 							float dist		=valueX*valueX+valueY*valueY;
 							if(dist<=fogSquared)
 							{
@@ -248,10 +248,10 @@ public class FogOfWarGenerator : MonoBehaviour
 				float	fogSize			=light.fogOfWarSize*((float)textureSize/worldSize);
 				float	fogHalfSize		=fogSize/2f;
 				float   fogSquared		=fogHalfSize * fogHalfSize;
-				int teleportX	=(int)(textureSize*(light.body.position.x/(worldSize*2)));
-				int teleportY	=(int)(textureSize*(light.body.position.z/(worldSize*2)));
-				int forStartX	=(int)(teleportX-fogHalfSize);
-				int forStartY	=(int)(teleportY-fogHalfSize);
+				int centerX	=(int)(textureSize*(light.body.position.x/(worldSize*2)));
+				int centerY	=(int)(textureSize*(light.body.position.z/(worldSize*2)));
+				int forStartX	=(int)(centerX-fogHalfSize);
+				int forStartY	=(int)(centerY-fogHalfSize);
 					
 				for (int y=forStartY;y<forStartY+fogSize;y++)
 				{
@@ -265,8 +265,8 @@ public class FogOfWarGenerator : MonoBehaviour
 						{
 							continue;
 						}
-						float valueX	=x-teleportX;
-						float valueY	=y-teleportY;
+						float valueX	=x-centerX;
+						float valueY	=y-centerY;
 						float dist		=valueX*valueX+valueY*valueY;
 						if(dist<=fogSquared)
 						{
@@ -281,10 +281,10 @@ public class FogOfWarGenerator : MonoBehaviour
 		}
 
 		//This part is for visual progress
-		for(int y=0;y<setColors.Length;y++)
+		for(int i=0;i<setColors.Length;i++)
 		{
-			float color=setLerpColors[y];
-			float maxColor=setColors[y];
+			float color=setLerpColors[i];
+			float maxColor=setColors[i];
 
 			// Texels that are still hidden are left untouched.
 			if(color+maxColor<0.1f)
@@ -303,12 +303,12 @@ public class FogOfWarGenerator : MonoBehaviour
 			// Moves 4% of the remaining gap each frame. Color.Lerp clamps values above 1 to
 			// Visible.
 			float	lerpIntoColor=Mathf.Lerp(color,maxColor,0.04f);
-			setLerpColors[y]=lerpIntoColor;
+			setLerpColors[i]=lerpIntoColor;
 
 			// The index is row-major: the quotient is the row and the remainder is the column.
-			int pixelXCount	=y/textureSize;
-			int pixelYCount	=y-(pixelXCount*textureSize);
-			shadow.SetPixel(pixelYCount,pixelXCount,Color.Lerp(Hidden,Visible,lerpIntoColor));
+			int row	=i/textureSize;
+			int column	=i-(row*textureSize);
+			shadow.SetPixel(column,row,Color.Lerp(Hidden,Visible,lerpIntoColor));
 		}
 	}
 
@@ -343,7 +343,7 @@ public class FogOfWarGenerator : MonoBehaviour
 				}
 
 				Vector3	worldPosition=objectToCheck.transform.position;
-                bool checkFailed=false;
+                bool revealed=false;
 				List<Unit> players1Units=GameData.players[0].GetUnitsInReference();
 				for(int x=0;x<players1Units.Count;x++)
 				{
@@ -359,13 +359,13 @@ public class FogOfWarGenerator : MonoBehaviour
 						fogSize*=1.1f;
 						if(dist<=fogSize)
 						{
-							checkFailed=true;
+							revealed=true;
 							break;
 						}
 					}
 				}
 
-				if(!checkFailed)
+				if(!revealed)
 				{
 					List<Building>	players1Buildings=GameData.players[0].GetBuildingsInReference();
 					for(int x=0;x<players1Buildings.Count;x++)
@@ -380,14 +380,14 @@ public class FogOfWarGenerator : MonoBehaviour
 							fogSize*=1.1f;
 							if(dist<=fogSize)
 							{
-								checkFailed=true;
+								revealed=true;
 								break;
 							}
 						}
 					}
 				}
 
-				if(!checkFailed)
+				if(!revealed)
 				{
 					if(objectToCheck.activeInHierarchy)
 						objectToCheck.SetActive(false);
