@@ -245,7 +245,7 @@ public class ItemStats : MonoBehaviour
         if (itemNameGUI != null)
         {
 
-            bool playerIsNearby = false;
+            bool inWorld = false;
 
             //If a cutscene is playing
             if (GameData.CutSceneIsPlaying())
@@ -257,12 +257,12 @@ public class ItemStats : MonoBehaviour
             // The label is hidden only for items sitting exactly at the origin.
             if (myTransform.position != Vector3.zero)
             {
-                playerIsNearby = true;
+                inWorld = true;
             }
 
-            itemNameGUI.SetActive(playerIsNearby);
+            itemNameGUI.SetActive(inWorld);
 
-            if (playerIsNearby)
+            if (inWorld)
             {
                 itemNameGUI.UpdateHealth();
             }
