@@ -3,8 +3,8 @@ using UnityEngine;
 public class InGameSaveGame : MonoBehaviour
 {
 	private InterfaceObject interfaceObject;
-	private Color color1 = new Color (1, 1, 1, 0.25f);
-	private Color color2 = new Color (1, 1, 1, 1);
+	private Color disabledColor = new Color (1, 1, 1, 0.25f);
+	private Color enabledColor = new Color (1, 1, 1, 1);
 	private InGameMenu gameMenu;
 	
 	private bool canClick = true;
@@ -53,10 +53,10 @@ public class InGameSaveGame : MonoBehaviour
 		{
 			if (GameData.CutSceneIsPlaying())
 			{
-				interfaceObject.Color = color1;
+				interfaceObject.Color = disabledColor;
 				canClick = false;
 			} else {
-				interfaceObject.Color = color2;
+				interfaceObject.Color = enabledColor;
 				canClick = true;
 			}
 		}
