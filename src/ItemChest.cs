@@ -20,7 +20,7 @@ public class ItemChest : MonoBehaviour
     /// <summary>
     /// Index of the next spawn spot; it needs one spot per rolled item or the indexer throws.
     /// </summary>
-    private int a = 0;
+    private int nextSpawnSpot = 0;
 
     public void OpenChest()
     {
@@ -48,9 +48,9 @@ public class ItemChest : MonoBehaviour
         GetComponent<HoverEffect>().enabled = false;
         GetComponent<Targetable>().enabled = false;
 
-        ItemDropDefiner defin = GetComponent<ItemDropDefiner>();
+        ItemDropDefiner dropDefiner = GetComponent<ItemDropDefiner>();
         // An empty chest hides its body at once; a chest with loot keeps it visible.
-        if (defin != null && defin.itemsToDrop.Count <= 0)
+        if (dropDefiner != null && dropDefiner.itemsToDrop.Count <= 0)
         {
             body.SetActive(false);
         }
@@ -85,11 +85,11 @@ public class ItemChest : MonoBehaviour
                     if (itemPrefab == null)
                         continue;
 
-                    Object theObject = Instantiate(itemPrefab, itemSpawnSpots[a].position, Quaternion.identity);
+                    Object theObject = Instantiate(itemPrefab, itemSpawnSpots[nextSpawnSpot].position, Quaternion.identity);
                     // Removing "(Clone)" keeps the spawned name matching the prefab name.
                     theObject.name = theObject.name.Replace("(Clone)", "");
 
-                    a++;
+                    nextSpawnSpot++;
 
                     yield return new WaitForSeconds(0.5f);
                 }
