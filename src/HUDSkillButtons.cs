@@ -338,8 +338,8 @@ public static class HUDSkillButtons
 			BuildButtons.BuildTurret();
 		});
 		// Only the first burrow prefab's cost is shown.
-		Transform transform = HUDManager.Instance.BurrowBuildingPrefab[0];
-		SetButtonInfo(5, "Burrow \n\nHouses 35 insectoids\n\n" + transform.GetComponent<Building>().CostInMinerals + "<sprite=2>", "scalesCommandBuildBurrow");
+		Transform burrowBuildingPrefab = HUDManager.Instance.BurrowBuildingPrefab[0];
+		SetButtonInfo(5, "Burrow \n\nHouses 35 insectoids\n\n" + burrowBuildingPrefab.GetComponent<Building>().CostInMinerals + "<sprite=2>", "scalesCommandBuildBurrow");
 		HUDManager.Instance.ButtonGridButtons[5].onClick.AddListener(delegate
 		{
 			BuildButtons.BuildBurrow();
