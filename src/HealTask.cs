@@ -18,7 +18,7 @@ public class HealTask : UnitTask
         public float healAmount = 1f;
 
         private float healDistance = 2.25f;
-        private float healDistanceD = 4.5f;
+        private float repathDistance = 4.5f;
 
         bool nearTheTarget;
         float nextPathFinding;
@@ -87,7 +87,7 @@ public class HealTask : UnitTask
 
                 // Repathing is throttled to once per second of fixed time, and only while the ally
                 // is more than attackRange plus 4.5 away.
-                if ((distance > attackRange + healDistanceD && nextPathFinding < Time.fixedTime))
+                if ((distance > attackRange + repathDistance && nextPathFinding < Time.fixedTime))
                 {
                     // From here on, distance holds a path node count, or -1 while pathfinding is
                     // still running, rather than a world distance.
@@ -158,7 +158,7 @@ public class HealTask : UnitTask
                     if (friend != null)
                         Rotate(friend.position);
                 }
-                else if ((!nearTheTarget && distance > attackRange && distance <= attackRange + healDistance)||(distance > attackRange + healDistance && distance <= attackRange + healDistanceD))
+                else if ((!nearTheTarget && distance > attackRange && distance <= attackRange + healDistance)||(distance > attackRange + healDistance && distance <= attackRange + repathDistance))
                 {
                     unit.movingToTarget = true;
                     Target = friend.position;
