@@ -12,7 +12,7 @@ public class HealingTask : UnitTask
     public Vector3 TargetPos = Vector3.zero;
     Transform healingEffect;
     private float healDistance = 2.25f;
-    private float healDistanceD = 4.5f; // the distance a target has to be for the unit to path find again
+    private float repathDistance = 4.5f; // the distance a target has to be for the unit to path find again
     private bool nearTheTarget;
     private float nextPathFinding;
     private float nextHeal;
@@ -55,7 +55,7 @@ public class HealingTask : UnitTask
 
             // Beyond HealDistance plus 4.5 a new path is made, at most once a second, and the heal
             // cycle is reset.
-            if (distanceToDest > healDistance + healDistanceD && nextPathFinding < Time.fixedTime)
+            if (distanceToDest > healDistance + repathDistance && nextPathFinding < Time.fixedTime)
             {
 
                 subTask = new MoveTask(unit, target.position);
@@ -100,7 +100,7 @@ public class HealingTask : UnitTask
                 }
                 
             }
-            else if (!nearTheTarget && distanceToDest > healDistance && distanceToDest <= healDistance + healDistance || distanceToDest > healDistance + healDistance && distanceToDest <= healDistance+healDistanceD)
+            else if (!nearTheTarget && distanceToDest > healDistance && distanceToDest <= healDistance + healDistance || distanceToDest > healDistance + healDistance && distanceToDest <= healDistance+repathDistance)
             {
                 unit.movingToTarget = true;
                 TargetPos = target.position;
