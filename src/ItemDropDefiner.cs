@@ -34,14 +34,14 @@ public class ItemDropDefiner : MonoBehaviour
     }
 
     /// <summary>
-    /// True when x is at least a roll of 0 to 99, so x = 99 always passes and x = 0 passes 1 time
-    /// in 100.
+    /// True when percent is at least a roll of 0 to 99, so percent = 99 always passes and percent = 0
+    /// passes 1 time in 100.
     /// </summary>
-    public bool GetRandomChance(int x)
+    public bool GetRandomChance(int percent)
     {
-        int num2 = random.Next(0, 100);
+        int roll = random.Next(0, 100);
 
-        if (x >= num2)
+        if (percent >= roll)
         {
             return true;
         }
