@@ -9,7 +9,7 @@ public class KFPlayCutscene : CutsceneKeyframe
     [SerializeField]
     private Cutscene cutscene;
 
-    private int framePlayedCount = 0;
+    private int playedCount = 0;
 
     public Cutscene getCutscene
     {
@@ -27,7 +27,7 @@ public class KFPlayCutscene : CutsceneKeyframe
             yield return null;
         }
 
-        framePlayedCount++;
+        playedCount++;
         IsPlaying = false;
     }
 
@@ -35,7 +35,7 @@ public class KFPlayCutscene : CutsceneKeyframe
     {
         Debug.Log("KFPlayCutscene ApplyEffects called, " + cutscene.name);
         // After a play, keyframes under these three parents do not apply the effects again.
-        if(framePlayedCount > 0)
+        if(playedCount > 0)
         {
             if(transform.parent.name.Equals("_Shared-between-levels") || transform.parent.name.Equals("_Generic") || transform.parent.name.Equals("Start level"))
             {
@@ -54,7 +54,7 @@ public class KFPlayCutscene : CutsceneKeyframe
         else
         {
             cutscene.Play();
-            framePlayedCount++;
+            playedCount++;
         }
 
         // Shared cutscenes are switched back to normal playback; the rest are marked to skip.
