@@ -72,7 +72,7 @@ public class GUIInterface : MonoBehaviour
         Vector2 rowSize = uiManager.sprites[tempHGUI.sprite].spriteInfo.size;
         // Each icon-and-text pair takes eight icon widths; with 32-wide icons the slots sit at 0,
         // 256 and 512 pixels.
-        float finishSize = uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x * 8;
+        float slotWidth = uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x * 8;
         //Text
         texts.Add(new TextElement());
         TextElement tempText = texts[texts.Count - 1];
@@ -89,7 +89,7 @@ public class GUIInterface : MonoBehaviour
         tempUI = GUIIElements[(GUIIElements.Count) - 1];
         tempHGUI = tempUI.AddGuiElement("coins", screenStart);
         // Offset by one slot, so coins sit right of food.
-        tempHGUI.position.x += uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x / 2 + finishSize;
+        tempHGUI.position.x += uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x / 2 + slotWidth;
         tempHGUI.position.y -= uiManager.sprites[tempHGUI.sprite].spriteInfo.size.y / 2;
         uiManager.AddUIElement(tempUI);
         //Text
@@ -106,7 +106,7 @@ public class GUIInterface : MonoBehaviour
         tempUI = GUIIElements[(GUIIElements.Count) - 1];
         tempHGUI = tempUI.AddGuiElement("popcap", screenStart);
         // Offset by two slots, after food and coins.
-        tempHGUI.position.x += uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x / 2 + finishSize * 2;
+        tempHGUI.position.x += uiManager.sprites[tempHGUI.sprite].spriteInfo.size.x / 2 + slotWidth * 2;
         tempHGUI.position.y -= uiManager.sprites[tempHGUI.sprite].spriteInfo.size.y / 2;
         uiManager.AddUIElement(tempUI);
         //Text
