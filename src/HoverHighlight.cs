@@ -31,9 +31,9 @@ public class HoverHighlight : MonoBehaviour {
 			{
 				// The raycast is on coll alone, so this is the renderer of the object the cursor
 				// is over.
-				Renderer hittedRendered = hit.collider.gameObject.GetComponent<Renderer>();
-				if (hittedRendered.material.shader != illuminated){
-					hittedRendered.material.shader = illuminated;
+				Renderer hitRenderer = hit.collider.gameObject.GetComponent<Renderer>();
+				if (hitRenderer.material.shader != illuminated){
+					hitRenderer.material.shader = illuminated;
 				}
 			} else {
 				if (rend.material.shader != currentShader)
