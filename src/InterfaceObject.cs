@@ -920,9 +920,9 @@ public class InterfaceObject : MonoBehaviour
             if (type == InterfaceType.Group)
             {
                 // if master has local groups and thus children
-                foreach (InterfaceGroup groupp in groups)
+                foreach (InterfaceGroup cloneGroup in groups)
                 {
-                    foreach (InterfaceObject obj in groupp.interfaceObjects)
+                    foreach (InterfaceObject obj in cloneGroup.interfaceObjects)
                     {
                         // Objects in local groups are only flagged, not redrawn recursively, so
                         // their own children are not reached.
