@@ -32,17 +32,17 @@ public class EventTriggerer : MonoBehaviour {
 			return;
 
 		bool done = true;
-		foreach (EventConditionBase eCondi in conditions)
+		foreach (EventConditionBase condition in conditions)
 		{			
 			// A missing condition blocks firing and is logged, rather than being skipped.
-			if (eCondi == null)
+			if (condition == null)
 			{
 				Debug.Log("Error: missing EventConditionBase in " + name);
 				done = false;
 				break;
 			}
 
-			if (!eCondi.IsOk())
+			if (!condition.IsOk())
 			{
 				done = false;
 				break;
