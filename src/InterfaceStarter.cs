@@ -6,11 +6,11 @@ public class InterfaceStarter : MonoBehaviour
     {
         // Resets the flag so Initialize runs in full even if the component was already marked as
         // initialized.
-        Interface m = GetComponent<Interface>();
-        if(m != null)
+        Interface ui = GetComponent<Interface>();
+        if(ui != null)
         {
-            m.initialized = false;
-            m.Initialize();
+            ui.initialized = false;
+            ui.Initialize();
         }
     }
     
