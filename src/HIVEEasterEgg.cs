@@ -21,10 +21,10 @@ public class HIVEEasterEgg : MonoBehaviour {
 				
 				// Target is 720 degrees past the current yaw, which is two full turns.
 				float angle = unit.Body.eulerAngles.y + 720;
-				float force = 120;
+				float speed = 120;
 				
 				//have them spin around twice
-				StartCoroutine(Rotate(newLook, angle, force, unit));
+				StartCoroutine(Rotate(newLook, angle, speed, unit));
 			}
 			used = true;
 			enabled = false;
