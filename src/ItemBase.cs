@@ -252,7 +252,7 @@ public class ItemBase : MonoBehaviour
     /// Restores a pickup state from a save: a resource is hidden and marked clicked, and an item is
     /// added straight to the bag.
     /// </summary>
-    public void ItemLoaded(bool resouce)
+    public void ItemLoaded(bool resource)
     {
         transform.position = Vector3.zero;
 
@@ -263,7 +263,7 @@ public class ItemBase : MonoBehaviour
             GetComponent<Collider>().enabled = false;
         }
 
-        if (resouce == true)
+        if (resource == true)
         {
             if (PickedParticlePrefab.Count != 0)
             {
