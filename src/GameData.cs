@@ -55,7 +55,7 @@ public class GameData : MonoBehaviour
             // menu have no PermanentInfo.
             if (GameObject.Find("PermanentObject") == null)
             {
-                GameObject temp = (GameObject)Instantiate(permanenInfo);
+                GameObject temp = Instantiate(permanenInfo);
                 temp.name = "PermanentObject";
             }
         }
@@ -134,7 +134,7 @@ public class GameData : MonoBehaviour
         // collected.
         cutscenes = new List<Cutscene>();
         foreach (Cutscene cut in FindObjectsOfType(typeof(Cutscene)))
-            cutscenes.Add(cut as Cutscene);
+            cutscenes.Add(cut);
 
         if (PermanentInfo.instance != null && PermanentInfo.instance.loadedFromSave)
         {
