@@ -33,7 +33,7 @@ public class InterfaceGroup :MonoBehaviour
 		obj.name = "TemporaryInterfaceGroup";
 		obj.transform.parent = parentInterface.transform;
 		obj.transform.localPosition = transform.localPosition;
-		InterfaceGroup clone = obj.AddComponent<InterfaceGroup>() as InterfaceGroup;
+		InterfaceGroup clone = obj.AddComponent<InterfaceGroup>();
 		clone.uiPartNames = new List<string>(uiPartNames);
 
 		clone.interfaceObjects = new List<InterfaceObject>();
