@@ -812,7 +812,7 @@ public class InterfaceObject : MonoBehaviour
                 position = this.transform.position,
             }
         };
-        InterfaceObject newInterface = (InterfaceObject)newObject.AddComponent<InterfaceObject>();
+        InterfaceObject newInterface = newObject.AddComponent<InterfaceObject>();
         newInterface.name = name;
         newInterface.nameIndex = nameIndex;
         newInterface.priority = priority;
@@ -1156,7 +1156,7 @@ public class InterfaceObject : MonoBehaviour
         // yields one break, not a break plus a stray carriage return. An empty line still advances
         // the row offset, so blank lines add height.
         List<string> lines = new List<string>(Text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None));
-        rowHeight = (float)atlas.rowHeight * ScaledSize.y;
+        rowHeight = atlas.rowHeight * ScaledSize.y;
         float rowHeightOffset = rowHeight;
         int calcIndex = 0;
 
