@@ -28,7 +28,7 @@ public class HoverEffect : MonoBehaviour
     private void Start()
     {
         thisBuilding = GetComponent<Building>();
-        USelect = ((Component)Camera.main).gameObject.GetComponent<UnitSelection>();
+        USelect = Camera.main.gameObject.GetComponent<UnitSelection>();
 		hObject = GetComponent<HiveObject>();
 	}
 	
@@ -75,22 +75,22 @@ public class HoverEffect : MonoBehaviour
             {
                 if (Neutral)
                 {
-                    hover = (Transform)Instantiate(UnitSelection.Instance.hoverNeutral);
+                    hover = Instantiate(UnitSelection.Instance.hoverNeutral);
                 } else if (Enemy)
                 {
-                    hover = (Transform)Instantiate(UnitSelection.Instance.hoverEnemy);
+                    hover = Instantiate(UnitSelection.Instance.hoverEnemy);
                 } else if (Item)
                 {
-                    hover = (Transform)Instantiate(UnitSelection.Instance.hoverItem);
+                    hover = Instantiate(UnitSelection.Instance.hoverItem);
                 } else if (PlayerUnit)
                 {
-                    hover = (Transform)Instantiate(UnitSelection.Instance.hoverPlayer);
+                    hover = Instantiate(UnitSelection.Instance.hoverPlayer);
 				}else if (Building)
 				{
-						hover = (Transform)Instantiate(UnitSelection.Instance.hoverBuilding);
+						hover = Instantiate(UnitSelection.Instance.hoverBuilding);
 				}else if (EnemyBuilding)
 				{
-						hover = (Transform)Instantiate(UnitSelection.Instance.hoverEnemyBuilding);
+						hover = Instantiate(UnitSelection.Instance.hoverEnemyBuilding);
 				}
 
                 hoverProjector = hover.GetComponentInChildren<Projector>();
