@@ -9,7 +9,7 @@ public class InGameContinue : MonoBehaviour
 		// Falls back to the InGameMenu on the main camera when none is assigned.
 		if (gameMenu == null && (Controls.MainCamera != null))
 		{
-			gameMenu = ((Component)Controls.MainCamera).GetComponent<InGameMenu>();
+			gameMenu = Controls.MainCamera.GetComponent<InGameMenu>();
 		}		
 	}
 
