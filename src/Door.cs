@@ -59,12 +59,12 @@ public class Door : HiveObject
 					if (Gear_rotate){
 						Gear_rotate = false;
 						animationHandler.PlayAnimation(AnimationTypes.Close, AnimationStates.Once, new AnimationClipClass.End(animationEnded));
-						DoorDust = (Transform)Instantiate(UnitSelection.Instance.doorDust);
+						DoorDust = Instantiate(UnitSelection.Instance.doorDust);
 						DoorDust.transform.position = spawningPoint.position;
 						// Each dust instance removes itself after 10 seconds.
 						Destroy(DoorDust.gameObject, 10);
 
-						DoorDust = (Transform)Instantiate(UnitSelection.Instance.doorDust);
+						DoorDust = Instantiate(UnitSelection.Instance.doorDust);
 						DoorDust.transform.position = spawningPoint.position;
 						Destroy(DoorDust.gameObject, 10);
 																		
@@ -73,11 +73,11 @@ public class Door : HiveObject
 						door = GameObject.Find("hallway01_door01");
 						Gear_rotate = true;
 						animationHandler.PlayAnimation(AnimationTypes.Open, AnimationStates.Once, new AnimationClipClass.End(animationEnded));
-						DoorDust = (Transform)Instantiate(UnitSelection.Instance.doorDust);
+						DoorDust = Instantiate(UnitSelection.Instance.doorDust);
 						DoorDust.transform.position = spawningPoint.position;
 						Destroy(DoorDust.gameObject, 10);
 
-						DoorDust = (Transform)Instantiate(UnitSelection.Instance.doorDust);
+						DoorDust = Instantiate(UnitSelection.Instance.doorDust);
 						DoorDust.transform.position = spawningPoint.position;
 						DoorDust.transform.Rotate(180,0,0);
 						Destroy(DoorDust.gameObject, 10);
