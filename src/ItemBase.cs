@@ -63,7 +63,7 @@ public class ItemBase : MonoBehaviour
                 return;
             }
 
-            activeParticle = (GameObject)Instantiate(ActiveParticlePrefab, transform.position, ActiveParticlePrefab.transform.rotation);
+            activeParticle = Instantiate(ActiveParticlePrefab, transform.position, ActiveParticlePrefab.transform.rotation);
             activeParticle.transform.parent = transform;
             ParticleSystem[] systems = activeParticle.GetComponentsInChildren<ParticleSystem>();
 
