@@ -370,10 +370,9 @@ public class HUDManager : MonoBehaviour
 
         foreach (var t in allTexts)
         {
-            var mg = t;
-            var c = mg.color;
+            var c = t.color;
             c.a = background.a;
-            mg.color = c;
+            t.color = c;
         }
 
         // Below half opacity the HUD counts as off; Update then skips all refresh work until the
