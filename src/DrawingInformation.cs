@@ -111,7 +111,6 @@ public class DrawingInformation
     private static string UTF8ByteArrayToString(byte[] characters)
     {
         System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-        string constructedString = encoding.GetString(characters);
-        return (constructedString);
+        return encoding.GetString(characters);
     }
 }
