@@ -218,10 +218,9 @@ public class Interface : MonoBehaviour
 					{
 						if (checkLetters == true)
 						{
-							int letter = sprite.id;
 							// The sprite id is used directly as the table index, so it must be
 							// below 256 or this throws.
-							tempAtlas.letters[letter] = s;
+							tempAtlas.letters[sprite.id] = s;
 						}
 					}
 				}
