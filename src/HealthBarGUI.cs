@@ -162,8 +162,6 @@ public class HealthBarGUI : MonoBehaviour
         scale.y = 1f;
         healthBar.CustomScale = scale;
 
-        Color col = Color.red;
-        col.a = 1f;
         // The colour shifts toward red as life drops; at zero life it is fully red.
         healthBar.Color = Color.Lerp(healthBar.defaultColor, Color.red, 1f - (scale.x));
     }
