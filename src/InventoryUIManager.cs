@@ -389,7 +389,6 @@ public class InventoryUIManager : MonoBehaviour
         //to avoid messing this up
         foreach (InventorySlot s in selectedSlots.OrderByDescending(slot => slot.Index))
         {
-            ItemStats item = EquipsInventory.instance.equipsInventory[s.Index];
             DissolveItem(s);
         }
 
