@@ -77,7 +77,7 @@ public class GameData : MonoBehaviour
                 Debug.Log("Saving level start inventory.. ver " + 5);
                 // Snapshot taken only in non-menu levels, so a restart can restore the inventory
                 // the player entered the level with.
-                PermanentInfo.instance.levelStartInventory = PermanentInfo.instance.SaveInventory(5);
+                PermanentInfo.instance.levelStartInventory = PermanentInfo.instance.SaveInventory(WIPSaveGame.PERMANENT_SAVE_VERSION);
             }
         }
   
