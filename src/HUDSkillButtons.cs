@@ -88,7 +88,7 @@ public static class HUDSkillButtons
 				// is at least 40 and the skill is ready. If either condition fails, the click
 				// handler is attached. The same pattern is used below with a limit of 65 for
 				// hunters (queue slot 2).
-				if (GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[6] >= 40 && SkillButtons.uSkills.skill2Ready)
+				if (GameData.players[0].GetUnitGroups(UnitGroupTypes.LegionnaireSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.LegionnaireSquad] >= 40 && SkillButtons.uSkills.skill2Ready)
 				{
 					HUDManager.Instance.ButtonGridButtons[SkillButtons.Instance.skill2Index].interactable = false;
 				}
@@ -101,7 +101,7 @@ public static class HUDSkillButtons
 					});
 				}
 				SetButtonInfo(SkillButtons.Instance.skill3Index, "Produce Hunters (" + Options.instance.skill3Key + ") Cost: 50 <sprite=1> \n \nThe Queen lays eggs at the target location \nAfter a short period of time they \nwill hatch into a squad of Hunters \n\nCooldown 3 min", "scalesCommandHunter");
-				if (GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[2] >= 65 && SkillButtons.uSkills.skill3Ready)
+				if (GameData.players[0].GetUnitGroups(UnitGroupTypes.HunterSquad).Count + GameData.players[0].unitQueue[(int)UnitGroupTypes.HunterSquad] >= 65 && SkillButtons.uSkills.skill3Ready)
 				{
 					HUDManager.Instance.ButtonGridButtons[SkillButtons.Instance.skill3Index].interactable = false;
 				}
