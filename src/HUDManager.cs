@@ -182,7 +182,6 @@ public class HUDManager : MonoBehaviour
     List<HiveObject> previousSelectionList = new List<HiveObject>();
     int lastFrameMainSelectionIndex = -1;
 
-    Texture2D portraitTexture;
     Sprite portraitSprite;
 
     #endregion
@@ -932,11 +931,11 @@ public class HUDManager : MonoBehaviour
 			UnitPortrait.sprite = set;
             UnitPortrait.color = Color.white;
             if (portraitSprite != null)
+            {
+                Destroy(portraitSprite.texture);
                 Destroy(portraitSprite);
-            if (portraitTexture != null)
-                Destroy(portraitTexture);
+            }
             portraitSprite = set;
-            portraitTexture = fullTexture;
 		}
 		else
 		{
