@@ -249,20 +249,14 @@ public class Interface : MonoBehaviour
 					}
 					else if(iObject.Type == InterfaceType.Group)
 					{
-						foreach(InterfaceObject groupObject in iObject.group.interfaceObjects)
+						// The template and its copies, which are the ones drawn.
+						List<InterfaceGroup> textGroups = new List<InterfaceGroup>(iObject.groups);
+						textGroups.Insert(0, iObject.group);
+						foreach(InterfaceGroup textGroup in textGroups)
 						{
-							if(groupObject.Type == InterfaceType.Text)
-							{
-								groupObject.ReDraw(false);
-								groupObject.forceTextCalculation = true;
-							}
-						}
-						// The copies of the group are the ones drawn, so their texts are redrawn too.
-						foreach(InterfaceGroup cloneGroup in iObject.groups)
-						{
-							if(cloneGroup == null)
+							if(textGroup == null)
 								continue;
-							foreach(InterfaceObject groupObject in cloneGroup.interfaceObjects)
+							foreach(InterfaceObject groupObject in textGroup.interfaceObjects)
 							{
 								if(groupObject.Type == InterfaceType.Text)
 								{
