@@ -169,6 +169,8 @@ public class AStarPathfinding : MonoBehaviour {
 			}
 			else{
 				Debug.LogError("Could not find path. Unit " + unit.name + " type " + unit.UnitType.ToString());
+				completed = true;
+				findingPath = false;
 				yield break;
 			}
 		}
@@ -388,6 +390,9 @@ public class AStarPathfinding : MonoBehaviour {
 				stepsSinceYield++;
 			}
 		}
+
+		if(pathId != thisPathId)
+			yield break;
 		
 		completed = true;
 		yield return true;

@@ -21,12 +21,12 @@ public class ActivateMap : MonoBehaviour
             return;
         }
 
-        if (!PermanentInfo.instance.LevelNum(map, out newLevelNum))
+        if (!PermanentInfo.LevelNum(map, out newLevelNum))
         {
             Debug.LogError("ActivateMap: Invalid map name!");
             return;
         }
-        if (!PermanentInfo.instance.LevelNum(PermanentInfo.instance.savedLevel, out savedLevelNum))
+        if (!PermanentInfo.LevelNum(PermanentInfo.instance.savedLevel, out savedLevelNum))
         {
             Debug.LogError("ActivateMap: Invalid saved map name");
             return;

@@ -153,7 +153,7 @@ public class CanvasMainMenuManager : MonoBehaviour
                 int levelNum = 1;
                 // A saved level above 5 belongs to chapter two, so the map opens on page two;
                 // otherwise it stays on or returns to page one.
-                bool success = PermanentInfo.instance.LevelNum(PermanentInfo.instance.savedLevel, out levelNum);
+                bool success = PermanentInfo.LevelNum(PermanentInfo.instance.savedLevel, out levelNum);
                 if(levelNum > 5 && success)
                 {
                     ChangePage(true);
@@ -248,7 +248,7 @@ public class CanvasMainMenuManager : MonoBehaviour
         //check what maps in page 1 we can load (currenlty just checks if we have beaten a map and enables all the next ones)
         if(PermanentInfo.instance != null)
         {
-            bool success = PermanentInfo.instance.LevelNum(PermanentInfo.instance.savedLevel, out last_unlocked_level);
+            bool success = PermanentInfo.LevelNum(PermanentInfo.instance.savedLevel, out last_unlocked_level);
             Debug.Log("Last unlocked level: " + PermanentInfo.instance.savedLevel + ", LevelNum success = " + success);
         }
 

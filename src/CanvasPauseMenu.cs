@@ -216,7 +216,7 @@ public class CanvasPauseMenu : MonoBehaviour
         Time.timeScale = 1;
         // Reloads by way of the level's "Intro" scene, whose name comes from the current scene's
         // level number.
-        string levelName = "Intro" + PermanentInfo.instance.LevelNumStr(Application.loadedLevelName);
+        string levelName = "Intro" + PermanentInfo.LevelNumStr(Application.loadedLevelName);
 		Debug.Log("Switching to "+levelName);
 		Application.LoadLevel(levelName);
 

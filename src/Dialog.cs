@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 /// <summary>
@@ -87,15 +88,15 @@ public class Dialog {
                 speaker = split[1].Trim();
             }
 
-            // An unparsable length sets 0 through TryParse, and the dialog then lasts only as long
-            // as its audio.
+            // The length is written with a decimal point; an unparsable one keeps the default.
             var length = 5.0f; // default
             if (split.Count > 2)
             {
                 string lengthString = split[2].Trim();
-                if (lengthString.Length > 0)
+                float parsedLength;
+                if (lengthString.Length > 0 && float.TryParse(lengthString, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedLength))
                 {
-                    float.TryParse(lengthString, out length);
+                    length = parsedLength;
                 }
             }
         

@@ -114,8 +114,9 @@ public class FishingTask : UnitTask
 
     void AddFish()
     {
-        // Callbacks from an animation still playing after the task ended must not add fish.
-        if (ended)
+        // Callbacks from an animation still playing after the task ended, or after another worker
+        // took the last fish, must not add fish.
+        if (ended || fishPile.dynamicResource.GetComponent<TargetDetails>().resourceAmount == 0)
         {
             return;
         }

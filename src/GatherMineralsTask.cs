@@ -86,7 +86,7 @@ public class GatherMineralsTask : UnitTask
                 pileOfMinerals.transform.position = hit.point;
                 Debug.Log("PileOfMinerals instantiated");
             }
-            else
+            else if (mineralPile != null)
             {
                 // -1 marks an endless source; unlike fishing, this branch does not return, and the
                 // pile is destroyed 5 s after the source is empty.
@@ -112,13 +112,13 @@ public class GatherMineralsTask : UnitTask
             return;
         }
         // Mining still drains the source even when TargetDetails.AddResource is false and no
-        // mineral is added to the pile.
-        if (mineralPile.dynamicResource.GetComponent<TargetDetails>().AddResource)
+        // mineral is added to the pile. A source another worker has emptied gives nothing.
+        if (mineralPile.dynamicResource.GetComponent<TargetDetails>().AddResource && mineralPile.dynamicResource.GetComponent<TargetDetails>().resourceAmount != 0)
         {
             mineralPile.AddResource(false);
         }
-        // Unlimited sources at -1 are left unchanged.
-        if (mineralPile.dynamicResource.GetComponent<TargetDetails>().resourceAmount != -1)
+        // Unlimited sources at -1 and empty ones are left unchanged.
+        if (mineralPile.dynamicResource.GetComponent<TargetDetails>().resourceAmount > 0)
         {
             mineralPile.dynamicResource.GetComponent<TargetDetails>().resourceAmount--;
         }

@@ -27,7 +27,7 @@ public class InGamePlayAgain : MonoBehaviour {
 			
 			// Loads the level's intro scene: "Intro" plus the level number string built from the
 			// current scene name.
-			string levelname = "Intro" + PermanentInfo.instance.LevelNumStr(Application.loadedLevelName);
+			string levelname = "Intro" + PermanentInfo.LevelNumStr(Application.loadedLevelName);
 			
 			Debug.Log("Switching to " + levelname);
 			

@@ -28,7 +28,7 @@ public class InGameRestart : MonoBehaviour
 			}
 			
 			// Restart goes through the intro scene of the current level.
-			string levelname = "Intro" + PermanentInfo.instance.LevelNumStr(Application.loadedLevelName);
+			string levelname = "Intro" + PermanentInfo.LevelNumStr(Application.loadedLevelName);
 			
 			Debug.Log("Switching to " + levelname);
 			

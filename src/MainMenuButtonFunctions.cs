@@ -303,7 +303,7 @@ public class MainMenuButtonFunctions : MonoBehaviour
         {
             // If savedLevel cannot be converted, levelNum keeps whatever LevelNum writes to it.
             // Without PermanentInfo, only act 1 is open.
-            bool success = PermanentInfo.instance.LevelNum(PermanentInfo.instance.savedLevel, out levelNum);
+            bool success = PermanentInfo.LevelNum(PermanentInfo.instance.savedLevel, out levelNum);
             Debug.Log("Last unlocked level: " + PermanentInfo.instance.savedLevel + ", LevelNum success = " + success);
         }
 

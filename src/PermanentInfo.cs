@@ -271,7 +271,7 @@ public class PermanentInfo : MonoBehaviour
     /// The number at the end of a level or scene name: "map03", "map3" and "Intro03" all give 3.
     /// Without a number it gives false and 1, the first level.
     /// </summary>
-    public bool LevelNum(string levelName, out int levelNum)
+    public static bool LevelNum(string levelName, out int levelNum)
     {
         levelNum = 1;
         if (string.IsNullOrEmpty(levelName))
@@ -298,7 +298,7 @@ public class PermanentInfo : MonoBehaviour
     /// <summary>
     /// The level number in two digits, as the intro scenes are named: "map03" gives "03".
     /// </summary>
-    public string LevelNumStr(string levelName)
+    public static string LevelNumStr(string levelName)
     {
         int levelNum;
         if (!LevelNum(levelName, out levelNum))

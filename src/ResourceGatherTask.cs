@@ -320,7 +320,8 @@ public class ResourceGatherTask : UnitTask
         // Clearing this makes the next Run start a new gather cycle and a new timer.
         fogOfWarResourceGather = false;
 
-        if (resourceStack.dynamicResource.GetComponent<TargetDetails>().AddResource)
+        // A source another worker has emptied gives nothing.
+        if (resourceStack.dynamicResource.GetComponent<TargetDetails>().AddResource && (fromUnit || resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != 0))
         {
             resourceStack.AddResource(unit.fogOfWardisabled);
         }
@@ -332,7 +333,7 @@ public class ResourceGatherTask : UnitTask
                 resourceStack.dynamicResource.GetComponent<Unit>().FoodAmount--;
             }
         }
-        else
+        else if (resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != 0)
         {
             // Sources at -1 are unlimited and are never decremented.
             if (resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != -1)

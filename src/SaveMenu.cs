@@ -82,7 +82,7 @@ public class SaveMenu : MonoBehaviour
         int mapNumber = 1;
         if (PermanentInfo.instance != null)
         {
-            PermanentInfo.instance.LevelNum(level, out mapNumber);
+            PermanentInfo.LevelNum(level, out mapNumber);
         }
         save.mapNumber = mapNumber;
         save.saveVersion = MapVersion.GetMapVersion(mapNumber);
@@ -604,7 +604,7 @@ public class SaveMenu : MonoBehaviour
         permanent.levelRestarted = false;
         permanent.ReadProgress(save.currentAttackLvl, save.currentDefenseLvl, save.unitUpgrades, save.abilityUpgrades, save.FirstItem, save.gameComplete, save.inventory);
 
-        Application.LoadLevel("Intro" + permanent.LevelNumStr(save.currentLevel));
+        Application.LoadLevel("Intro" + PermanentInfo.LevelNumStr(save.currentLevel));
     }
 
     /// <summary>

@@ -48,8 +48,8 @@ public class SkipCutscene : MonoBehaviour
         // Empty subtitle clears any line still shown.
         this.subtitleGUI.Subtitle("", "", true);
         base.Invoke("EndIt", 1.5f);
-        // Index into targetPositions and targetRotations; it advances only for non-null subjects,
-        // so null entries shift later subjects onto earlier targets.
+        // Index into targetPositions and targetRotations; it advances for every subject, so a null
+        // entry skips its own target.
         int targetIndex = 0;
         foreach (Transform subject in this.subjectsToMove)
         {
@@ -78,8 +78,8 @@ public class SkipCutscene : MonoBehaviour
                         subject.gameObject.GetComponent<Unit>().Speed = subject.gameObject.GetComponent<Unit>().SpeedCopy;
                     }
                 }
-                targetIndex++;
             }
+            targetIndex++;
         }
         foreach (GameObject obj in this.toDisable)
         {

@@ -1004,6 +1004,8 @@ public class Unit : HiveObject
             defaultDefense -= 1;
             buffedByAura = false;
         }
+        // Every aura the unit stands in marks it again before its next read.
+        inAura = false;
 
         if (poisonedTimeLeft > 0 && isPoisoned)
         {

@@ -148,8 +148,8 @@ public class UnitSkills : MonoBehaviour
             effect.GetComponentInChildren<ParticleSystem>().Stop();
         }
 
-        // Every frame the aura re-marks all of player 0's units. Units inside auraRange are set
-        // true and all others false, and the caster is always set false.
+        // Every frame the aura marks player 0's units inside auraRange, except the caster; each
+        // unit clears its own mark once it has read it.
         if (HasSkill(Skills.BuffAura))
         {
             myUnits = GameData.players[0].GetUnits();
@@ -160,10 +160,6 @@ public class UnitSkills : MonoBehaviour
                 if (Vector3.Distance(myTransform.position, item.transform.position) <= auraRange && item != thisUnit)
                 {
                     item.inAura = true;
-                }
-                else
-                {
-                    item.inAura = false;
                 }
             }
         }

@@ -381,8 +381,7 @@ public class UnitSkillsGUI : MonoBehaviour
         }
 
         // Places the special only while the circle is visible and the player is aiming it; a left
-        // click that misses the floor layer within 300 units still spawns the effect at the last
-        // hitPos.
+        // click that misses the floor layer within 300 units leaves the player aiming.
         if (AoeCircle.instance.circle.enabled && Input.GetMouseButtonDown(0) && usingSpecial)
         {
             RaycastHit hit;
@@ -391,11 +390,11 @@ public class UnitSkillsGUI : MonoBehaviour
                 hitPos = hit.point;
                 // The short delay keeps the circle on screen briefly after the click.
                 StartCoroutine(HideCircle());
-            }
 
-            Instantiate(effect, hitPos, Quaternion.identity);
-            specialAvail = false;
-            usingSpecial = false;
+                Instantiate(effect, hitPos, Quaternion.identity);
+                specialAvail = false;
+                usingSpecial = false;
+            }
         }
 
         // Right click cancels aiming but leaves the circle state alone, and the special stays

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UnitUnderConstruction : MonoBehaviour
+public class UnitUnderConstruction
 {
     public bool       UnderConstruction { get; private set; }
     public UnitGroupTypes UnitType { get; private set; }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UpgradeUnderResearch : MonoBehaviour 
+public class UpgradeUnderResearch
 {
 	public bool UnderConstruction { get; private set; }
 	public UpgradeTypes	upgradeType { get; private set; }

@@ -118,7 +118,7 @@ public class WinLose : MonoBehaviour
         // The time scale is reset before loading so the next scene does not start paused.
         Time.timeScale = 1f;
         // Reloads the current level by rebuilding its scene name from the level number.
-        string levelToLoad = "Intro" + PermanentInfo.instance.LevelNumStr(Application.loadedLevelName);
+        string levelToLoad = "Intro" + PermanentInfo.LevelNumStr(Application.loadedLevelName);
         Debug.Log("Switching to " + levelToLoad);
         Application.LoadLevel(levelToLoad);
     }
@@ -229,7 +229,7 @@ public class WinLose : MonoBehaviour
             SaveMenu.instance.seenOtherCutscenesAmount = 0;
             SaveMenu.instance.doneObjAmount = 0;
         }
-        string levelToLoad = "Intro" + PermanentInfo.instance.LevelNumStr(Application.loadedLevelName);
+        string levelToLoad = "Intro" + PermanentInfo.LevelNumStr(Application.loadedLevelName);
         // Scene names are matched exactly, so this level needs its lower-case name.
         if (levelToLoad == "Intro02")       // This scene is named in lower case
         {
