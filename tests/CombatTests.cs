@@ -294,6 +294,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoBuffAurasApartEachBuffTheUnitsRoundThem()
+        {
+            StartAfterCutscene();
+            Unit infestor = Units(0, UnitTypes.Infestor)[0], medic = Units(0, UnitTypes.Medic)[0];
+            Unit far = Units(0, UnitTypes.Legionnaire)[0], near = Units(0, UnitTypes.Legionnaire)[1];
+            Build.Set(infestor.GetComponent<UnitSkills>(), "skills", Skills.BuffAura);
+            Build.Set(medic.GetComponent<UnitSkills>(), "skills", Skills.BuffAura);
+            infestor.Position = infestor.transform.position = new Vector3(100, 0, 100);
+            far.Position = far.transform.position = new Vector3(102, 0, 100);
+            medic.Position = medic.transform.position = near.transform.position + new Vector3(2, 0, 0);
+            float damage = near.Damage;
+            Frames(5);
+            Assert.True(far.buffedByAura && near.buffedByAura, "buffed: far " + far.buffedByAura + ", near " + near.buffedByAura);
+            Assert.Equal(damage + 1, near.Damage);
+            NoErrors(errors);
+        }
+
+        [Fact]
         public void InfestorsPlagueKillsTheWeakestEnemyAndSpreadsFromItsCorpse()
         {
             StartAfterCutscene();

@@ -193,6 +193,33 @@ namespace Tests
         }
 
         [Fact]
+        public void Pathfinding_ATargetWithNoGroundNearEndsTheSearch_AndOnlyTheNewestSearchCompletes()
+        {
+            Start("wait 5");
+            AStarPathfinding agent = Own(UnitTypes.Legionnaire)[0].pathfindingAgent;
+            // Amid blocked ground, with no walkable node near it, the search ends at once and says so.
+            Vector3 blocked = new Vector3(100, 0, 100);
+            foreach (AStarNode node in AStarMapGenerator.Nodes) if (Flat(node.landPosition, blocked) < 16) node.walkable = false;
+            Collect(errors, () => agent.SetPath(blocked));
+            Play("wait");
+            Assert.True(agent.completed);
+            Assert.False(agent.findingPath);
+            Assert.Contains("Could not find path", Assert.Single(errors));
+            errors.Clear();
+
+            // A search paused between its steps and then replaced by a newer one leaves completed to the newer one.
+            AStarMapGenerator.Instance.DijkstraAlgorithm = true; // no heuristic: a search spreads over many frames
+            agent.SetPath(new Vector3(110, 0, 20));
+            Play("wait 2");
+            Assert.False(agent.completed);
+            Vector3 second = new Vector3(60, 0, 110);
+            agent.SetPath(second);
+            Assert.True(RunUntil(errors, () => agent.completed, 2000));
+            Assert.Equal(AStarMapGenerator.GetNodeByVector(second), agent.nodePath.Last().index);
+            NoErrors(errors);
+        }
+
+        [Fact]
         public void Patrol_AnIdleNeutralGroupWalksItsWaypointLoopInOrder()
         {
             Start("wait 5");

@@ -65,6 +65,25 @@ namespace Tests
             NoErrors(errors);
         }
 
+        [Fact]
+        public void TwoWorkersMiningAVeinsLastMineralTogetherEmptyItAndStop()
+        {
+            // Two workers standing on two of the vein's spots, boxed and sent to it, swing at the same time.
+            StartMap01();
+            TargetDetails vein = GameObject.Find("MineralVein").GetComponent<TargetDetails>();
+            vein.resourceAmount = 1;
+            Unit[] workers = { Worker(20), Worker(24) };
+            workers[0].Position = workers[0].transform.position = new Vector3(43, 0, 20);
+            workers[1].Position = workers[1].transform.position = new Vector3(46, 0, 17);
+            Play("wait 2", MouseAt(new Vector3(41, 0, 24)), "wait", "down Mouse0", "wait 2", MouseAt(new Vector3(50, 0, 15)), "wait 2", "up Mouse0", "wait 5");
+            Assert.Equal(2, UnitSelection.selectedUnits.Count);
+            Play(Order(vein.transform.position + Vector3.up).Concat(new[] { "wait 300" }).ToArray());
+
+            Assert.Equal(0, vein.resourceAmount);
+            Assert.All(workers, w => Assert.False(w.HasTasks()));
+            NoErrors(errors);
+        }
+
         // ---- J10: build ------------------------------------------------------------------------------------------
 
         [Fact]

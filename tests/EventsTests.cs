@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -114,6 +115,39 @@ namespace Tests
             // The listener muted for the sting is heard again.
             Assert.Equal(Options.instance.volume, AudioListener.volume);
             NoErrors(errors);
+        }
+
+        [Fact]
+        public void SkippingPutsEachSubjectOnItsOwnTargetThoughAnEarlierSubjectIsGone()
+        {
+            Start("map01", new[] { "mouse 960 540", "wait 100" });
+            SkipCutscene skip = StartCutscene.SkipScript;
+            GameObject gone = new GameObject("Gone");
+            Unit worker = GameData.players[0].GetUnits().First(u => u.UnitType == UnitTypes.Worker);
+            Transform first = new GameObject("FirstTarget").transform, second = new GameObject("SecondTarget").transform;
+            first.position = new Vector3(60, 0, 60);
+            second.position = new Vector3(40, 0, 30);
+            skip.subjectsToMove = new List<Transform> { gone.transform, worker.transform };
+            skip.targetPositions = new List<Transform> { first, second };
+            skip.targetRotations = new List<Vector3> { Vector3.zero, Vector3.zero };
+            Object.Destroy(gone);
+            Play("wait", "press Space", "wait");
+            Assert.Equal(second.position, worker.transform.position);
+            NoErrors(errors);
+        }
+
+        [Fact]
+        public void DialogLengthsAreReadWithADecimalPointInAnyCultureAndAnUnreadableOneKeepsTheDefault()
+        {
+            Resources.Register("Dialog/test/lines/data", new TextAsset("|Advisor|2.5\n|Advisor|soon"));
+            Resources.Register("Dialog/test/lines/subtitles-en", new TextAsset("One\nTwo"));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+                Assert.Equal(new[] { 2.5f, 5f }, Dialog.Load("test/lines").Select(d => d.length));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         // ---- J24: achievements and stats ---------------------------------------------------------------------

@@ -104,6 +104,14 @@ namespace Tests
             Assert.Null(Object.FindObjectOfType<HealingAoe>());
             Assert.True(button.activeSelf);
 
+            // With the camera at the map's north edge, a left click where the pointer meets no ground leaves the player
+            // aiming, and the gift is still to be had.
+            Play(MinimapAt(new Vector3(60, 0, 120)), "wait", "press Mouse0", "wait 3", Button, "wait 2", "mouse 960 900", "wait", "press Mouse0", "wait 2");
+            Assert.Null(Object.FindObjectOfType<HealingAoe>());
+            Assert.True(AoeCircle.instance.circle.enabled);
+            Assert.True(UnitSkillsGUI.instance.specialAvail);
+            Play("press Mouse1", "wait 2", MinimapAt(squad), "wait", "press Mouse0", "wait 3", "mouse 960 540", "wait 60");
+
             // Again, and a left click on the ground lays the blessing there; the gift is used up and its button goes.
             Play(Button, "wait 2", MouseAt(squad), "wait", "press Mouse0", "wait 10");
             HealingAoe blessing = Object.FindObjectOfType<HealingAoe>();

@@ -253,6 +253,20 @@ namespace Tests
             NoErrors(errors);
         }
 
+        [Fact]
+        public void J20_RestartPlaysTheLevelAgainWhenItWasStartedWithoutTheMenu()
+        {
+            PermanentInfo.instance = null; // as in a new program, not kept from an earlier test's menu
+            Start("map01", 20000, SkipStartCutscene);
+            Assert.Null(PermanentInfo.instance);
+            Building hive = GameData.players[0].GetClosestBuilding(BuildingTypes.Hive, Vector3.zero, BuildingLocationMarker.Center, true);
+            hive.TakeDamage(hive.maxLife, GameData.players[1].GetUnits()[0]);
+            Play("wait 10", "click " + End + "Border/ContinueRestartButton", "wait 150", "press Return", "wait 5");
+            Assert.Equal("map01", Application.loadedLevelName);
+            Assert.False(MissionCompleted.Instance.WonOrLost);
+            NoErrors(errors);
+        }
+
         const string Saves = "GenericCanvas/CanvasOptions(Clone)/LoadGame/";
 
         [Fact]
