@@ -321,7 +321,10 @@ public class ResourceGatherTask : UnitTask
         fogOfWarResourceGather = false;
 
         // A source another worker has emptied gives nothing.
-        if (resourceStack.dynamicResource.GetComponent<TargetDetails>().AddResource && (fromUnit || resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != 0))
+        if (!fromUnit && resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount == 0)
+            return;
+
+        if (resourceStack.dynamicResource.GetComponent<TargetDetails>().AddResource)
         {
             resourceStack.AddResource(unit.fogOfWardisabled);
         }
@@ -333,7 +336,7 @@ public class ResourceGatherTask : UnitTask
                 resourceStack.dynamicResource.GetComponent<Unit>().FoodAmount--;
             }
         }
-        else if (resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != 0)
+        else
         {
             // Sources at -1 are unlimited and are never decremented.
             if (resourceStack.dynamicResource.GetComponent<TargetDetails>().resourceAmount != -1)
